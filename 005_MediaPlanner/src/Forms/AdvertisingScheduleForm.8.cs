@@ -1,0 +1,99 @@
+#region Usings
+using System;
+using System.CodeDom;
+using System.Media;
+using System.Windows.Forms;
+using MediaPlanner.Forms;
+using MediaPlanner.ObjectModel;
+using MediaPlanner.ObjectModel.Forms;
+using MediaPlanner.Utilities;
+using MediaPlanner.Utilities.DX;
+using MediaPlanner.Utilities.ExceptionHandling;
+
+using Common.Controls.PopupWindow;
+
+using SourceGrid;
+using SourceGrid.Cells;
+using SourceGrid.Cells.Editors;
+using SourceGrid.Cells.Views;
+using SourceGrid.Selection;
+
+using StormLib.General;
+using StormLib.Image;
+
+using Cell = SourceGrid.Cell;
+using MediaPlanner.Properties;
+#endregion
+
+namespace MediaPlanner.Forms
+{
+    public partial class AdvertisingScheduleForm : Form, MediaPlanner.ObjectModel.IAdvertisingScheduleEditor
+    {
+        /// <summary>
+        /// Pairs a dragged payload with the grid position it was taken from.
+        /// </summary>
+        private class DragDropData
+        {
+            public object Data;
+            public Position Position;
+            public DragDropData(object data, Position position)
+            {
+                this.Data = data;
+                this.Position = position;
+            }
+        }
+
+        #region Enums
+        /// <summary>
+        /// Each member is a distinct bit, so values combine with bitwise OR; AllDisabled is 1, not
+        /// 0, so it is a bit of its own.
+        /// </summary>
+        [FlagsAttribute]
+        private enum BlockEditFunctions : uint
+        {
+            AllDisabled = 1,
+            ViewEnabled = 2,
+            AdditionEnabled = 4,
+            EditEnabled = 8,
+            MultEditEnabled = 16,
+        }
+
+        /// <summary>
+        /// Values follow declaration order from 0, so inserting a member renumbers every later one.
+        /// </summary>
+        private enum AdditionalMenuItems
+        {
+            PositionCap = 0,
+            SpotProperties,
+            OpenMediaplan,
+            SelectMediaplan,
+            CopySpots,
+            PasteSpot,
+        }
+
+        /// <summary>
+        /// Same ordering rule: Addition is 0, MultWrite is 3.
+        /// </summary>
+        private enum MenuItemsAvailableState
+        {
+            Addition = 0,
+            Read,
+            Write,
+            MultWrite
+        }
+
+        private delegate void OnCheckDayCallback(System.Windows.Forms.Button btn);
+        private enum UiEvents
+        {
+            UpdateConflicts = 0
+        }
+
+        private enum ColumnType
+        {
+            Normal = 0,
+            Warning,
+            Error
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,9 @@
+using D3API.Common;
+using System.Runtime.CompilerServices;
+using Solrovan.Exchange;
+using Solrovan;
+using Solrovan.AirSchedule;
+using Solrovan.GenSchedule;
+using Solrovan.Sys;
+using Solrovan.Config;
+using msclr.interop;

@@ -1,0 +1,10 @@
+using System.Web;
+using System.Runtime.CompilerServices;
+using Solrovan;
+using Solrovan.Exchange;
+using Solrovan.Sys;
+using Solrovan.RegexLib;
+using D3API.Database;
+using D3API.Common;
+using D3API.AirSchedule;
+using msclr.interop;
