@@ -152,8 +152,8 @@ namespace Solrovan
             return sb.ToString();
         }
         public string GetArtist() { return ValListToStr(Elem.Artist); }
-        public string GetAuthor() { return ValListToStr(Elem.Artist); }
-        public string GetCategory() { return ValListToStr(Elem.Artist); }
+        public string GetAuthor() { return ValListToStr(Elem.Author); }
+        public string GetCategory() { return ValListToStr(Elem.Category); }
 
     }
 }  // end of namespace Solrovan
@@ -542,7 +542,7 @@ namespace Solrovan.Email
         /// Splits on ';' and skips empty or blank entries, but adds the untrimmed entry, so
         /// surrounding spaces go to MailAddressCollection.Add.
         /// </summary>
-        public static void SetRecepientsInMsg(string to, MailMessage msg)
+        public static void SetRecepientsInMsg(this string to, MailMessage msg)
         {
             foreach (string address in to.Split(';'))
             {

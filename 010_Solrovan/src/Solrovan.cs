@@ -68,6 +68,10 @@ namespace Solrovan
         {
             _Success = false;
         }
+        public ActionResultException(bool success, string message) : base(message)
+        {
+            _Success = success;
+        }
         public ActionResultException(bool success, string message, Exception inner_exception) : base(message, inner_exception)
         {
             _Success = success;

@@ -11,5 +11,9 @@ namespace CommonAttributes.PropertyEditor
     {
         PropertyEditor = 1,
         TreeColumn = 2,
+        /// <summary>
+        /// The editing GUI, that is the property editor.
+        /// </summary>
+        ContextGui = PropertyEditor,
     }
 }

@@ -17,7 +17,7 @@ namespace MediaPlanner.ObjectModel
 		{
 			int[] resultIDs = null;
 			// Returns the ids the browse dialog reports for jingle items.
-			MdbEngine.BrowseForDbItems( parentWnd, Solrovan.MediaType.mtDbJingle, out resultIDs ); 
+			MdbEngine.BrowseForDbItems( parentWnd, Solrovan.MediaType.mtDbJingle, ref resultIDs ); 
 			return resultIDs;
 		}
 

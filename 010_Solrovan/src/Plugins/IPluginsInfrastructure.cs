@@ -53,6 +53,12 @@ namespace Solrovan.Plugins
 	{
 		PluginPersonal = 1,
 		PluginShared = 2,
+		// Other names the plug-ins use: the current user's settings are personal, and the
+		// settings global to a component are shared (Global | Component stays PluginShared).
+		User = PluginPersonal,
+		user = PluginPersonal,
+		Global = PluginShared,
+		Component = PluginShared,
 	}
 
 	public interface IPluginSitePersist

@@ -9,6 +9,10 @@ namespace Solrovan.Sys
     {
         DB_STR_TYPE_ODBC,
         DB_STR_TYPE_ADO_NET,
+        /// <summary>
+        /// The media database, as an ADO.NET connection string.
+        /// </summary>
+        DB_STR_TYPE_MDB,
     }
 
     public interface IConfiguration

@@ -671,7 +671,7 @@ namespace Solrovan.Plugins
                                                     int index,
                                                     string instance_id, string property_name) 
                                                     : base
-                                                    (action, oldItem, newItem, index)
+                                                    (action, newItem, oldItem, index)
     {
       InstanceID = instance_id;
       PropertyName = property_name;

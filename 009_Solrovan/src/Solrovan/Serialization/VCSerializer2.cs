@@ -14,7 +14,7 @@ namespace Solrovan.Serialization
     /// Overrides the container key used for a property; without it the property name is used.
     /// </summary>
     [AttributeUsage (AttributeTargets.Property | AttributeTargets.Field)]
-    public class NodeNameAttribute : Attribute
+    public class NodeNameAttribute : System.Attribute
     {
         public string NodeName { get; private set; }
 
@@ -29,7 +29,7 @@ namespace Solrovan.Serialization
     /// used.
     /// </summary>
     [AttributeUsage (AttributeTargets.Property | AttributeTargets.Field)]
-    public class ItemNodeNameAttribute : Attribute
+    public class ItemNodeNameAttribute : System.Attribute
     {
         public string NodeName { get; private set; }
 

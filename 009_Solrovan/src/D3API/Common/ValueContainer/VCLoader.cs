@@ -59,14 +59,22 @@ namespace D3API.Common.ValueContainer
             return (T) Convert.ChangeType(res, rt);
         }
 
-        public static bool Load(IValueContainer cont, string path, ref bool dst)
+        /// <summary>
+        /// Typed read for a type named at the call, as in Load&lt;string&gt;(vc, "Name", null).
+        /// </summary>
+        public static T Load<T>(this IValueContainer cont, string path, T def)
+        {
+            return (T) LoadGeneric<T>(cont, path, def);
+        }
+
+        public static bool Load(this IValueContainer cont, string path, ref bool dst)
         {
             var res = cont.GetValue(path);
             if (res == null) return false;
             dst = Convert.ToBoolean(res);
             return true;
         }
-        public static bool Load(IValueContainer cont, string path, ref TimeSpan dst)
+        public static bool Load(this IValueContainer cont, string path, ref TimeSpan dst)
         {
             var res = cont.GetValue(path);
             if (res == null) return false;
@@ -78,7 +86,7 @@ namespace D3API.Common.ValueContainer
                 dst = (TimeSpan) res;
             return true;
         }
-        public static bool Load(IValueContainer cont, string path, ref DateTime dst)
+        public static bool Load(this IValueContainer cont, string path, ref DateTime dst)
         {
             var res = cont.GetValue(path);
             if (res == null) return false;
@@ -130,35 +138,35 @@ namespace D3API.Common.ValueContainer
             }
         }
 
-        public static bool Load(IValueContainer cont, string path, ref int dst)
+        public static bool Load(this IValueContainer cont, string path, ref int dst)
         {
             var res = cont.GetValue(path);
             if (res == null) return false;
             dst = (int)To32(res, false);
             return true;
         }
-        public static bool Load(IValueContainer cont, string path, ref UInt32 dst)
+        public static bool Load(this IValueContainer cont, string path, ref UInt32 dst)
         {
             var res = cont.GetValue(path);
             if (res == null) return false;
             dst = To32(res, true);
             return true;
         }
-        public static bool Load(IValueContainer cont, string path, ref Int64 dst)
+        public static bool Load(this IValueContainer cont, string path, ref Int64 dst)
         {
             var res = cont.GetValue(path);
             if (res == null) return false;
             dst = Convert.ToInt64(res);
             return true;
         }
-        public static bool Load(IValueContainer cont, string path, ref double dst)
+        public static bool Load(this IValueContainer cont, string path, ref double dst)
         {
             var res = cont.GetValue(path);
             if (res == null) return false;
             dst = Convert.ToDouble(res);
             return true;
         }
-        public static bool Load(IValueContainer cont, string path, ref string dst)
+        public static bool Load(this IValueContainer cont, string path, ref string dst)
         {
             var res = cont.GetValue(path);
             if (res == null) return false;
@@ -192,49 +200,49 @@ namespace D3API.Common.ValueContainer
         /// <summary>
         /// Value-returning overloads: the default is kept when the path is absent.
         /// </summary>
-        public static bool Load(IValueContainer cont, string path, bool def)
+        public static bool Load(this IValueContainer cont, string path, bool def)
         {
             bool res = def;
             Load(cont, path, ref res);
             return res;
         }
-        public static TimeSpan Load(IValueContainer cont, string path, TimeSpan def)
+        public static TimeSpan Load(this IValueContainer cont, string path, TimeSpan def)
         {
             TimeSpan res = def;
             Load(cont, path, ref res);
             return res;
         }
-        public static DateTime Load(IValueContainer cont, string path, DateTime def)
+        public static DateTime Load(this IValueContainer cont, string path, DateTime def)
         {
             DateTime res = def;
             Load(cont, path, ref res);
             return res;
         }
-        public static string Load(IValueContainer cont, string path, string def)
+        public static string Load(this IValueContainer cont, string path, string def)
         {
             string res = def;
             Load(cont, path, ref res);
             return res;
         }
-        public static int Load(IValueContainer cont, string path, int def)
+        public static int Load(this IValueContainer cont, string path, int def)
         {
             int res = def;
             Load(cont, path, ref res);
             return res;
         }
-        public static UInt32 Load(IValueContainer cont, string path, UInt32 def)
+        public static UInt32 Load(this IValueContainer cont, string path, UInt32 def)
         {
             UInt32 res = def;
             Load(cont, path, ref res);
             return res;
         }
-        public static Int64 Load(IValueContainer cont, string path, Int64 def)
+        public static Int64 Load(this IValueContainer cont, string path, Int64 def)
         {
             Int64 res = def;
             Load(cont, path, ref res);
             return res;
         }
-        public static double Load(IValueContainer cont, string path, double def)
+        public static double Load(this IValueContainer cont, string path, double def)
         {
             double res = def;
             Load(cont, path, ref res);
