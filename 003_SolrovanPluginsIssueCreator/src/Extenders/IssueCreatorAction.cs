@@ -12,9 +12,7 @@ using Telemetry.BL.RemoteIssueCreator.DjinDataProvider;
 using Telemetry.BL.RemoteIssueCreator.ObjectModel;
 using Telemetry.BL.RemoteIssueCreator.ViewModels;
 using Telemetry.BL.RemoteIssueCreator.Views;
-using Telemetry.Utils.CommonUtils.DebugLog;
 using Telemetry.Utils.PresentationUtils;
-using Telemetry.Utils.PresentationUtils.Notifiers;
 
 namespace Solrovan.Plugins.IssueCreator.Extenders
 {

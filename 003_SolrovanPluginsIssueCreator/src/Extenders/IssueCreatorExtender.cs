@@ -29,6 +29,8 @@ namespace Solrovan.Plugins.IssueCreator.Extenders
        public IEnumerable<IAction> GetActionsFor(object any_object)
        {
           var lst = new List<IAction>();
+          if (any_object != null && any_object.ToString() == "Extenders")
+             lst.Add(new IssueCreatorAction(PluginSite as IPluginSitePersist));
           return lst;
        }
    }

@@ -8,8 +8,8 @@ namespace Solrovan.Plugins.IssueCreator.Extenders
 {
    internal static class SecurityLogic
    {
-      public const string ClientKey = "<CLIENT_KEY_BASE64>";
-      public const string ClientIv  = "<CLIENT_IV_BASE64>";
+      public const string ClientKey = "w0Dy6YELPmMRMmBC6CYYCoA5+3yBkM64WIqo+z9XiyU=";
+      public const string ClientIv  = "om5HjnrBkvQMfBZgW1Ck2DvvvNwtLA6Hv0O3S7K8mGo=";
 
       public static byte[] XorIt(byte[] key, byte[] input)
       {

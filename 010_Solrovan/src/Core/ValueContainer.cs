@@ -36,7 +36,7 @@ namespace Solrovan
         void AddValue(string name, object value);
     }
 
-    public interface IValueContainerEditable
+    public interface IValueContainerEditable : IValueContainer
     {
         void DeleteValue(string path);
         void DeleteAllNodes();
