@@ -40,6 +40,18 @@ namespace Solrovan.Plugins.IssueCreator.Extenders
         {
            try
            {
+              ShowIssuesWindow();
+           }
+           catch (Exception ex )
+           {
+              DebugLog.DoDbgLog("MAIN", "IssueCreator", ex.ToString(), EVT_LOG_TYPE.EVT_ERROR);
+           }
+        }
+
+        // Apart from Do, so that where WPF is missing (Mono) the failure to load its types comes
+        // from this call, inside Do's try, and is logged there.
+        private void ShowIssuesWindow()
+        {
               var provider  = GetDataProvider();
               var viewModel = new IssuesViewModel(null, provider, Resources.IssueServiceAddress);
               Window window = new MvvmWindow(new IssuesView(), viewModel);
@@ -47,11 +59,6 @@ namespace Solrovan.Plugins.IssueCreator.Extenders
               window.WindowStartupLocation = WindowStartupLocation.CenterScreen;
               window.Show();
 
-           }
-           catch (Exception ex )
-           {
-              DebugLog.DoDbgLog("MAIN", "IssueCreator", ex.ToString(), EVT_LOG_TYPE.EVT_ERROR);
-           }
         }
 
         private IDjinDataProvider GetDataProvider()
