@@ -15,6 +15,7 @@ namespace NJM {
 	[DataContract(Namespace = ConstName.DataContractNamespace, Name = ConstName.PlayerName)]
 	[KnownType(typeof(LayoutInfo))]
 	[KnownType(typeof(CommonJmPlayingState))]
+	[KnownType(typeof(CommonPlayingButton))]
 	[KnownType(typeof(NamedUnique))]
 	public class CommonNjmPlayer : NamedUnique, IPlayer {
 		[DataMember]
