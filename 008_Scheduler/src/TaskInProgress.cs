@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Solrovan;
-using Solrovan.Core;
 using Solrovan.Actions;
 using System.Threading.Tasks;
 using System.Collections.Generic;

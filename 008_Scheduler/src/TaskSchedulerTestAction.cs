@@ -4,7 +4,6 @@ using System.Linq;
 using Solrovan;
 using Solrovan.Sys;
 using Solrovan.Actions;
-using Solrovan.Get;
 using Solrovan.Plugins;
 using D3API;
 using D3API.Common;
@@ -102,7 +101,7 @@ public class TaskSchedulerTestAction : Plugin.BasePlugin, IActionExtender
 	   return new TaskSchedulerTestActionArgs();
 	}
 	
-	class TaskSchedulerTestActionArgs : IVCSerializable, ICloneable
+	class TaskSchedulerTestActionArgs : IVCSerializable, IVCDeserializable, ICloneable
 	{
 		public string ErrorLogMessageText{get;set;}
 

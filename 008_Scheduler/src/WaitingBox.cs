@@ -7,9 +7,9 @@ namespace Scheduler
     public partial class WaitingBox : Form
     {
         /// <summary>
-        /// Captured on the creating thread so CloseWait can marshal back to it.
+        /// Set by CloseWait; a box that is not shown yet closes as soon as it loads.
         /// </summary>
-        private System.Windows.Threading.Dispatcher uiDispatcher;
+        private volatile bool closeRequested;
         private System.Threading.CancellationTokenSource cancelTokenSource;
         /// <summary>
         /// Set only by close(), so FormClosing can tell a programmatic close apart from the user
@@ -20,7 +20,6 @@ namespace Scheduler
         public WaitingBox(string msg, System.Threading.CancellationTokenSource cts)
         {
             cancelTokenSource = cts;
-            uiDispatcher = System.Windows.Threading.Dispatcher.CurrentDispatcher;
             InitializeComponent();
             if (!string.IsNullOrEmpty(msg))
                 textWaitingMessage.Text = msg;
@@ -31,23 +30,17 @@ namespace Scheduler
             // Without a token source there is nothing to cancel, so the button is hidden.
             if (cancelTokenSource == null)
                 btnCancel.Visible = false; 
+            if (closeRequested)
+                BeginInvoke((Action)close);
         }
 
         public void CloseWait()
         {
-            // Calling Close from another thread is not allowed in Windows Forms, so such calls are
-            // posted to the UI dispatcher.
-            if (System.Windows.Threading.Dispatcher.CurrentDispatcher == this.uiDispatcher)
-            {
-                close();
-                return;
-            }
-
-            this.uiDispatcher.BeginInvoke((Action)(() =>
-            {
-                close();
-                return;
-            }));
+            // Calling Close from another thread is not allowed in Windows Forms, so the call is
+            // posted through the form itself once its window exists.
+            closeRequested = true;
+            if (IsHandleCreated)
+                BeginInvoke((Action)close);
         }
 
         private void close()
