@@ -40,7 +40,10 @@ namespace SolrovanHost
         public string GetDumpsPath() { return SubFolder("dumps"); }
         public string GetLogsPath() { return SubFolder("logs"); }
         public string GetSystemPath() { return SubFolder("system"); }
-        public string GetAppInfo() { return "Solrovan host stand-in " + typeof(HostConfiguration).Assembly.GetName().Version; }
+        /// <summary>
+        /// The version line, then the licence line (this stand-in holds no licence).
+        /// </summary>
+        public string GetAppInfo() { return "Solrovan host stand-in " + typeof(HostConfiguration).Assembly.GetName().Version + "\nLicence: none"; }
 
         private string SubFolder(string name)
         {
