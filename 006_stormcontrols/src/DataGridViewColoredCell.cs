@@ -65,7 +65,11 @@ namespace storm.controls {
 				graphics.FillRectangle(brush, rect);
 			}
 
-			Font font = scolumn.InheritedStyle.Font;
+			// Mono's column InheritedStyle leaves out the grid's DefaultCellStyle (no font, empty
+			// colours), so the two are merged here as .NET merges them.
+			DataGridViewCellStyle columnStyle = new DataGridViewCellStyle(this.DataGridView.DefaultCellStyle);
+			columnStyle.ApplyStyle(scolumn.InheritedStyle);
+			Font font = columnStyle.Font;
 			string s = formattedValue.ToString();
 
 			SizeF sizef = graphics.MeasureString(s, font);
@@ -74,9 +78,9 @@ namespace storm.controls {
 			PointF ptf = new PointF(Convert.ToSingle(23), (cellBounds.Height - sizef.Height) / 2);
 			// The font and colours come from the column's inherited style, so per-cell or per-row
 			// style overrides do not change the text.
-			Color forecolor = scolumn.InheritedStyle.ForeColor;
+			Color forecolor = columnStyle.ForeColor;
 			if ((cellState & DataGridViewElementStates.Selected) == DataGridViewElementStates.Selected) {
-				forecolor = scolumn.InheritedStyle.SelectionForeColor;
+				forecolor = columnStyle.SelectionForeColor;
 			}
 			using (SolidBrush brText = new SolidBrush(forecolor)) {
 				graphics.DrawString(s, font, brText, cellBounds.X + ptf.X, cellBounds.Y + ptf.Y);
