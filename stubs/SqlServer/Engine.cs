@@ -44,6 +44,7 @@ namespace SqlServerStandIn
         readonly Dictionary<string, Cursor> cursors = new Dictionary<string, Cursor>(StringComparer.OrdinalIgnoreCase);
         Dictionary<string, Var> vars;
         readonly List<string> batchTables = new List<string>();
+        static readonly bool trace = Environment.GetEnvironmentVariable("SQLSERVER_STANDIN_TRACE") == "1";
         int tranCount, fetchStatus = -1, tempCounter;
         long rowCount;
 
@@ -54,7 +55,13 @@ namespace SqlServerStandIn
             db = new SqliteConnection("Data Source=" + dbPath + ";Version=3");
             db.Open();
             Sqlite("PRAGMA busy_timeout=30000");
+            Sqlite("CREATE TABLE IF NOT EXISTS _identity_types (tbl text COLLATE NOCASE, col text COLLATE NOCASE, type text)");
+            using (var r = new SqliteCommand("SELECT tbl, col, type FROM _identity_types", db).ExecuteReader())
+                while (r.Read()) identityTypes[r.GetString(0) + "." + r.GetString(1)] = SqlType.Of(r.GetString(2));
         }
+
+        /// <summary>Identity columns of another type than int: SQLite's are INTEGER, their SQL Server type is kept here.</summary>
+        readonly Dictionary<string, SqlType> identityTypes = new Dictionary<string, SqlType>(StringComparer.OrdinalIgnoreCase);
 
         public void Dispose()
         {
@@ -176,6 +183,13 @@ namespace SqlServerStandIn
                     {
                         string name = ct.SchemaObjectName.BaseIdentifier.Value;
                         Sqlite(RenderCreateTable(name, ct.Definition, name.StartsWith("#")));
+                        foreach (var c in ct.Definition.ColumnDefinitions)
+                        {
+                            var t = TypeOf(c.DataType);
+                            if (c.IdentityOptions == null || t.Name == "int") continue;
+                            Sqlite("INSERT INTO _identity_types VALUES (@p0, @p1, @p2)", new List<object> { name, c.ColumnIdentifier.Value, t.Name });
+                            identityTypes[name + "." + c.ColumnIdentifier.Value] = t;
+                        }
                         break;
                     }
                 case DropTableStatement dt2:
@@ -331,6 +345,13 @@ namespace SqlServerStandIn
                     res.Names[i] = names != null && names.Count == n && names[i] != null ? names[i] : r.GetName(i);
                     res.Types[i] = types != null && types.Count == n && types[i] != null ? types[i] : SqlType.Of(r.GetDataTypeName(i));
                 }
+                if (identityTypes.Count > 0 && Enumerable.Range(0, n).Any(i => r.GetDataTypeName(i) == "INTEGER"))
+                    foreach (System.Data.DataRow col in r.GetSchemaTable().Rows)
+                    {
+                        SqlType t;
+                        int i = (int)col["ColumnOrdinal"];
+                        if (r.GetDataTypeName(i) == "INTEGER" && identityTypes.TryGetValue(col["BaseTableName"] + "." + col["BaseColumnName"], out t)) res.Types[i] = t;
+                    }
                 while (r.Read())
                 {
                     var row = new object[n];
@@ -368,6 +389,7 @@ namespace SqlServerStandIn
 
         SqliteCommand Command(string sql)
         {
+            if (trace) Console.Error.WriteLine(sql);
             var cmd = new SqliteCommand(sql, db);
             for (int i = 0; i < args.Count; i++) cmd.Parameters.AddWithValue("@p" + i, Conv.Store(args[i]));
             args.Clear();

@@ -1,5 +1,5 @@
 // SQL Server stand-in: renders the T-SQL of a parsed statement as SQLite SQL. Variables become bound
-// parameters; T-SQL functions map to SQLite's or to the tsql_* functions of Types.cs; UPDATE/DELETE
+// parameters; T-SQL functions map to SQLite's or to the tsql() function of Types.cs; UPDATE/DELETE
 // ... FROM ... JOIN are rewritten over the target's rowid; OUTPUT INSERTED becomes RETURNING.
 using System;
 using System.Collections.Generic;
@@ -37,7 +37,7 @@ namespace SqlServerStandIn
         {
             string name = t.Name.BaseIdentifier.Value;
             var p = (t as ParameterizedDataTypeReference)?.Parameters;
-            return p != null && p.Count > 0 ? name + "(" + string.Join(",", p.Select(l => l is MaxLiteral ? "max" : l.Value)) + ")" : name;
+            return p != null && p.Count > 0 ? name + "(" + string.Join(",", p.Select(l => l is MaxLiteral ? "2147483647" : l.Value)) + ")" : name;
         }
 
         static string Decl(SqlType t)
@@ -292,10 +292,10 @@ namespace SqlServerStandIn
                     return "nullif(" + Expr(ni.FirstExpression, out type) + ", " + Expr(ni.SecondExpression) + ")";
                 case CastCall cast:
                     type = TypeOf(cast.DataType);
-                    return "tsql_cast(" + Expr(cast.Parameter) + ", '" + TypeText(cast.DataType) + "')";
+                    return "tsql('cast', " + Expr(cast.Parameter) + ", '" + TypeText(cast.DataType) + "')";
                 case ConvertCall conv:
                     type = TypeOf(conv.DataType);
-                    return "tsql_cast(" + Expr(conv.Parameter) + ", '" + TypeText(conv.DataType) + "')";
+                    return "tsql('cast', " + Expr(conv.Parameter) + ", '" + TypeText(conv.DataType) + "')";
                 case ParameterlessCall pc when pc.ParameterlessCallType == ParameterlessCallType.CurrentTimestamp:
                     type = SqlType.Of("datetime");
                     return Now;
@@ -329,11 +329,11 @@ namespace SqlServerStandIn
             {
                 case BinaryExpressionType.Add:
                     if ((t1 != null && t1.IsText) || (t2 != null && t2.IsText)) { type = SqlType.Of("nvarchar"); return a + " || " + c; }
-                    if (d1 || d2) { type = SqlType.Of("datetime"); return d1 ? "tsql_dateadd('day', " + c + ", " + a + ")" : "tsql_dateadd('day', " + a + ", " + c + ")"; }
+                    if (d1 || d2) { type = SqlType.Of("datetime"); return d1 ? "tsql('dateadd', 'day', " + c + ", " + a + ")" : "tsql('dateadd', 'day', " + a + ", " + c + ")"; }
                     break;
                 case BinaryExpressionType.Subtract:
-                    if (d1 && d2) { type = t1; return "tsql_datesub(" + a + ", " + c + ")"; }
-                    if (d1) { type = t1; return "tsql_dateadd('day', -(" + c + "), " + a + ")"; }
+                    if (d1 && d2) { type = t1; return "tsql('datesub', " + a + ", " + c + ")"; }
+                    if (d1) { type = t1; return "tsql('dateadd', 'day', -(" + c + "), " + a + ")"; }
                     break;
             }
             type = t1 == null ? t2 : t2 == null ? t1 : t1.Name == "float" || t2.Name == "float" ? SqlType.Of("float") : t1.Name == "decimal" ? t1 : t2.Name == "decimal" ? t2 : t1;
@@ -364,10 +364,10 @@ namespace SqlServerStandIn
                     : Expr(((ExpressionCallTarget)f.CallTarget).Expression);
                 switch (name)
                 {
-                    case "QUERY": type = SqlType.Of("xml"); return "tsql_xquery(" + target + ", " + Expr(ps[0]) + ")";
+                    case "QUERY": type = SqlType.Of("xml"); return "tsql('xquery', " + target + ", " + Expr(ps[0]) + ")";
                     case "VALUE":
                         type = SqlType.Of(((StringLiteral)ps[1]).Value);
-                        return "tsql_xvalue(" + target + ", " + Expr(ps[0]) + ", " + Expr(ps[1]) + ")";
+                        return "tsql('xvalue', " + target + ", " + Expr(ps[0]) + ", " + Expr(ps[1]) + ")";
                     default: throw new SqlError(40000, "The SQL Server stand-in has no xml method " + f.FunctionName.Value + ".");
                 }
             }
@@ -382,10 +382,10 @@ namespace SqlServerStandIn
                         type = type ?? t2;
                         return sql;
                     }
-                case "ISNUMERIC": type = SqlType.Of("int"); return "tsql_isnumeric(" + Expr(ps[0]) + ")";
+                case "ISNUMERIC": type = SqlType.Of("int"); return "tsql('isnumeric', " + Expr(ps[0]) + ")";
                 case "DATEADD":
                     type = SqlType.Of("datetime");
-                    return "tsql_dateadd('" + LastName(ps[0]) + "', " + Expr(ps[1]) + ", " + Expr(ps[2]) + ")";
+                    return "tsql('dateadd', '" + LastName(ps[0]) + "', " + Expr(ps[1]) + ", " + Expr(ps[2]) + ")";
                 case "IDENT_CURRENT":
                     type = SqlType.Of("decimal(38,0)");
                     return "(SELECT seq FROM sqlite_sequence WHERE name = " + Expr(ps[0]) + " COLLATE NOCASE)";

@@ -35,6 +35,8 @@ namespace SqlServerStandIn
                 byte[] msg;
                 while ((msg = ReadMessage(out type)) != null)
                 {
+                    try
+                    {
                     switch (type)
                     {
                         case 0x12: PreLogin(); break;
@@ -43,7 +45,15 @@ namespace SqlServerStandIn
                         case 0x03: Rpc(msg); break;
                         case 0x0E: Transaction(msg); break;
                         case 0x06: Done(0x20, 0, 0, true); Flush(); break;
-                        default: Error(new SqlError(4002, "Unsupported request type " + type)); Flush(); break;
+                        default: throw new SqlError(4002, "Unsupported request type " + type);
+                    }
+                    }
+                    catch (Exception e) when (!(e is IOException))
+                    {
+                        outBuf = new MemoryStream();
+                        Error(e as SqlError ?? new SqlError(50000, e.Message));
+                        Done(0x02, 0, 0, true);
+                        Flush();
                     }
                 }
             }
@@ -208,9 +218,9 @@ namespace SqlServerStandIn
                 else
                     Done(0, 0, 0, true);
             }
-            catch (SqlError e)
+            catch (Exception e) when (!(e is IOException))
             {
-                Error(e);
+                Error(e as SqlError ?? new SqlError(50000, e.Message));
                 Done(0x02, 0, 0, true, inRpc ? (byte)0xFE : (byte)0xFD);
             }
             Flush();
@@ -384,6 +394,16 @@ namespace SqlServerStandIn
                         p.Type = SqlType.Of("nvarchar");
                         var b = max == 0xFFFF ? ReadPlp(r) : ReadShortLen(r);
                         if (b != null) p.Value = t == 0xE7 || t == 0xEF ? Encoding.Unicode.GetString(b) : Encoding.Default.GetString(b);
+                        break;
+                    }
+                case 0x63: case 0x23: case 0x22: // NTEXT, TEXT, IMAGE
+                    {
+                        r.ReadInt32();
+                        if (t != 0x22) r.ReadBytes(5);
+                        p.Type = SqlType.Of(t == 0x22 ? "varbinary" : "nvarchar");
+                        int n = r.ReadInt32();
+                        var b = n == -1 ? null : r.ReadBytes(n);
+                        if (b != null) p.Value = t == 0x63 ? Encoding.Unicode.GetString(b) : t == 0x23 ? (object)Encoding.Default.GetString(b) : b;
                         break;
                     }
                 case 0xA5: case 0xAD: // VARBINARY, BINARY

@@ -159,8 +159,9 @@ namespace SqlServerStandIn
             if (path == ".") return text ? doc.DocumentElement.InnerText : xml;
             var sb = new StringBuilder();
             path = Regex.Replace(path, @"^\((.*)\)\[1\]$", "$1");
-            var nodes = doc.DocumentElement.FirstChild is XmlElement && !path.StartsWith("/") ? doc.DocumentElement.SelectNodes(path) : doc.SelectNodes(path);
-            if (nodes.Count == 0 && doc.DocumentElement.FirstChild != null) nodes = doc.DocumentElement.FirstChild.SelectNodes(path);
+            // A node of .nodes() is the context of a relative path: query('id') selects its id children.
+            XmlNode context = path.StartsWith("/") ? (XmlNode)doc : doc.DocumentElement.FirstChild ?? doc.DocumentElement;
+            var nodes = context.SelectNodes(path.StartsWith("/") ? "/_r" + path : path);
             foreach (XmlNode n in nodes)
             {
                 sb.Append(text ? n.InnerText : n.OuterXml);
@@ -170,27 +171,33 @@ namespace SqlServerStandIn
         }
     }
 
-    [SqliteFunction(Name = "tsql_cast", Arguments = 2, FuncType = FunctionType.Scalar)]
-    class CastFunction : SqliteFunction
+    /// <summary>The T-SQL functions as one SQLite function, tsql('name', args...).</summary>
+    [SqliteFunction(Name = "tsql", Arguments = -1, FuncType = FunctionType.Scalar)]
+    class TsqlFunction : SqliteFunction
     {
-        public override object Invoke(object[] args) { return Conv.Store(Conv.To(args[0], SqlType.Of((string)args[1]))); }
-    }
+        static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
 
-    [SqliteFunction(Name = "tsql_isnumeric", Arguments = 1, FuncType = FunctionType.Scalar)]
-    class IsNumericFunction : SqliteFunction
-    {
-        public override object Invoke(object[] args) { return Conv.IsNumeric(args[0] is DBNull ? null : args[0]) ? 1L : 0L; }
-    }
-
-    [SqliteFunction(Name = "tsql_dateadd", Arguments = 3, FuncType = FunctionType.Scalar)]
-    class DateAddFunction : SqliteFunction
-    {
         public override object Invoke(object[] args)
         {
-            if (args[1] is DBNull || args[2] is DBNull) return null;
-            var d = Conv.ParseDate(Convert.ToString(args[2], CultureInfo.InvariantCulture));
-            double n = Convert.ToDouble(args[1], CultureInfo.InvariantCulture);
-            switch (((string)args[0]).ToLowerInvariant())
+            for (int i = 1; i < args.Length; i++) if (args[i] is DBNull) args[i] = null;
+            switch ((string)args[0])
+            {
+                case "cast": return Conv.Store(Conv.To(args[1], SqlType.Of((string)args[2])));
+                case "isnumeric": return Conv.IsNumeric(args[1]) ? 1L : 0L;
+                case "dateadd": return args[2] == null || args[3] == null ? null : DateAdd((string)args[1], Convert.ToDouble(args[2], Inv), Conv.ParseDate(Convert.ToString(args[3], Inv)));
+                case "datesub":
+                    if (args[1] == null || args[2] == null) return null;
+                    var diff = Conv.ParseDate(Convert.ToString(args[1], Inv)) - Conv.ParseDate(Convert.ToString(args[2], Inv));
+                    return new DateTime(1900, 1, 1).Add(diff).ToString(Conv.DateFormat, Inv);
+                case "xquery": return args[1] == null ? null : Conv.XmlQuery((string)args[1], (string)args[2], false);
+                case "xvalue": return args[1] == null ? null : Conv.Store(Conv.To(Conv.XmlQuery((string)args[1], (string)args[2], true), SqlType.Of((string)args[3])));
+                default: throw new InvalidOperationException("no T-SQL function " + args[0]);
+            }
+        }
+
+        static string DateAdd(string part, double n, DateTime d)
+        {
+            switch (part.ToLowerInvariant())
             {
                 case "year": case "yy": case "yyyy": d = d.AddYears((int)n); break;
                 case "month": case "mm": case "m": d = d.AddMonths((int)n); break;
@@ -201,34 +208,7 @@ namespace SqlServerStandIn
                 case "millisecond": case "ms": d = d.AddMilliseconds(n); break;
                 default: d = d.AddDays(n); break;
             }
-            return d.ToString(Conv.DateFormat, CultureInfo.InvariantCulture);
-        }
-    }
-
-    [SqliteFunction(Name = "tsql_datesub", Arguments = 2, FuncType = FunctionType.Scalar)]
-    class DateSubFunction : SqliteFunction
-    {
-        public override object Invoke(object[] args)
-        {
-            if (args[0] is DBNull || args[1] is DBNull) return null;
-            var diff = Conv.ParseDate(Convert.ToString(args[0], CultureInfo.InvariantCulture)) - Conv.ParseDate(Convert.ToString(args[1], CultureInfo.InvariantCulture));
-            return new DateTime(1900, 1, 1).Add(diff).ToString(Conv.DateFormat, CultureInfo.InvariantCulture);
-        }
-    }
-
-    [SqliteFunction(Name = "tsql_xquery", Arguments = 2, FuncType = FunctionType.Scalar)]
-    class XmlQueryFunction : SqliteFunction
-    {
-        public override object Invoke(object[] args) { return args[0] is DBNull ? null : Conv.XmlQuery((string)args[0], (string)args[1], false); }
-    }
-
-    [SqliteFunction(Name = "tsql_xvalue", Arguments = 3, FuncType = FunctionType.Scalar)]
-    class XmlValueFunction : SqliteFunction
-    {
-        public override object Invoke(object[] args)
-        {
-            if (args[0] is DBNull) return null;
-            return Conv.Store(Conv.To(Conv.XmlQuery((string)args[0], (string)args[1], true), SqlType.Of((string)args[2])));
+            return d.ToString(Conv.DateFormat, Inv);
         }
     }
 }
