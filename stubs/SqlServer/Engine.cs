@@ -90,6 +90,7 @@ namespace SqlServerStandIn
                     foreach (var s in batch.Statements)
                         Run(s);
             }
+            catch (Return) { }
             catch (SqliteException e)
             {
                 string m = e.Message.Replace("\r", " ").Replace("\n", " ");

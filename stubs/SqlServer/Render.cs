@@ -388,7 +388,8 @@ namespace SqlServerStandIn
                     return "tsql('dateadd', '" + LastName(ps[0]) + "', " + Expr(ps[1]) + ", " + Expr(ps[2]) + ")";
                 case "IDENT_CURRENT":
                     type = SqlType.Of("decimal(38,0)");
-                    return "(SELECT seq FROM sqlite_sequence WHERE name = " + Expr(ps[0]) + " COLLATE NOCASE)";
+                    // The last identity given out; the seed 1 while none was, NULL for a table without identity.
+                    return "(SELECT CASE WHEN s.seq IS NOT NULL THEN s.seq WHEN m.sql LIKE '%AUTOINCREMENT%' THEN 1 END FROM sqlite_master AS m LEFT JOIN sqlite_sequence AS s ON s.name = m.name WHERE m.type = 'table' AND m.name = " + Expr(ps[0]) + " COLLATE NOCASE)";
                 case "COUNT": type = SqlType.Of("int"); return "count(" + distinct + Expr(ps[0]) + ")";
                 case "COUNT_BIG": type = SqlType.Of("bigint"); return "count(" + distinct + Expr(ps[0]) + ")";
                 case "MAX": case "MIN": case "SUM": case "AVG":
