@@ -69,6 +69,16 @@ namespace SqlServerStandIn
             db.Dispose();
         }
 
+        public void Reset()
+        {
+            Rollback();
+            cursors.Clear();
+            var temp = new List<string>();
+            using (var r = new SqliteCommand("SELECT name FROM sqlite_temp_master WHERE type = 'table'", db).ExecuteReader())
+                while (r.Read()) temp.Add(r.GetString(0));
+            foreach (var t in temp) Sqlite("DROP TABLE temp." + Q(t));
+        }
+
         public void Begin() { if (tranCount++ == 0) Sqlite("BEGIN IMMEDIATE"); }
         public void Commit() { if (tranCount > 0 && --tranCount == 0) Sqlite("COMMIT"); }
         public void Rollback() { if (tranCount > 0) { tranCount = 0; Sqlite("ROLLBACK"); } }

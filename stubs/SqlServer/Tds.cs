@@ -70,6 +70,8 @@ namespace SqlServerStandIn
             {
                 if (!ReadFull(head, 8)) return null;
                 type = head[0];
+                // A pooled connection handed out again: the session starts afresh (RESETCONNECTION).
+                if (body.Length == 0 && (head[1] & 0x18) != 0) engine.Reset();
                 int len = (head[2] << 8) | head[3];
                 var data = new byte[len - 8];
                 if (!ReadFull(data, data.Length)) return null;
