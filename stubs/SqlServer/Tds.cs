@@ -37,16 +37,16 @@ namespace SqlServerStandIn
                 {
                     try
                     {
-                    switch (type)
-                    {
-                        case 0x12: PreLogin(); break;
-                        case 0x10: Login(msg); break;
-                        case 0x01: Batch(msg); break;
-                        case 0x03: Rpc(msg); break;
-                        case 0x0E: Transaction(msg); break;
-                        case 0x06: Done(0x20, 0, 0, true); Flush(); break;
-                        default: throw new SqlError(4002, "Unsupported request type " + type);
-                    }
+                        switch (type)
+                        {
+                            case 0x12: PreLogin(); break;
+                            case 0x10: Login(msg); break;
+                            case 0x01: Batch(msg); break;
+                            case 0x03: Rpc(msg); break;
+                            case 0x0E: Transaction(msg); break;
+                            case 0x06: Done(0x20, 0, 0, true); Flush(); break;
+                            default: throw new SqlError(4002, "Unsupported request type " + type);
+                        }
                     }
                     catch (Exception e) when (!(e is IOException))
                     {
