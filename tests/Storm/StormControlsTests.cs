@@ -8,6 +8,7 @@ using Xunit;
 
 namespace Tests.Storm
 {
+    [Collection("WinForms")]
     public class StormControlsTests
     {
         class ColorBox : ColorComboBox
