@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using storm.controls.planningGrid;
 using Xunit;
@@ -106,6 +107,14 @@ namespace Tests.Storm
                 plan.RaiseMetadataChanged();
                 Assert.Equal(new CellLocation(2, 4), grid.ActiveCell);
             }
+        }
+
+        [Fact]
+        public void SpotLettersRunPastZ()
+        {
+            Assert.Equal(new[] { "A", "Z", "AA", "AB", "BA" }, new[] { 0, 25, 26, 27, 52 }.Select(Alphabet.GetAlpha));
+            Assert.Equal("C", new TrailerInfo(2, null, null, false, 0, 0, true).Text);
+            Assert.Equal("3", new TrailerInfo(2, null, null, false, 0, 0, false).Text);
         }
 
         [Fact]

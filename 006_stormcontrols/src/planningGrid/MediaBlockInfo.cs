@@ -95,10 +95,7 @@ namespace storm.controls.planningGrid {
 		/// </summary>
 		public string Text {
 			get {
-				if (!AlphaIdentifier) return (Index + 1).ToString();
-				string s = "";
-				for (int n = Index; n >= 0; n = n / 26 - 1) s = (char)('A' + n % 26) + s;
-				return s;
+				return AlphaIdentifier ? Alphabet.GetAlpha(Index) : (Index + 1).ToString();
 			}
 		}
 	}

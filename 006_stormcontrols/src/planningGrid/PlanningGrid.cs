@@ -517,6 +517,11 @@ namespace storm.controls.planningGrid {
 			ActiveCell = loc;
 		}
 
+		protected override void OnMouseWheel(MouseEventArgs e) {
+			base.OnMouseWheel(e);
+			VertScrollPos -= e.Delta / 120 * 3;
+		}
+
 		protected override void OnMouseUp(MouseEventArgs e) {
 			base.OnMouseUp(e);
 			dragAction = null;
