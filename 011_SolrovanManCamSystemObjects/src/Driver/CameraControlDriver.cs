@@ -19,10 +19,12 @@ namespace Solrovan.ManCamSystem.Objects.Driver
         
         public CameraControlDriver(Plugins.IPluginSite plugSite, List<VideoDevice> device_settings)
         {            
-            try
-            {
                 foreach (var device in device_settings)
                 {
+                    // A camera that cannot be driven (its port does not open, its protocol is not
+                    // supported) is left out; the cameras after it still come in.
+                    try
+                    {
                     switch (device.ProtocolType)
                     {
                         // Protocols without a case here are silently skipped.
@@ -36,15 +38,15 @@ namespace Solrovan.ManCamSystem.Objects.Driver
                             _devices.Add(new PanasonicCameraDriver(plugSite, this, device));
                             break;
                     }                    
+                    }
+                    catch
+                    {
+                    }
                 }
 
                 // The first driver becomes active. With no drivers, every call that goes through
                 // the active camera fails with a null reference.
                 _activeCamera.Item = _devices.FirstOrDefault();
-            }
-            catch
-            {
-            }            
         }
 
 

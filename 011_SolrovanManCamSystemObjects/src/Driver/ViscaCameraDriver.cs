@@ -267,7 +267,7 @@ namespace Solrovan.ManCamSystem.Objects.Driver
         {
             if (!_engineValues.ContainsKey(engineType))
                 return string.Empty;
-            return _engineValues[engineType].ToString();
+            return _engineValues[engineType].Value.ToString();
         }
 
         public void SetSpeed(CameraEngineType engineType, int speed)
@@ -750,11 +750,12 @@ namespace Solrovan.ManCamSystem.Objects.Driver
                         return _viscaResult;
 
                     packet.Prepare(_camera);
+                    // Reset before sending: a reply that comes back before the wait still releases it.
+                    _autoEvent.Reset();
                     if (!_socketClient.SendData(packet.Bytes, packet.Length))
                         return _viscaResult;
 
                     //Wait data
-                    _autoEvent.Reset();
                     // Waits with no timeout. Only OnReceiveData or OnErrorMessage release it, so
                     // if the camera never answers, this call and every other caller of _syncObj
                     // block.

@@ -93,6 +93,7 @@ namespace Solrovan.ManCamSystem.Objects.Driver
     }
 
     [DataContract(Namespace = "solrovan.example/camera_driver")]
+    [KnownType(typeof(Camera))]
     public abstract class ICamera
     {
         [DataMember]

@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.ServiceModel;
+using Solrovan.ManCamSystem.Objects.Driver;
+
+namespace Tests.Camera
+{
+    public static class CameraTestRig
+    {
+        public static int FreePort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        public static VideoDevice Device(string id, int port)
+        {
+            return new VideoDevice { Id = id, Name = "Camera " + id, ProtocolType = CameraProtocolType.Visca, ConnectionType = CameraConnectionType.Tcp, IpAddress = "127.0.0.1", Port = port.ToString(), ScheduleId = "0" };
+        }
+
+        public static ServiceHost OpenService(string address, List<VideoDevice> devices)
+        {
+            TempEnv.Ensure();
+            var host = new ServiceHost(new CameraControlDriver(null, devices));
+            host.AddServiceEndpoint(typeof(IDeviceDriver), new NetTcpBinding(SecurityMode.None), address);
+            host.Open();
+            return host;
+        }
+    }
+}
