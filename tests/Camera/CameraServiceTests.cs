@@ -5,6 +5,8 @@ using System.ServiceModel;
 using System.Threading;
 using CameraStandIn;
 using Solrovan.ManCamSystem.Objects.Driver;
+using SolrovanHost;
+using Tests.Host;
 using Xunit;
 
 namespace Tests.Camera
@@ -25,7 +27,7 @@ namespace Tests.Camera
     public class CameraServiceTests : IDisposable
     {
         private readonly ViscaCamera camera = new ViscaCamera(1);
-        private readonly ServiceHost service;
+        private readonly CameraService service;
         private readonly DuplexChannelFactory<IDeviceDriver> factory;
         private readonly CallbackLog callbacks = new CallbackLog();
         private readonly IDeviceDriver client;
@@ -34,7 +36,7 @@ namespace Tests.Camera
         {
             camera.Start(0);
             string address = "net.tcp://127.0.0.1:" + CameraTestRig.FreePort() + "/cameras";
-            service = CameraTestRig.OpenService(address, new List<VideoDevice> { CameraTestRig.Device("1", camera.Port) });
+            service = new CameraService(TestHost.Environment, address, new List<VideoDevice> { CameraTestRig.Device("1", camera.Port) });
             factory = new DuplexChannelFactory<IDeviceDriver>(new InstanceContext(callbacks), new NetTcpBinding(SecurityMode.None), address);
             client = factory.CreateChannel();
             client.ClearAllPresets();
@@ -43,8 +45,7 @@ namespace Tests.Camera
         public void Dispose()
         {
             factory.Abort();
-            service.Abort();
-            ((IDisposable)service.SingletonInstance).Dispose();
+            service.Dispose();
             camera.Stop();
         }
 

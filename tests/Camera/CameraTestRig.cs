@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
-using System.ServiceModel;
 using Solrovan.ManCamSystem.Objects.Driver;
 
 namespace Tests.Camera
@@ -20,15 +19,6 @@ namespace Tests.Camera
         public static VideoDevice Device(string id, int port)
         {
             return new VideoDevice { Id = id, Name = "Camera " + id, ProtocolType = CameraProtocolType.Visca, ConnectionType = CameraConnectionType.Tcp, IpAddress = "127.0.0.1", Port = port.ToString(), ScheduleId = "0" };
-        }
-
-        public static ServiceHost OpenService(string address, List<VideoDevice> devices)
-        {
-            TempEnv.Ensure();
-            var host = new ServiceHost(new CameraControlDriver(null, devices));
-            host.AddServiceEndpoint(typeof(IDeviceDriver), new NetTcpBinding(SecurityMode.None), address);
-            host.Open();
-            return host;
         }
     }
 }
