@@ -131,7 +131,10 @@ namespace CameraStandIn
             lock (sync)
             {
                 if (message[0] == 0x01 && Execute(message))
+                {
+                    Console.WriteLine("{0} -> pan {1} tilt {2} zoom {3} focus {4} iris {5}", BitConverter.ToString(request).Replace("-", " "), Pan, Tilt, Zoom, Focus, Iris);
                     return new byte[] { header, 0x41, 0xFF, header, 0x51, 0xFF };
+                }
                 byte[] data = message[0] == 0x09 ? Inquire(message) : null;
                 if (data == null)
                     return new byte[] { header, 0x60, 0x02, 0xFF };
