@@ -202,7 +202,7 @@ namespace CameraStandIn
             {
                 case "0447": return Nibbles(Zoom, 4);
                 case "0448": return Nibbles(Focus, 4);
-                case "044B": return new byte[] { 0, 0, Nibbles(Iris, 2)[0], Nibbles(Iris, 2)[1] };
+                case "044B": return new byte[] { 0, 0, (byte)(Iris >> 4), (byte)(Iris & 0x0F) };
                 case "0612":
                     byte[] data = new byte[8];
                     Nibbles(Pan, 4).CopyTo(data, 0);

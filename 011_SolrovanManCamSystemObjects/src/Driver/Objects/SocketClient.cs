@@ -13,7 +13,7 @@ namespace Solrovan.ManCamSystem.Driver.Objects
         private readonly string host;
         private readonly int port;
         private TcpClient client;
-        private NetworkStream stream;
+        private volatile NetworkStream stream;
 
         public event Action<byte[]> OnReceiveData;
         public event Action<string> OnErrorMessage;
@@ -66,12 +66,18 @@ namespace Solrovan.ManCamSystem.Driver.Objects
             if (client != null)
                 client.Close();
             client = null;
+            stream = null;
         }
 
+        /// <summary>
+        /// When the camera closes the connection or it fails, the client disconnects, so that
+        /// IsConnected is false and the next Connect makes a new one.
+        /// </summary>
         private void ReadLoop(object state)
         {
             NetworkStream from = (NetworkStream)state;
             byte[] buffer = new byte[1024];
+            string error = "connection closed";
             try
             {
                 int read;
@@ -82,13 +88,16 @@ namespace Solrovan.ManCamSystem.Driver.Objects
                     if (OnReceiveData != null)
                         OnReceiveData(data);
                 }
-                RaiseError("connection closed");
             }
             catch (Exception ex)
             {
-                if (client != null)
-                    RaiseError(ex.Message);
+                error = ex.Message;
             }
+            // After Disconnect or a new Connect this reader's connection is no longer the client's.
+            if (stream != from)
+                return;
+            Disconnect();
+            RaiseError(error);
         }
 
         private void RaiseError(string message)
