@@ -23,6 +23,7 @@ namespace SolrovanHost
             HostEnvironment env = SetupEnvironment();
             try
             {
+                using (CameraService.Open(env))
                 using (var shell = new ShellForm(env))
                     Application.Run(shell);
             }
