@@ -104,6 +104,11 @@ namespace JesseJohnston
         private Func<object, object> ParseComparison()
         {
             Func<object, object> left = ParseOperand();
+            if (Accept("LIKE"))
+            {
+                Func<object, object> pattern = ParseOperand();
+                return item => IsLike(left(item), pattern(item));
+            }
             if (Peek.Kind != Kind.Operator || Peek.Text == ")" || Peek.Text == "&&" || Peek.Text == "||")
                 return left;
             string op = tokens[next++].Text;
@@ -146,6 +151,16 @@ namespace JesseJohnston
                 return item => PropertyPath.GetValue(item, path);
             }
             throw new FormatException("Unexpected '" + t.Text + "' in filter");
+        }
+
+        /// <summary>Text matching with % or * for any run of characters, ignoring case.</summary>
+        private static bool IsLike(object value, object pattern)
+        {
+            if (value == null || pattern == null)
+                return false;
+            string regex = "^" + System.Text.RegularExpressions.Regex.Escape(pattern.ToString()).Replace("%", ".*").Replace(@"\*", ".*") + "$";
+            return System.Text.RegularExpressions.Regex.IsMatch(value.ToString(), regex,
+                System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.Singleline);
         }
 
         private static bool IsTrue(object value)

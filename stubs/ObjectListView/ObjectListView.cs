@@ -39,8 +39,8 @@ namespace JesseJohnston
 
         /// <summary>
         /// The filter expression: comparisons (==, =, !=, &lt;&gt;, &lt;, &lt;=, &gt;, &gt;=) of property
-        /// paths and literals ("text", 'text', numbers, true, false, null), joined by AND/&amp;&amp;, OR/||,
-        /// NOT/! and brackets. Null or empty shows every item.
+        /// paths and literals ("text", 'text', numbers, true, false, null), LIKE with % or * as wildcards,
+        /// joined by AND/&amp;&amp;, OR/||, NOT/! and brackets. Null or empty shows every item.
         /// </summary>
         public string Filter
         {
