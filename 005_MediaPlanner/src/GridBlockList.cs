@@ -153,7 +153,7 @@ namespace MediaPlanner
 				block.Hour = ts.Hours;
 				// The search key is built from hour and offset; only DayOffset is compared during
 				// the search.
-				block.Offset = (ts - TimeSpan.FromHours(block.Hour)).Milliseconds;
+				block.Offset = (int)(ts - TimeSpan.FromHours(block.Hour)).TotalMilliseconds;
 
 				int index;
 				//Вынимаем индекс из кэша.

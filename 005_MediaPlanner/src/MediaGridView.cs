@@ -1951,18 +1951,18 @@ namespace MediaPlanner {
             if (eventHandler != null)
                 eventHandler((object)this, EventArgs.Empty);
             if (this.MediaPlanEditor == null) {
-                this.mediaGrid.Component.SendMessage(MediaPlanner.Utilities.MediaPlannerMessageType.Error, string.Format("Can`t add spot to grid, because MediaPlanEditor is null"));
+                this.mediaGrid.Component.SendMessage(MediaPlanner.Utilities.ReportType.Error, string.Format("Can`t add spot to grid, because MediaPlanEditor is null"));
                 return;
             }
             if (!this.AllowAdd) {
-                this.mediaGrid.Component.SendMessage(MediaPlanner.Utilities.MediaPlannerMessageType.Error, string.Format("Can`t add spot to grid, because adding operation is disallowed"));
+                this.mediaGrid.Component.SendMessage(MediaPlanner.Utilities.ReportType.Error, string.Format("Can`t add spot to grid, because adding operation is disallowed"));
                 return;
             }
             MediaPlanner.ObjectModel.GridBlock block = this.GetBlock(column, row);
             if (block == (MediaPlanner.ObjectModel.GridBlock)null)
                 return;
             if (this.IsDayClosed(block)) {
-                this.mediaGrid.Component.SendMessage(MediaPlanner.Utilities.MediaPlannerMessageType.Error, string.Format("Can`t add spot to grid, because block is closed"));
+                this.mediaGrid.Component.SendMessage(MediaPlanner.Utilities.ReportType.Error, string.Format("Can`t add spot to grid, because block is closed"));
                 return;
             }
             MediaPlannerComponentSettings settings = this.MediaGrid.Component.Settings;
@@ -1974,7 +1974,7 @@ namespace MediaPlanner {
             if (spot == null)
                 return;
             if (!this.AllowAddToOverflowBlock(block, spot)) {
-                this.mediaGrid.Component.SendMessage(MediaPlanner.Utilities.MediaPlannerMessageType.Error, string.Format("Can`t add spot to grid, because spot adding to overflow block {0}", (object)block.DateTime.ToString()));
+                this.mediaGrid.Component.SendMessage(MediaPlanner.Utilities.ReportType.Error, string.Format("Can`t add spot to grid, because spot adding to overflow block {0}", (object)block.DateTime.ToString()));
                 return;
             }
             // SpotsCount counts placed references, and RemoveTrailer lowers it again.

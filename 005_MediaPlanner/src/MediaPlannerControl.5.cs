@@ -589,6 +589,11 @@ namespace MediaPlanner
 
 		#region qMessages
 
+		public void SendMessage(ReportType importance, string message)
+		{
+			SendMessage((int)importance, message);
+		}
+
 		public void SendMessage(int importance, string message)
 		{
 		    // Failures in logging or in the host callback are swallowed so that reporting an error

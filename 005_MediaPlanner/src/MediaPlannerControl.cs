@@ -38,8 +38,6 @@ namespace MediaPlanner
     [ResourceImage("MediaplannerIcon", typeof(MediaPlanner.Properties.Resources))]
     public partial class MediaPlannerControl : UserControl, IWindowPlugin, IConfigMember, IConfigPart, IEventEndPoint
     {
-        public MediaPlannerComponentSettings Settings { get; set; }
-
         private bool accountsFilter;
         private bool paymentsFilter;
 

@@ -177,7 +177,7 @@ namespace MediaPlanner
 			if (null == schedule)
 			{
 				// Logging
-				SendMessage(Logging.LogLevel.LogLevelError, "Schedule is not selected");
+				SendMessage(ReportType.Error, "Schedule is not selected");
 				return;
 			}
 
@@ -199,7 +199,7 @@ namespace MediaPlanner
 			List<string> listString = (List<string>)progressDlg.UserObject;
 			foreach (var str in listString)
 			{
-				component.SendMessage(Logging.LogLevel.LogLevelError, str);
+				component.SendMessage(ReportType.Error, str);
 			}
 		}
 

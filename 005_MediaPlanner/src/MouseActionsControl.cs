@@ -4,6 +4,7 @@ using System.Text;
 using System.Windows.Forms;
 using storm.controls.planningGrid;
 using System.Reflection;
+using D3API.Common.Generic;
 using storm.controls;
 
 namespace MediaPlanner {

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using MediaPlanner.ObjectModel;
 using MediaPlanner.Forms;
 using MediaPlanner.Utilities;
+using SimpleSpotShowTypes = MediaPlanner.ObjectModel.SpotType;
 using System.Text;
 
 namespace MediaPlanner {

@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
-using MediaPlanner.App;
-using MediaPlanner.GridAccessor;
 using MediaPlanner.ObjectModel;
 using MediaPlannerObjectModel = MediaPlanner.ObjectModel;
 using System.Collections;
-using MediaPlanner.Data;
 using System.Linq;
 using Wintellect.PowerCollections;
 
@@ -220,10 +217,10 @@ namespace MediaPlanner
 			if (mediaGridView == null || discounts == null)
 				return sum;
 
-			List<DiscountValue> discounts = UsedDiscountToDiscountValue(this.discounts);
+			List<DiscountValue> discountValues = UsedDiscountToDiscountValue(this.discounts);
 			// Converts the factor back into a reduction percentage. A factor of 0.76 gives 24, and
 			// a factor above 1 gives a negative value, which raises the sum.
-			decimal value = (1 - GetCmnDiscountValue(discounts)) * 100;
+			decimal value = (1 - GetCmnDiscountValue(discountValues)) * 100;
 
 			// Only the reduction side is capped by the scale's maximum. Negative values, which
 			// increase the sum, pass through unchanged.

@@ -6,6 +6,7 @@ using System.Globalization;
 using System.Text;
 using MediaPlanner.Collections;
 using MediaPlanner.ObjectModel;
+using MediaPlanner.Utilities;
 using NetHelpers;
 
 namespace MediaPlanner.DataAccess
@@ -147,7 +148,7 @@ namespace MediaPlanner.DataAccess
                     strBuilder.AppendFormat("\nQuery:{0}", query);
                     strBuilder.AppendFormat("\nData:{0}", sXmlData);
 
-                    component.CallbackTable.SendMessage(CallbackTable.MessageType.Error, strBuilder.ToString());
+                    component.CallbackTable.SendMessage(ReportType.Error, strBuilder.ToString());
                     return dTable;
                 }
                 finally
@@ -176,7 +177,7 @@ namespace MediaPlanner.DataAccess
                 {
                     if (transaction != null)
                         transaction.Rollback();
-                    component.CallbackTable.SendMessage(CallbackTable.MessageType.Error, "Database error: " + ex.Message + "\n" + ex.StackTrace);
+                    component.CallbackTable.SendMessage(ReportType.Error, "Database error: " + ex.Message + "\n" + ex.StackTrace);
                     // Returns -1 when the connection cannot be opened and 0 on a database error,
                     // after rollback and reporting. A caller cannot tell 0 from "no rows
                     // affected".
@@ -254,7 +255,7 @@ namespace MediaPlanner.DataAccess
                 }
                 catch (Exception ex)
                 {
-                    component.CallbackTable.SendMessage(CallbackTable.MessageType.Error, "Database error: " + ex.Message + "\n" + ex.StackTrace);
+                    component.CallbackTable.SendMessage(ReportType.Error, "Database error: " + ex.Message + "\n" + ex.StackTrace);
                     return -1;
                 }
                 finally
@@ -283,7 +284,7 @@ namespace MediaPlanner.DataAccess
                 }
                 catch (Exception ex)
                 {
-                    component.CallbackTable.SendMessage(CallbackTable.MessageType.Error, "Database error: " + ex.Message + "\n" + ex.StackTrace);
+                    component.CallbackTable.SendMessage(ReportType.Error, "Database error: " + ex.Message + "\n" + ex.StackTrace);
                 }
                 finally
                 {
@@ -318,7 +319,7 @@ namespace MediaPlanner.DataAccess
                 }
                 catch (Exception ex)
                 {
-                    component.SendMessage(CallbackTable.MessageType.Message, ex.Message);
+                    component.SendMessage(ReportType.Message, ex.Message);
                     return result;
                 }
                 finally
@@ -349,7 +350,7 @@ namespace MediaPlanner.DataAccess
                 }
                 catch (Exception ex)
                 {
-                    component.CallbackTable.SendMessage(CallbackTable.MessageType.Error, "Database error: " + ex.Message + "\n" + ex.StackTrace);
+                    component.CallbackTable.SendMessage(ReportType.Error, "Database error: " + ex.Message + "\n" + ex.StackTrace);
                     return null;
                 }
                 finally

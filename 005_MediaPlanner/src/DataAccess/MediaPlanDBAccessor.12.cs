@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using System.Xml.Serialization;
 using MediaPlanner.ObjectModel;
-using D3ApiCommon;
 using System.Data.SqlClient;
 using MediaPlanner.Collections;
 

@@ -4,6 +4,8 @@ using System.Windows.Forms;
 using System.Data;
 using System.Data.SqlClient;
 using MediaPlanner.ObjectModel;
+using Day = MediaPlanner.ObjectModel.Day;
+using PlanType = MediaPlanner.ObjectModel.MediaPlanType;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Runtime.Serialization;

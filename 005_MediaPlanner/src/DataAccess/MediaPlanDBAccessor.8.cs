@@ -4,11 +4,8 @@ using System.Data;
 using MediaPlanner.ObjectModel;
 using MediaPlanner.Collections;
 using System.Drawing;
-using Solrovan.Net;
-using MediaPlanner.Assistants.KITS;
 using Solrovan.Sys;
 
-using Solrovan.Core;
 
 namespace MediaPlanner.DataAccess
 {

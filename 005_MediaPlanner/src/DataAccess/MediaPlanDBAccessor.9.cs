@@ -5,12 +5,8 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Text;
 using System.Diagnostics;
-using MediaPlanner.BLL.Interface;
 using MediaPlanner.ObjectModel;
-using MediaPlanner.CommonModel;
-using MediaPlanner.Common.Interface;
-using MediaPlanner.Common.Model;
-using MediaPlanner.Service;
+using MediaPlanMessageType = MediaPlanner.Utilities.ReportType;
 using System.Security.Cryptography;
 
 namespace MediaPlanner.DataAccess
@@ -240,7 +236,7 @@ namespace MediaPlanner.DataAccess
         public DataTable CreateTrailersTableViewForCovenantee(int covenanteeId)
         {
             // covenanteeId is an int, so only a number is concatenated into the SQL.
-            var sqlV1 = GetTrailersSelectCmd() + " INNER JOIN mp_mediaplans ON mp_phonograms.mediaplans_id = mp_mediaplans.id\r\n                  WHERE mp_mediaplans.covenantees_id = " + covenanteeId;
+            var sqlV1 = GetTrailersSelectCmd() + " INNER JOIN mp_mediaplans ON mp_phonograms.mediaplan_id = mp_mediaplans.id\r\n                  WHERE mp_mediaplans.covenantees_id = " + covenanteeId;
 
 
             return Select(sqlV1);

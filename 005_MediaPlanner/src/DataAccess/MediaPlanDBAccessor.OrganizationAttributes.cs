@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using MediaPlanner.Collections;
-using MediaPlanner.Exceptions;
 using MediaPlanner.ObjectModel;
 
 namespace MediaPlanner.DataAccess

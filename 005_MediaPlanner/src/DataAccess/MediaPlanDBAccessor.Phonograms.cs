@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using MediaPlanner.Collections;
-using MediaPlanner.Exceptions;
 using MediaPlanner.ObjectModel;
+using CallbackMessageType = MediaPlanner.Utilities.ReportType;
 using Wintellect.PowerCollections;
 
 namespace MediaPlanner.DataAccess

@@ -4,7 +4,9 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
 using SourceGrid;
+using Position = SourceGrid.Position;
 using MediaPlanner.ObjectModel;
+using MessageType = MediaPlanner.Utilities.ReportType;
 using MediaPlanner.ObjectModel.GridCells;
 
 namespace MediaPlanner.Forms

@@ -15,6 +15,7 @@ using SourceGrid.Cells.Models;
 using SourceGrid.Cells.Views;
 
 using MediaPlanner.ObjectModel;
+using MessageType = MediaPlanner.Utilities.ReportType;
 using MediaPlanner.Utilities;
 using MediaPlanner.Forms.ObjectEditor;
 using MediaPlanner.Forms.Permanent;

@@ -12,6 +12,7 @@ using MediaPlanner.Properties;
 using MediaPlanner.Utilities;
 using Draravio.Schedule.UC;
 using SourceGrid;
+using Position = SourceGrid.Position;
 using SourceGrid.Cells;
 using SourceGrid.Cells.Models;
 using SourceGrid.Cells.Views;

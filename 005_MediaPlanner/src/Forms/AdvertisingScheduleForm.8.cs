@@ -13,6 +13,7 @@ using MediaPlanner.Utilities.ExceptionHandling;
 using Common.Controls.PopupWindow;
 
 using SourceGrid;
+using Position = SourceGrid.Position;
 using SourceGrid.Cells;
 using SourceGrid.Cells.Editors;
 using SourceGrid.Cells.Views;

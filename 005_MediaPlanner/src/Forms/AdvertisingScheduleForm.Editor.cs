@@ -21,6 +21,7 @@ using MediaPlanner.Utility.Grid;
 using MediaPlanner.Utility.Providers;
 using MediaPlanner.Properties;
 using SourceGrid;
+using Position = SourceGrid.Position;
 using SourceGrid.Cells;
 using SourceGrid.Cells.Controllers;
 using SourceGrid.Cells.Virtual;

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using Solrovan.Sys;
 using MediaPlanner.Enumerations;
 using MediaPlanner.ObjectModel;
+using ErrorMessages = MediaPlanner.Utilities.ReportType;
 using MediaPlanner.Properties;
 using MediaPlanner.Reports;
 using MediaPlanner.Utilities;

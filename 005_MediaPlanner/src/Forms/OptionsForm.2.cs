@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using D3API.Common.Generic;
 using System.Drawing;
 using System.IO;
 using System.Text;

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows.Forms;
 
 using MediaPlanner.ObjectModel;
+using Day = MediaPlanner.ObjectModel.Day;
 using MediaPlanner.Collections;
 using MediaPlanner.Properties;
 

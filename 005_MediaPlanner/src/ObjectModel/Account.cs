@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using MediaPlanner.DataAccess;
-using MediaPlanner.DataAccess.Database;
 
 namespace MediaPlanner.ObjectModel
 {

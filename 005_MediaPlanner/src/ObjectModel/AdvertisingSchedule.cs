@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using MediaPlanner.ObjectModel;
 using MediaPlanner.Properties;
 using MediaPlanner.ObjectModel.GridCells;
-using MediaPlanner.Services;
 using SourceGrid.Cells;
 using storm.controls.planningGrid;
 

@@ -54,6 +54,11 @@ namespace MediaPlanner.ObjectModel
         Margin,
 
         /// <summary>
+        /// Lowers the price, as Discount does.
+        /// </summary>
+        ToPlus = Discount,
+
+        /// <summary>
         /// Отсутствует
         /// </summary>
         None
@@ -98,7 +103,16 @@ namespace MediaPlanner.ObjectModel
         Approved = 4,
         ToAir = 5,
         Blocked = 6,
-        Closed = 7
+        Closed = 7,
+
+        /// <summary>
+        /// Other names of the statuses. From Reserved (3) on, a plan has its traffic-manager version
+        /// of the grid.
+        /// </summary>
+        NONE = None, AGREED = Agreed, RESERVED = Reserved, APPROVED = Approved, ON_AIR = ToAir,
+        BLOCKED = Blocked, CLOSED = Closed, Planning = None, Issued = Closed, Preliminary = Agreed,
+        OnApproval = Reserved, Confirmed = Reserved, Contract = Reserved, Copyrigthed = Reserved,
+        Checked = Reserved, HaveAccount = Reserved
     }
 
     /// <summary>
@@ -151,15 +165,21 @@ namespace MediaPlanner.ObjectModel
         OrdersForPeriod = 6,
         PlaylistForPeriod = 7,
         PlaceForPeriod = 8,
-        CustomReport = 9
+        CustomReport = 9,
+        PlaceReport = PlaceForPeriod
     }
 
     /// <summary>
     /// Numbered from zero in the order the operations are performed.
     /// </summary>
-    public enum CommitedOperations { FirstOperation = 0, SecondOperation = 1, ThirdOperation = 2, FourthOperation = 3 };
+    public enum CommitedOperations { None = -1, FirstOperation = 0, SecondOperation = 1, ThirdOperation = 2, FourthOperation = 3 };
 
-    public enum SpotType { ShowSpot = 0, SponsoringSpot = 1, DirectInclusionSpot = 2, CustomSpot = 3 }
+    /// <summary>
+    /// Normal, DefaultSpot, SimpleTrailer, RegularSpot and CommonSpot name the ordinary spot.
+    /// </summary>
+    public enum SpotType { ShowSpot = 0, SponsoringSpot = 1, DirectInclusionSpot = 2, CustomSpot = 3,
+        Normal = ShowSpot, DefaultSpot = ShowSpot, SimpleTrailer = ShowSpot, RegularSpot = ShowSpot, CommonSpot = ShowSpot,
+        LongSpot = CustomSpot }
 
     /// <summary>
     /// Комбинирование скидок
@@ -169,7 +189,7 @@ namespace MediaPlanner.ObjectModel
     /// <summary>
     /// Whether an option belongs to one user or is shared.
     /// </summary>
-    public enum OptionType { Local, Common }
+    public enum OptionType { Local, Common, OnlyPeriod = Local }
 
     /// <summary>
     /// Доступные для поздачи события синхронизации, отдаваемые как для пользовательской, так и общих опций
@@ -205,7 +225,9 @@ namespace MediaPlanner.ObjectModel
         /// <summary>
         /// Разрешить размещение, но без конфликта (в данной проверке конфликт отображается)
         /// </summary>
-        AllowWithoutConflict
+        AllowWithoutConflict,
+
+        Forbid = Disallow
     }
 
     /// <summary>
@@ -241,7 +263,8 @@ namespace MediaPlanner.ObjectModel
         /// <summary>Не четная неделя</summary>
         NotEvenWeek,
         /// <summary>Четная неделя</summary>
-        EvenWeek
+        EvenWeek,
+        None = AnyWeek, Even = EvenWeek, Odd = NotEvenWeek
     };
 
     public enum AccountEditType { Manual, Auto }
@@ -273,7 +296,11 @@ namespace MediaPlanner.ObjectModel
         /// <summary>
         /// Последний в блоке
         /// </summary>
-        LastInBlock };
+        LastInBlock,
+        /// <summary>
+        /// Место зависит от частоты выхода: the free placement
+        /// </summary>
+        DependOnFrequency = Unbound };
 
     /// <summary>
     /// Тип медиаплана
@@ -286,7 +313,14 @@ namespace MediaPlanner.ObjectModel
         /// <summary>
         /// Составной медиаплан
         /// </summary>
-        MultiLocal = 1 }
+        MultiLocal = 1,
+        /// <summary>
+        /// Other names: plans of one schedule are Local, plans over several schedules (federal,
+        /// independent, open) MultiLocal. No plan is Undefined.
+        /// </summary>
+        ONAIR = Local, Short = Local, Networks = Local, Daily = Local, Main = Local, Actual = Local,
+        Tarif = Local, LocalClient = Local, Federal = MultiLocal, Independent = MultiLocal, Open = MultiLocal,
+        Undefined = -1 }
 }
 
 namespace MediaPlanner.ObjectModel.GridCells
@@ -300,6 +334,7 @@ namespace MediaPlanner.ObjectModel.GridCells
         /// Disabled is zero, so a default CellState value is disabled.
         /// </summary>
         Disabled = 0,
-        Empty = 1
+        Empty = 1,
+        Undefined = Disabled, Unused = Disabled, Locked = Disabled
     }
 }

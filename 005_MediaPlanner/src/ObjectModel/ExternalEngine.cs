@@ -26,6 +26,11 @@ namespace MediaPlanner.ObjectModel
 			MdbEngine.PlayDbItem( parentWnd, dbItemId );
 		}
 
+		public void SendMessage( MediaPlanner.Utilities.ReportType importance, string msg )
+		{
+			SendMessage( (int)importance, msg );
+		}
+
 		public void SendMessage( int importance, string msg )
 		{
 			DebugLog.DoDbgLog( "MEDIA_PLANNER", "MSG", msg, Solrovan.Sys.EVT_LOG_TYPE.EVT_LOG_1 );

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
+using ComponentMessageType = MediaPlanner.Utilities.ReportType;
 using System.Windows.Forms;
 
 namespace MediaPlanner.ObjectModel

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
-using MediaPlanner.Model;
 using Wintellect.PowerCollections;
 
 namespace MediaPlanner.ObjectModel

@@ -4,8 +4,6 @@ using System.Windows.Forms;
 using System.Net;
 
 namespace MediaPlanner.ObjectModel {
-    public delegate void UpdateContext();
-    public delegate void SyncEventsAppear(List<SyncEvent> events);
 
     /// <summary>
     /// Keeps this planner's presence record current in the shared store and relays change events

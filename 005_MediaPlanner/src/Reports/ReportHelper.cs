@@ -7,6 +7,7 @@ using System.Xml.Xsl;
 using System.Diagnostics;
 using System.Text.RegularExpressions;
 using MediaPlanner.ObjectModel;
+using ERROR_TYPE = MediaPlanner.Utilities.ReportType;
 using MediaPlanner.Properties;
 
 namespace MediaPlanner.Reports

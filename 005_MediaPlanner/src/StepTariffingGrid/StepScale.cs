@@ -380,8 +380,8 @@ namespace MediaPlanner.StepTariffingGrid {
 
 				ToolStripItem t = ScaleContextMenu.Items["Edit"];
 				ToolStripItem r = ScaleContextMenu.Items["Remove"];
-				t.Enabled = (t != null && SelectedBar != null) ? true : false;
-				r.Enabled = (r != null && SelectedBar != null) ? true : false;
+				if (t != null) t.Enabled = SelectedBar != null;
+				if (r != null) r.Enabled = SelectedBar != null;
 			}
 		}
 

@@ -137,7 +137,56 @@ namespace Solrovan.Sys
         ACC_MP_MAX_BONUS_SPOT_LIMIT_PERMISSION,     // права на ввод максимально допустимого значения бонусных спотов
 
         // status part: mediaplan bonus_spot_limits
-        ACC_MP_BONUS_SPOT_PERMISSION                // права на доступ к бонусным спотам
+        ACC_MP_BONUS_SPOT_PERMISSION,               // права на доступ к бонусным спотам
+
+        /// <summary>
+        /// The media planner's names of the rights above (same codes), then the rights it checks
+        /// that none of them covers.
+        /// </summary>
+        MP2PermissionsCovenanteeReadAndWriteAndDelete = ACC_MP_EDIT_OWN_COVENANTEE,
+        MP2PermissionsCovenanteeReadAndWrite = ACC_MP_EDIT_OTHER_COVENANTEE,
+        MP2PermissionsCovenanteeReadAll = ACC_MP_LOOK_OTHER_COVENANTEE,
+        CONTROLL_USERS = ACC_MP_EDIT_MANAGER_LIST,
+        MPS_EDIT_MEDIAPLAN = ACC_MP_EDIT_MANAGER_LIST,
+        MPS_EDIT_MEDIAPLAN_OWN = ACC_MP_EDIT_OWN_MP,
+        MediaPlan_CanEditOwnMediaPlans = ACC_MP_EDIT_OWN_MP,
+        MediaPlanOwnerChange = ACC_MP_EDIT_OWN_MP,
+        MediaPlan_CanReadOnlyAllMediaPlans = ACC_MP_LOOK_OTHER_MP,
+        MediaPlan_CanReadingAllMediaPlans = ACC_MP_LOOK_OTHER_MP,
+        MPS_EDIT_MEDIAPLAN_OTHERS = ACC_MP_EDIT_OTHER_MP,
+        MediaPlan_CanEditAllMediaPlans = ACC_MP_EDIT_OTHER_MP,
+        MediaPlanManagerChange = ACC_MP_EDIT_OTHER_MP,
+        MediaPlanTrafficChange = ACC_MP_EDIT_TRAFMAN_LAYOUT,
+        MP_TURNOVER_EDIT = ACC_MP_EDIT_TRAFMAN_LAYOUT,
+        PLAN_EDIT_BONUS = ACC_MP_EDIT_TRAFMAN_LAYOUT,
+        RIGHT_CONVENANTEE_MODIFYING = ACC_MP_EDIT_TRAFMAN_LAYOUT,
+        ReadMediaplan = ACC_MP_GRID_MODE,
+        MediaPlanChangeState = ACC_MP_EDIT_MP_STATUS,
+        MP_COVENANTEE_CHANGE_OWNER = ACC_MP_EDIT_COVENANTEE_OWNER,
+        MP_COVENANTEE_CHANGE_OWNER_ENABLED = ACC_MP_EDIT_COVENANTEE_OWNER,
+        mp_rate_sheduling_owner_write = ACC_MP_EDIT_TARIF_GRID,
+        BILLS_ACCESS = ACC_MP_GENERATE_BILL_FORM,
+        RIGHT_IS_ADD_ACCOUNT = ACC_MP_GENERATE_BILL_FORM,
+        Payment_Add = ACC_MP_EDIT_PAYMENTS_LIST,
+        E_V201_REPORT_SYSTEM = ACC_MP_GENERATE_REPORT,
+        E_V201_REPORT_SYSTEM_REPORTS_FOR_PERIOD = ACC_MP_GENERATE_REPORT,
+        E_V201_REPORT_SYSTEM_REQUEST_ON_ACCOUNT = ACC_MP_GENERATE_REPORT,
+        MediaPlanReserve = ACC_MP_STATUS_RESERVED,
+        MediaPlanApprove = ACC_MP_STATUS_APPROVED,
+        MediaPlanOnAir = ACC_MP_STATUS_ON_AIR,
+        MediaPlanClose = ACC_MP_STATUS_CLOSED,
+        MediaPlanBlock = ACC_MP_STATUS_BLOCKED,
+        MPS_EDIT_DISCOUNTS_LIMIT = ACC_MP_DISCOUNT_LIMIT_PERMISSION,
+        MPS_IGNORE_UPPER_BONUS_LIMIT = ACC_MP_MAX_BONUS_SPOT_LIMIT_PERMISSION,
+        MPS_ADD_BONUS_SPOTS = ACC_MP_BONUS_SPOT_PERMISSION,
+        TRAILER_BONUS = ACC_MP_BONUS_SPOT_PERMISSION,
+        RIGHT_MANAGER_OPEN_BONUS_MEDIAPLANS = ACC_MP_BONUS_SPOT_PERMISSION,
+        NONE = ACC_MP_BONUS_SPOT_PERMISSION + 1,    // no operation: a check of the object alone
+        MP_ADMIN,                                   // administration of the media planner
+        D3SS_CHCOMADMIN,                            // common settings of the commercial schedule
+        FUNC_MOVE_DELETE_SPOT,                      // move and delete spots
+        R_BLOCKSUBST,                               // block and unblock substitutions
+        SCHEDULE_MANAGES_ADVERTISMENT_BLOCKS        // manage advertisement blocks of the schedule
     }
 
     /// <summary>
