@@ -340,7 +340,7 @@ namespace MediaPlanner
 				return false;
 
 			// Any non-default duplicate policy lets the spot in without a duplicate search.
-			if (settings.SeveralSpotsInBlock != default(MediaPlannerComponentSettings.SeveralSpotsInBlockPolitics))
+			if (settings.SeveralSpotsInBlock != default(SeveralSpotsInBlockState))
 				return true;
 			if (spotRef == null)
 				return false;

@@ -444,9 +444,9 @@ namespace MediaPlanner.DataAccess
 
         public Network GetNetworkBySchedule(Schedule schedule)
         {
-            DataTable table = Select("SELECT * " +
-                                     "FROM " + GridsListTable +
-                                     " WHERE id = " + schedule.Id);
+            DataTable table = Select("SELECT * FROM " + GridsListTable +
+                                     " WHERE id = (SELECT network_id FROM " + SchedulesTable + " WHERE id = @id)",
+                                     new Dictionary<string, object> { { "id", schedule.Id } });
             return RowToNetwork(table.Rows[0]);
         }
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using MediaPlanner.Properties;
 
 namespace MediaPlanner.ObjectModel
@@ -102,7 +101,7 @@ namespace MediaPlanner.ObjectModel
 				return Resources.Str_AnyDay;
 			if (value == SpecificDayValue)
 				return dateTime.Value.ToShortDateString();
-			return CultureInfo.CurrentCulture.DateTimeFormat.GetDayName((DayOfWeek)(value % 7));
+			return Resources.ResourceManager.GetString("Str_" + (DayOfWeek)(value % 7), Resources.Culture);
 		}
 	}
 }

@@ -37,11 +37,10 @@ namespace MediaPlanner.ObjectModel
 		public int PhStartThis { get; set; }
 		public int PhStartNext { get; set; }
 
-		public virtual string Text
-		{
-			get { return Name; }
-			set { Name = value; }
-		}
+		/// <summary>
+		/// Text of a spoken item; empty for a recording.
+		/// </summary>
+		public virtual string Text { get; set; }
 
 		/// <summary>
 		/// Milliseconds; unless set, the span from start to stop mark at the recording's sample rate.
