@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
@@ -91,7 +92,7 @@ namespace MediaPlanner
 			ReportCatalog = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "MediaPlanner");
 			ReportSaveType = ReportSaveType.SendQuestionReport;
 			LogbookPath = AppDomain.CurrentDomain.BaseDirectory;
-			LogbookActions = new ImmutableList<LogbookAction>(Array.ConvertAll((Actions[])Enum.GetValues(typeof(Actions)), a => new LogbookAction(a, true)));
+			LogbookActions = new ImmutableList<LogbookAction>(((Actions[])Enum.GetValues(typeof(Actions))).Distinct().Select(a => new LogbookAction(a, true)));
 
 			List<ConflictValue> conflicts = new List<ConflictValue>();
 			foreach (Conflicts conflict in Enum.GetValues(typeof(Conflicts)))
