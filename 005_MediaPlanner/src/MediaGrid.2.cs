@@ -26,7 +26,8 @@ namespace MediaPlanner
     public enum ReportSaveType { CreateNewReport = 0, OverrideReport = 1, SendQuestionReport = 2 };
 
     /// <summary>
-    /// Actions for phonograms when their placement must be arranged again.
+    /// Actions for phonograms when their placement must be arranged again. None and
+    /// SetNotReleased leave them as they are, as DoNothig does.
     /// </summary>
-    public enum PhonogramArrangeType { DoNothig ,Delete, MoveNearest, MoveForward }
+    public enum PhonogramArrangeType { DoNothig ,Delete, MoveNearest, MoveForward, None = DoNothig, SetNotReleased = DoNothig }
 }
