@@ -4,11 +4,8 @@ using System.Data;
 using MediaPlanner.ObjectModel;
 using MediaPlanner.Collections;
 using System.Drawing;
-using Solrovan.Net;
-using MediaPlanner.Assistants.KITS;
 using Solrovan.Sys;
 
-using Solrovan.Core;
 
 namespace MediaPlanner.DataAccess
 {
@@ -447,9 +444,9 @@ namespace MediaPlanner.DataAccess
 
         public Network GetNetworkBySchedule(Schedule schedule)
         {
-            DataTable table = Select("SELECT * " +
-                                     "FROM " + GridsListTable +
-                                     " WHERE id = " + schedule.Id);
+            DataTable table = Select("SELECT * FROM " + GridsListTable +
+                                     " WHERE id = (SELECT network_id FROM " + SchedulesTable + " WHERE id = @id)",
+                                     new Dictionary<string, object> { { "id", schedule.Id } });
             return RowToNetwork(table.Rows[0]);
         }
 
