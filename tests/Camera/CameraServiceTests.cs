@@ -47,6 +47,9 @@ namespace Tests.Camera
             factory.Abort();
             service.Dispose();
             camera.Stop();
+            // Mono's WCF client leaves an ambient transaction on the calling thread; the next test
+            // on this thread would have its SQL connections enlist in it.
+            System.Transactions.Transaction.Current = null;
         }
 
         private static void WaitFor(Func<bool> condition)
