@@ -9,30 +9,17 @@ using System.ComponentModel;
 using Solrovan.Plugins;
 using Solrovan.Sys;
 using Solrovan.Events;
-using Solrovan.Events.Commands;
-using Solrovan.Sys.Graphics;
-using Solrovan.Sys.XML;
 using Solrovan.Helpers;
 
 using storm.controls;
-using D3APIDesktop;
-using MediaPlanner.Events.Commands;
 using MediaPlanner.DataAccess;
 using MediaPlanner.ObjectModel;
 using MediaPlanner.Forms;
 using MediaPlanner.Reports;
 
-using CodeReason.Reports;
-using CodeReason.Reports.Interaction;
-using ExportReports;
-using Solrovan.Sys.StringResource;
 using MediaPlanner.Utilities;
-using MediaPlanner.Apis;
-using FilterAPI;
-using AppService.Common;
 
 // Что бы работали сервисы AppLog
-using Utils;
 
 namespace MediaPlanner
 {

@@ -6,20 +6,14 @@ using System.Collections.Generic;
 using System.Data;
 
 using SourceGrid.Cells;
-using Controls = System.Windows.Forms.Control.ControlCollection;
 
 using NetHelpers.Localized;
 using Solrovan.Helpers;
 
-using MediaPlanner.Marketing;
 using MediaPlanner.Utilities;
 using MediaPlanner.ObjectModel;
 using MediaPlanner.DataAccess;
 using MediaPlanner.Reports;
-using MediaPlanner.Marketing.Disproportions;
-using MediaPlanner.ObjectModel.Aggregation;
-using MediaPlanner.Marketing.QueueEditor;
-using MediaPlanner.Accounting;
 using MediaPlanner.Forms;
 
 

@@ -10,24 +10,14 @@ using System.Threading;
 using System.Linq;
 
 using Solrovan.Helpers;
-using Solrovan.ObjectModel;
-using Solrovan.Library;
-using Solrovan.LibraryFilenames;
 using Solrovan.Sys;
-using Solrovan.Settings;
-using Solrovan.Services;
 using Solrovan.Plugins;
-using Solrovan.Utils;
 using MediaPlanner.ObjectModel;
 using MediaPlanner.Utilities;
 using MediaPlanner.DataAccess;
-using NetForms;
-using NetHelpers;
 using Solrovan.Events;
 
 using File = System.IO.File;
-using SettingsFrm = MediaPlanner.Forms.SettingsForm;
-using BlockProps = MediaPlanner.Forms.BlockPropertiesForm;
 using storm.controls;
 
 namespace MediaPlanner
@@ -347,7 +337,7 @@ namespace MediaPlanner
                     {
 						foreach (var application in listApps)
 						{
-							this.DataAccessor.AddReportTemplate(template, application);
+							this.DataAccessor.AddReportTemplate(template, Reports.ReportTemplateFiles.Fill(template, application));
 						}
                         continue;
                     }
@@ -357,7 +347,7 @@ namespace MediaPlanner
 						if (!newTemplate.ReportApplications.Exists(
 							curApp => curApp.ApplicationType == application.ApplicationType))
 						{
-							this.DataAccessor.AddReportTemplate(newTemplate, application);
+							this.DataAccessor.AddReportTemplate(newTemplate, Reports.ReportTemplateFiles.Fill(newTemplate, application));
 						}
 					}
                 }
@@ -370,7 +360,7 @@ namespace MediaPlanner
             {
 				foreach (var application in listApps)
 				{
-					this.DataAccessor.AddReportTemplate(template, application);
+					this.DataAccessor.AddReportTemplate(template, Reports.ReportTemplateFiles.Fill(template, application));
 				}
             }
         }

@@ -20,19 +20,14 @@ using System.Text;
 using System.Windows.Forms;
 using System.Collections.Generic;
 using System.Diagnostics;
-using PowerCollections;
 using Solrovan.Plugins;
 using Solrovan.Helpers;
 using NetHelpers.Localized;
-using NetHelpers;
 using System.Xml.Serialization;
 using Solrovan.Sys;
-using Solrovan.Controls;
 using MediaPlanner.ObjectModel;
 using MediaPlanner.Utilities;
 using MediaPlanner.Forms;
-using MediaPlanner.Controls;
-using Utils;
 using JesseJohnston;
 
 namespace MediaPlanner

@@ -5,13 +5,8 @@ using System.Data;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using Solrovan.Core.Entities;
-using Solrovan.MediaPlaner.OrderDoc;
-using Solrovan.MediaPlaner.UserControls;
-using MediaPlanner.Forms.Controls;
 using MediaPlanner.ObjectModel;
 using MediaPlanner.Properties;
-using MediaPlanner.TransitionModule.Converter;
 using MediaPlanner.Utilities;
 using Sys = Solrovan.Sys;
 

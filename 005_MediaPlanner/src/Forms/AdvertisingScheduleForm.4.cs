@@ -16,10 +16,6 @@ using SourceGrid.Cells.Views;
 
 using MediaPlanner.ObjectModel;
 using MediaPlanner.Utilities;
-using MediaPlanner.Forms.ObjectEditor;
-using MediaPlanner.Forms.Permanent;
-using MediaPlanner.Forms.Observer;
-using storm.controls.Mixins;
 using Solrovan.Sys;
 
 #endregion

@@ -15,7 +15,6 @@ using SourceGrid.Cells;
 using MediaPlanner.Utilities;
 using Wintellect.PowerCollections;
 using SourceGrid.Cells.Models;
-using StormDiagnostics;
 using GridCells = MediaPlanner.ObjectModel.GridCells;
 
 namespace MediaPlanner.Forms

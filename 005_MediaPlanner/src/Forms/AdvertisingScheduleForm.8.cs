@@ -5,12 +5,8 @@ using System.Media;
 using System.Windows.Forms;
 using MediaPlanner.Forms;
 using MediaPlanner.ObjectModel;
-using MediaPlanner.ObjectModel.Forms;
 using MediaPlanner.Utilities;
-using MediaPlanner.Utilities.DX;
-using MediaPlanner.Utilities.ExceptionHandling;
 
-using Common.Controls.PopupWindow;
 
 using SourceGrid;
 using SourceGrid.Cells;
@@ -18,10 +14,7 @@ using SourceGrid.Cells.Editors;
 using SourceGrid.Cells.Views;
 using SourceGrid.Selection;
 
-using StormLib.General;
-using StormLib.Image;
 
-using Cell = SourceGrid.Cell;
 using MediaPlanner.Properties;
 #endregion
 

@@ -8,23 +8,13 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using DevAge.Drawing;
-using MediaPlanner.Controls;
-using MediaPlanner.Controls.SourceGridEx;
 using MediaPlanner.ObjectModel;
-using MediaPlanner.ObjectModel.Collections;
-using MediaPlanner.ObjectModel.Grid;
 using MediaPlanner.ObjectModel.GridCells;
-using MediaPlanner.Utility;
-using MediaPlanner.Utility.Dialogs;
-using MediaPlanner.Utility.DragAndDrop;
-using MediaPlanner.Utility.Grid;
-using MediaPlanner.Utility.Providers;
 using MediaPlanner.Properties;
 using SourceGrid;
 using SourceGrid.Cells;
 using SourceGrid.Cells.Controllers;
 using SourceGrid.Cells.Virtual;
-using MediaPlanner.ObjectModel.Manager;
 
 #endregion
 

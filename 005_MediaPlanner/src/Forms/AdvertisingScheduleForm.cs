@@ -109,12 +109,6 @@ namespace MediaPlanner.Forms
         #endregion
 
         #region UI Events
-        internal enum UiEvents
-        {
-            ClickConflictButton,
-            ClickCellEdit,
-            FillBlockOnylForSelectedSpots
-        }
         /// <summary>
         /// Очередь эвентов, сработавших в процессе обработки других эвентов, когда форма заблокирована.
         /// </summary>
@@ -122,58 +116,6 @@ namespace MediaPlanner.Forms
         #endregion
 
 
-        /// <summary>
-        /// Состояния кнопок меню в горизонтальной сетке
-        /// </summary>
-        internal enum MenuItemsAvailableState
-        {
-            /// <summary>
-            /// Медиаплан заблокирован в режиме эфира
-            /// </summary>
-            AirLock,
-            /// <summary>
-            /// Медиаплан заблокирован в режиме согласования
-            /// </summary>
-            AgreeLock,
-            /// <summary>
-            /// Медиаплан заблокирован в режиме редактирования
-            /// </summary>
-            Lock,
-            /// <summary>
-            /// Медиаплан в режиме эфира
-            /// </summary>
-            AirEditor,
-            /// <summary>
-            /// Медиаплан в режиме согласования
-            /// </summary>
-            AgreeEditor,
-            /// <summary>
-            /// Медиаплан в режиме редактирования
-            /// </summary>
-            Editor,
-            /// <summary>
-            /// Ячейки пересекают отрезок день/час
-            /// </summary>
-            CrossDayCell,
-
-            /// <summary>
-            /// Имеются спот-ссылки
-            /// </summary>
-            SpotLinked,
-
-            /// <summary>
-            /// Имеются выделенные блоки
-            /// </summary>
-            BlockExists,
-            /// <summary>
-            /// Выделегны только блоки типа 'Рекламный'
-            /// </summary>
-            AdvertisingBlockExists,
-            /// <summary>
-            /// Присутствует подсветка поиска по размещению
-            /// </summary>
-            LocationHighlightExists,
-        }
         /// <summary>
         /// Состояния кнопок в меню вертикальной сетки
         /// </summary>
@@ -310,13 +252,6 @@ namespace MediaPlanner.Forms
         #region Events Definition
 
         /// <summary>
-        /// Делегат для обработки изменений даты в режиме монтажа
-        /// </summary>
-        /// <param name="currentDate">Текущая дата</param>
-        /// <returns>Разрешить/запретить изменение даты</returns>
-        public delegate bool ChangeDateTime(DateTime currentDate);
-
-        /// <summary>
         /// Изменение даты в форме
         /// </summary>
         public event ChangeDateTime DateTimeChanged;
@@ -326,12 +261,6 @@ namespace MediaPlanner.Forms
         /// </summary>
         public event ChangeDateTime DateTimeChanging;
 
-        /// <summary>
-        /// Delegate called when schedule extraction finishes
-        /// </summary>
-        /// <param name="firstDateOfAbsence">Date of first day</param>
-        /// <returns>Error message</returns>
-        public delegate String ExtractScheduleFinish (DateTime firstDateOfAbsence);
         /// <summary>
         /// Event for catch on extract schedule finish
         /// </summary>

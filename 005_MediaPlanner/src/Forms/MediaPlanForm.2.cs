@@ -5,15 +5,10 @@ using System.Drawing;
 using System.Diagnostics;
 using System.Windows.Forms;
 
-using Solrovan.Core;
 using MediaPlanner.ObjectModel;
 using MediaPlanner.Utilities;
 
 using Wintellect.PowerCollections;
-using SourceGrid2;
-using SourceGrid2.Cells.Editors;
-using SourceGrid2.Cells.Views;
-using Solrovan.Core.UI;
 using storm.controls.planningGrid;
 
 using System.Linq;
@@ -141,14 +136,6 @@ namespace MediaPlanner.Forms
 								String.Format("Cannot find grid block for phonogram \"{2}\" beginning at {0} on channel {1} mediaplan {3}",
 								pair.First, pair.Second.Value.MediaPlan.Network.Name, pair.Second.Value.Text, pair.Second.Value.MediaPlanName));
 					}
-			}
-		}
-
-		public MediaPlan MediaPlan
-		{
-			get
-			{
-				return mediaPlan;
 			}
 		}
 

@@ -12,14 +12,12 @@ namespace MediaPlanner.Forms
     using System.Linq;
     using System.Windows.Forms;
     using System.Collections.Generic;
-    using storm.classextensions;
 
 
     using MediaPlanner.Properties;
 
     using Solrovan.Sys;
 
-    using Utils.Net;
 
     public partial class MediaPlanForm : Form, IMediaPlanEditor, IEditForm
     {

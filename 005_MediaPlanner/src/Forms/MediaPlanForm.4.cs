@@ -7,14 +7,11 @@ using System.Windows.Forms;
 using MediaPlanner.Properties;
 using MediaPlanner.ObjectModel;
 using Solrovan.Sys;
-using Solrovan.Core.Object;
-using Solrovan.Bms.GUI;
 using storm.controls.planningGrid;
 using System.Drawing.Imaging;
 using System.Collections;
 using System.Drawing.Printing;
 using storm.controls;
-using Solrovan.Bms.API;
 
 namespace MediaPlanner.Forms
 {

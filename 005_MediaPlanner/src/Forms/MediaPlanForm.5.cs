@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using Solrovan.Sys;
-using MediaPlanner.Enumerations;
 using MediaPlanner.ObjectModel;
 using MediaPlanner.Properties;
 using MediaPlanner.Reports;

@@ -3,24 +3,15 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Text;
 using System.Collections.Generic;
-using Solrovan.Core;
-using Solrovan.Core.Logic.Services;
-using Solrovan.Development;
-using Solrovan.DigiAgent.AddLib;
 using Solrovan.Sys;
 using Solrovan.Serialization;
 using MediaPlanner.Utilities;
 using MediaPlanner.ObjectModel;
-using MediaPlanner.Serialization;
 using MediaPlanner.Properties;
 using storm.controls;
 using storm.controls.planningGrid;
 using Wintellect.PowerCollections;
-using d3;
 
-using d3.typicals;
-using Solrovan.Svc.Core.Logic.Entities.MediaPlans;
-using Solrovan.Svc.Core.Logic.Entities;
 
 namespace MediaPlanner.Forms
 {

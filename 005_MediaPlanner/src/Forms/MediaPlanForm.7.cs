@@ -7,16 +7,11 @@ using System.Windows.Forms;
 
 using storm.controls;
 using storm.controls.planningGrid;
-using storm.controls.extendedGrid;
 using MediaPlanner.ObjectModel;
 using MediaPlanner.Utilities;
 using Action = MediaPlanner.Utilities.Actions;
 using MediaPlanner.Forms;
-using MediaPlanner.BusinessLogic;
-using storm.controls.extendedGrid.columns;
 using Wintellect.PowerCollections;
-using MediaPlanner.Data;
-using MediaPlanner.Print;
 using MediaPlanner.Properties;
 
 namespace MediaPlanner.Forms

@@ -7,15 +7,8 @@ namespace MediaPlanner.Forms
     using System.Drawing;
     using System.Timers;
 
-    using storm.Graphics;
-    using storm.helpers;
-    using D3APICommon;
-    using ManagementUtils;
-    using NetHelpers;
     using storm.controls;
     using storm.controls.planningGrid;
-    using storm.controls.RepairGenerator;
-    using storm.StormDataTypes;
 
     public partial class MediaPlanForm
     {

@@ -9,17 +9,13 @@ using storm.controls;
 using storm.controls.planningGrid;
 using System.Collections.Generic;
 using System.Collections;
-using storm.NetHelpers;
-using MediaPlanner.MPReports;
 using MediaPlanner.Utilities;
 using MediaPlanner.ObjectModel;
 using MediaPlanner.Properties;
 using SourceGrid.Cells.Editors;
 using SourceGrid.Cells.Views;
 using SortOrder = storm.controls.planningGrid.SortOrder;
-using Constants = MediaPlanner.Utilities.Constants;
 using Schedule = MediaPlanner.ObjectModel.Schedule;
-using View = SourceGrid.Cells.Views.View;
 
 namespace MediaPlanner.Forms
 {

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using MediaPlanner.Controls;
 using MediaPlanner.ObjectModel;
 using MediaPlanner.Properties;
 using storm.controls;
@@ -693,7 +692,7 @@ namespace MediaPlanner.Forms
             // Names are compared case-insensitively.
             SpotShowType exist = SpotShowTypesList.FirstOrDefault(x => x.Name.ToLower() == sString.ToLower());
 
-            if (null != exist && exist == (SpotShowType)parent)
+            if (null != exist && exist != (SpotShowType)parent)
             {
                 MessageBox.Show(Resources.Str_SpotTypeWithNameExists, Resources.Str_Warning, MessageBoxButtons.OK,
                     MessageBoxIcon.Exclamation);

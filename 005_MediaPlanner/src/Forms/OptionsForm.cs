@@ -2,20 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
-using Microsoft.Win32;
-using MediaPlanner.Log;
 using MediaPlanner.ObjectModel;
-using MediaPlanner.Exceptions;
-using D3XMLLib;
-using MediaPlanner.Utils;
-using MediaPlanner.Components;
 using recordid = System.Int32;
-using MediaPlanner.Components.ConflictEditor;
-using MediaPlanner.Components.ReportViewer;
-using D3APICommon;
 using storm.controls;
-using D3API;
-using D23API;
 using Wintellect.PowerCollections;
 
 namespace MediaPlanner.Forms

@@ -12,7 +12,6 @@ using System.Security;
 
 using storm.controls.planningGrid;
 using MediaPlanner.ObjectModel;
-using Utils;
 using MediaPlanner.Reports;
 
 namespace MediaPlanner.Reports
@@ -112,9 +111,8 @@ namespace MediaPlanner.Reports
 
             if (localCulture == null)
             {
-                // Falls back to the Windows user locale. localCulture formats the money columns
-                // with "F".
-                localCulture = new CultureInfo(GetUserDefaultLCID());
+                // Falls back to the user's locale. localCulture formats the money columns with "F".
+                localCulture = CultureInfo.CurrentCulture;
             }
         }
 
@@ -659,7 +657,7 @@ namespace MediaPlanner.Reports
                     string path = assembly.Location;
                     // Directory of the running assembly without the trailing separator. It is
                     // empty if the location cannot be read.
-                    return path.Substring(0, path.LastIndexOf("\\"));
+                    return System.IO.Path.GetDirectoryName(path);
                 }
                 catch (Exception ex)
                 {

@@ -8,6 +8,7 @@ using System.Diagnostics;
 using System.Text.RegularExpressions;
 using MediaPlanner.ObjectModel;
 using MediaPlanner.Properties;
+using MediaPlanner.Utilities;
 
 namespace MediaPlanner.Reports
 {
@@ -224,9 +225,8 @@ namespace MediaPlanner.Reports
                     return;
                 }
                 
-                var currentFileLocations = Environment.GetEnvironmentVariable("TEMP");
-                // Removes one trailing backslash so the later "\\temp.xml" does not contain a
-                // double separator. Throws if TEMP is unset or empty.
+                var currentFileLocations = Path.GetTempPath();
+                // Removes one trailing backslash; the file names below are joined with Path.Combine.
                 if (currentFileLocations[currentFileLocations.Length - 1] == '\\')
                 {
                     currentFileLocations = currentFileLocations.Substring(0, currentFileLocations.Length - 1);
@@ -366,13 +366,13 @@ namespace MediaPlanner.Reports
                                 // ReportCatalog was already checked to be non-empty, so the TEMP
                                 // fallback is not reached here.
                                 var currLocation = string.IsNullOrEmpty(component.Settings.ReportCatalog) ? currentFileLocations : component.Settings.ReportCatalog;
-                                resultFile = string.Format("{0}\\{1}.{2}", currLocation, sanitizedReportName, saveExtension);
+                                resultFile = Path.Combine(currLocation, string.Format("{0}.{1}", sanitizedReportName, saveExtension));
                                 if (File.Exists(resultFile))
                                 {
                                     switch (component.Settings.ReportSaveType)
                                     {
                                         case ReportSaveType.CreateNewReport:
-                                            resultFile = string.Format("{0}\\{1}_{2}.{3}", currLocation, sanitizedReportName, Guid.NewGuid(), saveExtension);
+                                            resultFile = Path.Combine(currLocation, string.Format("{0}_{1}.{2}", sanitizedReportName, Guid.NewGuid(), saveExtension));
                                             break;
                                         case ReportSaveType.OverrideReport:
                                             File.Delete(resultFile);
@@ -387,7 +387,7 @@ namespace MediaPlanner.Reports
                                                     return;
                                                 }
 
-                                                resultFile = string.Format("{0}\\{1}_{2}.{3}", currLocation, sanitizedReportName, Guid.NewGuid(), saveExtension);
+                                                resultFile = Path.Combine(currLocation, string.Format("{0}_{1}.{2}", sanitizedReportName, Guid.NewGuid(), saveExtension));
                                                 break;
                                             }
                                     }
@@ -396,7 +396,7 @@ namespace MediaPlanner.Reports
 
                             // The combined input of each table is also written to temp.xml in
                             // TEMP. Each table replaces the previous file.
-                            resultDoc.Save(currentFileLocations + "\\temp.xml");
+                            resultDoc.Save(Path.Combine(currentFileLocations, "temp.xml"));
 
                             var transform = new XslCompiledTransform();
 

@@ -192,7 +192,7 @@ namespace MediaPlanner.Reports
 			doc = new XmlDocument();
 			// The root holds an unnamed report-data element first, then the "attrInfo" table. The
 			// spotsInfo and additionServiceInfo tables follow in that order.
-			XmlNode node1 = doc.CreateNode(XmlNodeType.Element, "tractt:tract-data", "urn:www.reportvendor.example:solrovan2:report-template");
+			XmlNode node1 = doc.CreateNode(XmlNodeType.Element, "tractt:tract-data", "urn:www.tract.ru:solrovan2:report-template");
 			doc.AppendChild(node1);
 			XmlNode node2 = doc.CreateNode(XmlNodeType.Element, "tractt:report-data", string.Empty);
 			node1.AppendChild(node2);
@@ -209,7 +209,7 @@ namespace MediaPlanner.Reports
 					while (enumerator.MoveNext())
 					{
 						OrganizationAttribute current = enumerator.Current;
-						XmlNode element = doc.CreateNode(XmlNodeType.Element, "item", "urn:www.reportvendor.example:solrovan2:report-template");
+						XmlNode element = doc.CreateNode(XmlNodeType.Element, "item", "urn:www.tract.ru:solrovan2:report-template");
 						element.AppendChild((XmlNode)ReportHelper.CreateColumn(doc, "attrName", current.Name));
 						element.AppendChild((XmlNode)ReportHelper.CreateColumn(doc, "attrValue", current.Value));
 						node3.AppendChild(element);
@@ -252,7 +252,7 @@ namespace MediaPlanner.Reports
 							attribute2.Value = "spotsInfo";
 							node3.Attributes.Append(attribute2);
 							node1.AppendChild(node3);
-							XmlNode element1 = doc.CreateNode(XmlNodeType.Element, "MediaPlan", "urn:www.reportvendor.example:solrovan2:report-template");
+							XmlNode element1 = doc.CreateNode(XmlNodeType.Element, "MediaPlan", "urn:www.tract.ru:solrovan2:report-template");
 							element1.AppendChild((XmlNode)ReportHelper.CreateColumn(doc, "Id", mediaPlan.Id.ToString()));
 							element1.AppendChild((XmlNode)ReportHelper.CreateColumn(doc, "BeginDate", mediaPlan.BeginDate.ToShortDateString()));
 							element1.AppendChild((XmlNode)ReportHelper.CreateColumn(doc, "EndDate", mediaPlan.EndDate.ToShortDateString()));
@@ -263,7 +263,7 @@ namespace MediaPlanner.Reports
 							decimal discount = this.GetDiscount(tariffication);
 							foreach (Phonogram phonogram in mediaPlan.Phonograms)
 							{
-								XmlNode element2 = doc.CreateNode(XmlNodeType.Element, "Spot", "urn:www.reportvendor.example:solrovan2:report-template");
+								XmlNode element2 = doc.CreateNode(XmlNodeType.Element, "Spot", "urn:www.tract.ru:solrovan2:report-template");
 								element2.AppendChild((XmlNode)ReportHelper.CreateColumn(doc, "Id", phonogram.Id.ToString()));
 								element2.AppendChild((XmlNode)ReportHelper.CreateColumn(doc, "DbId", phonogram.DDB_ID.ToString()));
 								element2.AppendChild((XmlNode)ReportHelper.CreateColumn(doc, "PlanNumber", phonogram.PlanNumber.ToString()));
@@ -312,7 +312,7 @@ namespace MediaPlanner.Reports
 				while (enumerator.MoveNext())
 				{
 					AccountService current = enumerator.Current;
-					XmlNode element = doc.CreateNode(XmlNodeType.Element, "AccountService", "urn:www.reportvendor.example:solrovan2:report-template");
+					XmlNode element = doc.CreateNode(XmlNodeType.Element, "AccountService", "urn:www.tract.ru:solrovan2:report-template");
 					element.AppendChild((XmlNode)ReportHelper.CreateColumn(doc, "ServiceName", current.ServiceName));
 					// A service with no cost gets an empty string rather than "0".
 					element.AppendChild((XmlNode)ReportHelper.CreateColumn(doc, "ServiceCost", current.ServiceCost.HasValue ? current.ServiceCost.Value.ToString("N2") : ""));

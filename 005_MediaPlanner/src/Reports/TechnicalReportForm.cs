@@ -177,7 +177,7 @@ namespace MediaPlanner.Reports
             {
                 report = new XmlDocument();
                 // The item rows use this same namespace URI.
-                XmlNode root = report.CreateNode(XmlNodeType.Element, "tractt:tract-data", "urn:www.vendor.example:solrovan2:report-template");
+                XmlNode root = report.CreateNode(XmlNodeType.Element, "tractt:tract-data", "urn:www.tract.ru:solrovan2:report-template");
                 report.AppendChild(root);
 
                 XmlNode reportdata = report.CreateNode(XmlNodeType.Element, "tractt:report-data", string.Empty);
@@ -198,7 +198,7 @@ namespace MediaPlanner.Reports
                             else 
                                 ++total_not_released;
                                    
-                        XmlNode columnLine = report.CreateNode(XmlNodeType.Element, "item", "urn:www.vendor.example:solrovan2:report-template");
+                        XmlNode columnLine = report.CreateNode(XmlNodeType.Element, "item", "urn:www.tract.ru:solrovan2:report-template");
                         columnLine.AppendChild(ReportHelper.CreateColumn(report, "date", (positionAttr.ReleaseDate == null) ? string.Empty : 
                             positionAttr.ReleaseDate.Value.ToShortDateString() + " " + positionAttr.ReleaseDate.Value.ToShortTimeString()));
 

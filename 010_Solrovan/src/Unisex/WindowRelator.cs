@@ -23,6 +23,10 @@ namespace Solrovan.Unisex
             else if (parent.GetType() == typeof(System.Int32))
             {
                 IntPtr hwnd = (IntPtr)((Int32)parent);
+                // A handle of a WinForms window of this process is parented the WinForms way,
+                // which also works where user32 is absent (Mono on Linux).
+                Control host = Control.FromHandle(hwnd);
+                if (host != null) { window.Parent = host; return; }
                 // Native reparenting; WinForms is not told, so window.Parent stays unchanged.
                 SetParent(window.Handle, hwnd);
             }

@@ -1,0 +1,35 @@
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace MediaPlanner.Forms
+{
+    partial class SelectScheduleForm
+    {
+        private ListBox schedulesListBox;
+        private Panel buttonsPanel;
+        private Button okButton;
+        private Button cancelButton;
+
+        private void InitializeComponent()
+        {
+            this.schedulesListBox = new ListBox { Dock = DockStyle.Fill, IntegralHeight = false };
+            this.buttonsPanel = new Panel { Dock = DockStyle.Bottom, Height = 36 };
+            this.okButton = new Button { Location = new Point(124, 6), Size = new Size(75, 23), Text = "OK" };
+            this.cancelButton = new Button { Location = new Point(205, 6), Size = new Size(75, 23), Text = "Отмена", DialogResult = DialogResult.Cancel };
+            this.SuspendLayout();
+            this.okButton.Click += new System.EventHandler(this.okButton_Click);
+            this.schedulesListBox.DoubleClick += new System.EventHandler(this.okButton_Click);
+            this.buttonsPanel.Controls.AddRange(new Control[] { this.okButton, this.cancelButton });
+            this.AcceptButton = this.okButton;
+            this.CancelButton = this.cancelButton;
+            this.ClientSize = new Size(288, 260);
+            this.Controls.AddRange(new Control[] { this.schedulesListBox, this.buttonsPanel });
+            this.MinimizeBox = false;
+            this.Name = "SelectScheduleForm";
+            this.ShowInTaskbar = false;
+            this.StartPosition = FormStartPosition.CenterParent;
+            this.Text = "Выбор расписания";
+            this.ResumeLayout(false);
+        }
+    }
+}

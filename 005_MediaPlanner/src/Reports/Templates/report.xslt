@@ -1,0 +1,37 @@
+<?xml version="1.0" encoding="utf-8"?>
+<!-- The plainest report: title and captions from the report's XML template (ehead), the header
+     values, then one table per report-data element, one row per child element. The tractt:field
+     elements (inserted for each report type) name the header values asked for. -->
+<xsl:stylesheet version="1.0" xmlns:xsl="http://www.w3.org/1999/XSL/Transform" xmlns:tractt="urn:www.tract.ru:solrovan2:report-template" exclude-result-prefixes="tractt">
+  <!--fields-->
+  <xsl:output method="html" encoding="utf-8" indent="yes"/>
+  <xsl:variable name="ehead" select="(//*[local-name()='ehead']/*)[1]"/>
+  <xsl:template match="/">
+    <html>
+      <head><meta http-equiv="Content-Type" content="text/html; charset=utf-8"/><title><xsl:value-of select="$ehead/@title"/></title></head>
+      <body>
+        <h2><xsl:value-of select="$ehead/@title"/></h2>
+        <table>
+          <xsl:for-each select="//*[local-name()='header']/*[string(.)!='']">
+            <tr><td><b><xsl:call-template name="caption"/></b></td><td><xsl:value-of select="."/></td></tr>
+          </xsl:for-each>
+        </table>
+        <xsl:for-each select="//*[local-name()='report-data'][*]">
+          <table border="1" cellspacing="0" cellpadding="3">
+            <tr><xsl:for-each select="*[1]/*"><th><xsl:call-template name="caption"/></th></xsl:for-each></tr>
+            <xsl:for-each select="*"><tr><xsl:for-each select="*"><td><xsl:value-of select="."/></td></xsl:for-each></tr></xsl:for-each>
+          </table>
+          <br/>
+        </xsl:for-each>
+      </body>
+    </html>
+  </xsl:template>
+  <xsl:template name="caption">
+    <xsl:variable name="name" select="local-name()"/>
+    <xsl:variable name="title" select="$ehead/*[@name=$name]/@title"/>
+    <xsl:choose>
+      <xsl:when test="$title"><xsl:value-of select="$title"/></xsl:when>
+      <xsl:otherwise><xsl:value-of select="$name"/></xsl:otherwise>
+    </xsl:choose>
+  </xsl:template>
+</xsl:stylesheet>
