@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using storm.controls;
 using storm.controls.planningGrid;
 using SourceGrid;
-using SourceGrid.Cells.Editors;
 using MediaPlanner.ObjectModel;
 using MediaPlanner.ObjectModel.GridCells;
 using MediaPlanner.Properties;
@@ -14,7 +13,6 @@ using MediaPlanner;
 using SourceGrid.Cells;
 using MediaPlanner.Utilities;
 using Wintellect.PowerCollections;
-using SourceGrid.Cells.Models;
 using GridCells = MediaPlanner.ObjectModel.GridCells;
 
 namespace MediaPlanner.Forms

@@ -10,8 +10,6 @@ using storm.controls;
 using storm.controls.planningGrid;
 using SourceGrid;
 using SourceGrid.Cells.Controllers;
-using SourceGrid.Cells.Editors;
-using SourceGrid.Cells.Virtual;
 using DataFormats = System.Windows.Forms.DataFormats;
 using DataGridView = System.Windows.Forms.DataGridView;
 using DataGridViewCellEventArgs = System.Windows.Forms.DataGridViewCellEventArgs;

@@ -10,7 +10,6 @@ using MediaPlanner.Utilities;
 
 using SourceGrid;
 using SourceGrid.Cells;
-using SourceGrid.Cells.Editors;
 using SourceGrid.Cells.Views;
 using SourceGrid.Selection;
 

@@ -14,7 +14,6 @@ using MediaPlanner.Properties;
 using SourceGrid;
 using SourceGrid.Cells;
 using SourceGrid.Cells.Controllers;
-using SourceGrid.Cells.Virtual;
 
 #endregion
 

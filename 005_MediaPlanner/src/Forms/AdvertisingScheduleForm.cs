@@ -10,6 +10,7 @@ using System.Windows.Forms;
 using MediaPlanner;
 using MediaPlanner.ObjectModel;
 using MediaPlanner.ObjectModel.GridCells;
+using MediaPlanner.Utilities;
 using SourceGrid;
 using storm.controls;
 using storm.controls.planningGrid;

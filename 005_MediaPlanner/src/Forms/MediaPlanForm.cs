@@ -12,7 +12,6 @@ using System.Collections;
 using MediaPlanner.Utilities;
 using MediaPlanner.ObjectModel;
 using MediaPlanner.Properties;
-using SourceGrid.Cells.Editors;
 using SourceGrid.Cells.Views;
 using SortOrder = storm.controls.planningGrid.SortOrder;
 using Schedule = MediaPlanner.ObjectModel.Schedule;
