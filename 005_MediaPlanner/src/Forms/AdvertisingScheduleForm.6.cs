@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using storm.controls;
 using storm.controls.planningGrid;
 using SourceGrid;
+using SourceGrid.Cells.Editors;
 using MediaPlanner.ObjectModel;
 using MediaPlanner.ObjectModel.GridCells;
 using MediaPlanner.Properties;
