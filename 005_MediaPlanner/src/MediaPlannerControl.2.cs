@@ -17,6 +17,7 @@ using Solrovan.Sys;
 using MediaPlanner.Forms;
 using MediaPlanner.ObjectModel;
 using MediaPlanner.Properties;
+using Resources = MediaPlanner.Properties.Resources;
 using MediaPlanner.Utilities;
 
 using NetHelpers.Localized;

@@ -377,12 +377,12 @@ namespace MediaPlanner
                 switch (e.KeyValue)
                 {
                     case 36: // Home
-                        this.SetCurrentGridRow(mediaplansGrid, 0);
+                        SetCurrentGridRow(mediaplansGrid, 0);
                         break;
                     case 35: // End
                         // Rows.Count is passed as it is. Whether this is clamped to the last row
                         // depends on SetCurrentGridRow.
-                        this.SetCurrentGridRow(mediaplansGrid, mediaplansGrid.Rows.Count);
+                        SetCurrentGridRow(mediaplansGrid, mediaplansGrid.Rows.Count);
                         break;
                     case 45: // Ins
                         this.addMediaPlanToolStripButton_Click(null, null);

@@ -621,6 +621,18 @@ namespace MediaPlanner
 			return grid;
 		}
 
+		/// <summary>
+		/// The open media plan editors, whose unsaved changes closing asks about.
+		/// </summary>
+		private IEnumerable<IEditForm> OpenedForms
+		{
+			get
+			{
+				foreach (object form in openedMediaPlanForms.Values)
+					yield return (IEditForm)form;
+			}
+		}
+
 		private bool TryResolveEditingData(IntPtr parentWindowHandle)
 		{
 			// A copy is iterated because closing a form removes it from OpenedForms while the loop
@@ -722,10 +734,10 @@ namespace MediaPlanner
         /// </summary>
         /// <param name="permission">Проверяемое право</param>
         /// <returns>наличие соответствующего права</returns>
-        internal bool CheckPermission(Solrovan.Sys.RIGHTS permission, bool silent)
+        internal bool CheckPermission(Solrovan.Sys.RIGHTS permission, bool isInform = false)
         {
           bool hasPermission = CallbackTable.GetPermission((int)permission);
-          if (!hasPermission && !silent)
+          if (!hasPermission && !isInform)
              MessageBox.Show(Properties.Resources.Str_NoPermission, "",
                  MessageBoxButtons.OK, MessageBoxIcon.Stop);
           return hasPermission;

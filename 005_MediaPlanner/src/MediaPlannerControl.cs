@@ -557,11 +557,11 @@ namespace MediaPlanner
             {
                     //If [Home] is Pressed, we select first row
                 case (int)Keys.Home:
-                    this.SetCurrentGridRow(paymentGrid, 0);
+                    SetCurrentGridRow(paymentGrid, 0);
                     break;
                     //If [End] is Pressed we select last row
                 case (int)Keys.End:
-                    this.SetCurrentGridRow(paymentGrid, paymentGrid.Rows.Count);
+                    SetCurrentGridRow(paymentGrid, paymentGrid.Rows.Count);
                     break;
                 case (int)Keys.Insert:
                     addPaymentBtn_Click(null, null);

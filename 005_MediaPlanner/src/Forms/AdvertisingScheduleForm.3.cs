@@ -744,7 +744,7 @@ namespace MediaPlanner.Forms
 			currentDate = AdvertisingDateBegin = AdvertisingDateEnd = form.DateTime;
 			RebuildFormAndUpdateData(currentDate);
 			// Listeners are notified of the new date after the rebuild.
-			if(ie!=null) ie(currentDate);
+			if(DateTimeChanged!=null) DateTimeChanged(currentDate);
 		}
 		
 		/// <summary>

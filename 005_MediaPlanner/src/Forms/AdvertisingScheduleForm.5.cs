@@ -9,6 +9,8 @@ using System.Windows.Forms;
 using MediaPlanner.ObjectModel;
 using MediaPlanner.ObjectModel.GridCells;
 using MediaPlanner.Properties;
+using Cell = SourceGrid.Cells.Cell;
+using Resources = MediaPlanner.Properties.Resources;
 using MediaPlanner.Utilities;
 using SourceGrid;
 using SourceGrid.Cells;

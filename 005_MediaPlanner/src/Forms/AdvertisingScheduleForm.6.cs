@@ -10,6 +10,7 @@ using SourceGrid.Cells.Editors;
 using MediaPlanner.ObjectModel;
 using MediaPlanner.ObjectModel.GridCells;
 using MediaPlanner.Properties;
+using Resources = MediaPlanner.Properties.Resources;
 using MediaPlanner;
 using SourceGrid.Cells;
 using MediaPlanner.Utilities;

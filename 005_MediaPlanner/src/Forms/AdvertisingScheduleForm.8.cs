@@ -84,7 +84,18 @@ namespace MediaPlanner.Forms
         {
             Normal = 0,
             Warning,
-            Error
+            Error,
+            Negative = Error
+        }
+
+        /// <summary>
+        /// Layers of a plan's positions: the planned one (the manager's request) and the factual
+        /// one (the traffic manager's release), as MediaPlanForm.Versions numbers them.
+        /// </summary>
+        private enum SpotVersions
+        {
+            Spot_Planned = 0,
+            Spot_Factual = 1
         }
         #endregion
     }

@@ -10,7 +10,6 @@ using System.Windows.Forms;
 using MediaPlanner;
 using MediaPlanner.ObjectModel;
 using MediaPlanner.ObjectModel.GridCells;
-using MediaPlanner.Utilities;
 using SourceGrid;
 using storm.controls;
 using storm.controls.planningGrid;
@@ -57,23 +56,23 @@ namespace MediaPlanner.Forms
         /// <summary>
         /// Определяет количество дополнительных строк горизонтальной сетки
         /// </summary>
-        private readonly int StaticHorizGridRows = 3;
+        private const int StaticHorizGridRows = 3;
         /// <summary>
         /// Определяет количество дополнительных колонок горизонтальной сетки
         /// </summary>
-        private readonly int StaticHorizGridCols = 3;
+        private const int StaticHorizGridCols = 3;
         /// <summary>
         /// Определяет количество дополнительных строк вертикальной сетки
         /// </summary>
-        private readonly int StaticVerticalGridRows = 3;
+        private const int StaticVerticalGridRows = 3;
         /// <summary>
         /// Определяет количество дополнительных колонок вертикальной сетки
         /// </summary>
-        private readonly int StaticVerticalGridAdditionCols = 3;
+        private const int StaticVerticalGridAdditionCols = 3;
         /// <summary>
         /// Определяет не участвующую в просмотре нижнюю строку сеток 
         /// </summary>
-        private readonly int BottomEmptyRow = 1;
+        private const int BottomEmptyRow = 1;
         /// <summary>
         /// ID объекта для сохранения настроек (размер, положение окна)
         /// </summary>

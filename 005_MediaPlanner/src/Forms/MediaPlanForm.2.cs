@@ -415,7 +415,7 @@ namespace MediaPlanner.Forms
 			if (mediaGridView == null || mediaPlan.TariffScale == null)
 			{
 				costTextBox.Text = "";
-				cost = null;
+				this.cost = null;
 				return;
 			}
 

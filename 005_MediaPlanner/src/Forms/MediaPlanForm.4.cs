@@ -5,6 +5,8 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using MediaPlanner.Properties;
+
+using Resources = MediaPlanner.Properties.Resources;
 using MediaPlanner.ObjectModel;
 using Solrovan.Sys;
 using storm.controls.planningGrid;

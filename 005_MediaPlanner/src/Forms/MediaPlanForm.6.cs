@@ -8,6 +8,7 @@ using Solrovan.Serialization;
 using MediaPlanner.Utilities;
 using MediaPlanner.ObjectModel;
 using MediaPlanner.Properties;
+using Resources = MediaPlanner.Properties.Resources;
 using storm.controls;
 using storm.controls.planningGrid;
 using Wintellect.PowerCollections;
@@ -57,7 +58,7 @@ namespace MediaPlanner.Forms
 
             foreach (GridBlock block in blocks)
             {
-                 releases = mediaGridView.GetPhonogramReleases(block);
+                 releases = mediaGridView.GetPhonogramReleases(block, false);
 
                 foreach (PhonogramRelease release in releases)
                 {
@@ -85,7 +86,7 @@ namespace MediaPlanner.Forms
 
             foreach (GridBlock block in GetSelectionOrActiveBlocks())
             {
-                releases = mediaGridView.GetPhonogramReleases(block);
+                releases = mediaGridView.GetPhonogramReleases(block, false);
 
                 foreach (PhonogramRelease release in releases)
                 {
@@ -602,7 +603,7 @@ namespace MediaPlanner.Forms
             if (block == null)
                 return;
 
-            List<PhonogramRelease> phonograms = new List<PhonogramRelease>(mediaGridView.GetPhonogramReleases(block));
+            List<PhonogramRelease> phonograms = new List<PhonogramRelease>(mediaGridView.GetPhonogramReleases(block, false));
 
             ToolStripMenuItem newItem = null;
 
@@ -723,28 +724,28 @@ namespace MediaPlanner.Forms
                     mediaGridView.SetPhonogramReleased(y, x, (int)pair.Second.PlanNumber,null , pair.Second.ReferenceItemNumber);
                     break;
                 case ShortCutType.MP_ADD_BONUS:
-                    mediaGridView.SetSpotBonusState(y, x , pair.Second, true);
+                    mediaGridView.SetSpotBonusState(y, x , pair.Second, true, true);
                     break;
                 case ShortCutType.MP_REMOVE_BONUS:
-                    mediaGridView.SetSpotBonusState(y, x, pair.Second, false);
+                    mediaGridView.SetSpotBonusState(y, x, pair.Second, false, true);
                     break;
                 case ShortCutType.MP_CLOCKBOND_PLACEMENT:
-                    mediaGridView.SetSpotPlacement(y, x, pair.Second, TrailerPlacementMethod.ClockBound);
+                    mediaGridView.SetSpotPlacement(y, x, pair.Second, TrailerPlacementMethod.ClockBound, true);
                     break;
                 case ShortCutType.MP_UNBONDED_PLACEMENT:
-                    mediaGridView.SetSpotPlacement(y, x, pair.Second, TrailerPlacementMethod.Unbound);
+                    mediaGridView.SetSpotPlacement(y, x, pair.Second, TrailerPlacementMethod.Unbound, true);
                     break;
                 case ShortCutType.MP_FIRST_POS:
-                    mediaGridView.SetSpotPlacement(y, x, pair.Second, TrailerPlacementMethod.FirstInBlock);
+                    mediaGridView.SetSpotPlacement(y, x, pair.Second, TrailerPlacementMethod.FirstInBlock, true);
                     break;
                 case ShortCutType.MP_SECOND_POS:
-                    mediaGridView.SetSpotPlacement(y, x, pair.Second, TrailerPlacementMethod.SecondInBlock);
+                    mediaGridView.SetSpotPlacement(y, x, pair.Second, TrailerPlacementMethod.SecondInBlock, true);
                     break;
                 case ShortCutType.MP_THIRD_POS:
-                    mediaGridView.SetSpotPlacement(y, x, pair.Second, TrailerPlacementMethod.ThirdInBlock);
+                    mediaGridView.SetSpotPlacement(y, x, pair.Second, TrailerPlacementMethod.ThirdInBlock, true);
                     break;
                 case ShortCutType.MP_LAST_POS:
-                    mediaGridView.SetSpotPlacement(y, x, pair.Second, TrailerPlacementMethod.LastInBlock);
+                    mediaGridView.SetSpotPlacement(y, x, pair.Second, TrailerPlacementMethod.LastInBlock, true);
                     break;
             }
         }

@@ -13,6 +13,7 @@ using Action = MediaPlanner.Utilities.Actions;
 using MediaPlanner.Forms;
 using Wintellect.PowerCollections;
 using MediaPlanner.Properties;
+using Resources = MediaPlanner.Properties.Resources;
 
 namespace MediaPlanner.Forms
 {

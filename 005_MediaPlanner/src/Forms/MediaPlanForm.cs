@@ -12,6 +12,7 @@ using System.Collections;
 using MediaPlanner.Utilities;
 using MediaPlanner.ObjectModel;
 using MediaPlanner.Properties;
+using Resources = MediaPlanner.Properties.Resources;
 using SourceGrid.Cells.Views;
 using SortOrder = storm.controls.planningGrid.SortOrder;
 using Schedule = MediaPlanner.ObjectModel.Schedule;
@@ -393,7 +394,7 @@ namespace MediaPlanner.Forms
 				return;
 
 			List<CellLocationTwice> locations=new List<CellLocationTwice>();
-			IList selection=GetSelectionOrActiveCells();
+			IEnumerable<CellLocation> selection=GetSelectionOrActiveCells();
 
 			foreach (CellLocation loc in selection)
 			{

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using MediaPlanner.Properties;
 
 using storm.controls;
+using storm.controls.planningGrid;
 
 using MediaPlanner.ObjectModel;
 using MediaPlanner.Utilities;

@@ -7,8 +7,10 @@ using System.Windows.Forms;
 using Solrovan.Sys;
 using MediaPlanner.ObjectModel;
 using MediaPlanner.Properties;
+using Resources = MediaPlanner.Properties.Resources;
 using MediaPlanner.Utilities;
 using storm.controls;
+using storm.controls.planningGrid;
 using Wintellect.PowerCollections;
 
 namespace MediaPlanner.Forms

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows.Forms;
 using MediaPlanner.ObjectModel;
 using MediaPlanner.Properties;
+using Resources = MediaPlanner.Properties.Resources;
 using storm.controls;
 
 namespace MediaPlanner.Forms

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using MediaPlanner.ObjectModel;
 using recordid = System.Int32;
 using storm.controls;
+using storm.controls.planningGrid;
 using Wintellect.PowerCollections;
 
 namespace MediaPlanner.Forms

@@ -30,7 +30,7 @@ namespace MediaPlanner.Forms
         private System.Windows.Forms.ToolStripButton editScaleToolStripButton;
         private System.Windows.Forms.ToolStripButton removeScaleToolStripButton;
         private System.Windows.Forms.ToolStripButton defaultScaleToolStripButton;
-        private MediaPlanner.Forms.GridContextMenu tariffScaleContextMenu;
+        private MediaPlanner.GridContextMenu tariffScaleContextMenu;
         private System.Windows.Forms.DataGridViewTextBoxColumn tariffScaleIdColumn;
         private System.Windows.Forms.DataGridViewTextBoxColumn nameColumn;
         private System.Windows.Forms.DataGridViewTextBoxColumn maxDiscountPercentColumn;
@@ -62,7 +62,7 @@ namespace MediaPlanner.Forms
             this.scheduleLabel = new System.Windows.Forms.Label();
             this.toolTip = new System.Windows.Forms.ToolTip(this.components);
             this.tariffScalesGrid = new System.Windows.Forms.DataGridView();
-            this.tariffScaleContextMenu = new MediaPlanner.Forms.GridContextMenu();
+            this.tariffScaleContextMenu = new MediaPlanner.GridContextMenu();
             this.tariffScaleIdColumn = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.nameColumn = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.maxDiscountPercentColumn = new System.Windows.Forms.DataGridViewTextBoxColumn();

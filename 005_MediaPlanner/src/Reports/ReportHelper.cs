@@ -8,7 +8,6 @@ using System.Diagnostics;
 using System.Text.RegularExpressions;
 using MediaPlanner.ObjectModel;
 using MediaPlanner.Properties;
-using MediaPlanner.Utilities;
 
 namespace MediaPlanner.Reports
 {

@@ -6,7 +6,7 @@ using System.Threading;
 using System.Windows.Forms;
 using MediaPlanner.ObjectModel;
 
-namespace MediaPlanner.Forms
+namespace MediaPlanner
 {
     /// <summary>
     /// Checks on a background thread that the audio files of a spot list exist (the rule of

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-namespace MediaPlanner.Forms
+namespace MediaPlanner
 {
     /// <summary>
     /// Keeps the column widths, order and visibility of every DataGridView on a form or control in

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 
-namespace MediaPlanner.Forms
+namespace MediaPlanner
 {
     /// <summary>
     /// Context menu of a grid that mirrors the grid's toolbar: each time it opens it lists the

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 
-namespace MediaPlanner.Utilities
+namespace MediaPlanner
 {
     /// <summary>
     /// Shows the wait cursor while the scope lives; Dispose puts the previous cursor back (a second

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using MediaPlanner.DataAccess;
 
-namespace MediaPlanner.Utilities
+namespace MediaPlanner
 {
     /// <summary>
     /// Locks one object (a media plan, "name_id") for editing through the table locked_objects
