@@ -13,6 +13,18 @@ namespace MediaPlanner {
             ScheduleGrid = 1
         }
 
+        /// <summary>
+        /// The two layers of a plan's positions (MediaPlanForm.Versions): the manager's request
+        /// and the traffic manager's release.
+        /// </summary>
+        public enum Version {
+            Request = 0,
+            Release = 1
+        }
+
+        public const int ManagerVersion = (int)Version.Request;
+        public const int TrafficManagerVersion = (int)Version.Release;
+
         private struct RowInfo : IComparable<MediaGridView.RowInfo> {
             public readonly TimeSpan Time;
             public readonly MediaPlanner.ObjectModel.GridBlockType BlockType;

@@ -600,9 +600,9 @@ namespace MediaPlanner.Forms
 			}
 
 			// Сбрасываем выделение ячеек с помощью клавиатуры
-			if (!e.Shift && (e.KeyData != Keys.Left ||
-				e.KeyData != Keys.Right ||
-				e.KeyData != Keys.Up ||
+			if (!e.Shift && (e.KeyData != Keys.Left &&
+				e.KeyData != Keys.Right &&
+				e.KeyData != Keys.Up &&
 				e.KeyData != Keys.Down))
 			{
 				// Selection is kept while Control or Alt is held, so copy, paste and shortcuts act

@@ -352,8 +352,7 @@ namespace MediaPlanner.Forms
 
         private void EditReportButton_Click(object sender, EventArgs e)
         {
-            // The report name is read from column 2 of the current row.
-            String reportName = (String)this.reportTemplatesGrid.CurrentRow.Cells[2].Value;
+            String reportName = (String)this.reportTemplatesGrid.CurrentRow.Cells[reportTemplateNameColumn.Index].Value;
             foreach (ReportTemplate template in reportTemplates)
                 if (template.Name == reportName)
                 {
@@ -371,16 +370,16 @@ namespace MediaPlanner.Forms
                     if (editor.ReportName == reportName) return;
 
                     template.Name = editor.ReportName;
-                    this.reportTemplatesGrid.CurrentRow.Cells[2].Value = editor.ReportName;
+                    this.reportTemplatesGrid.CurrentRow.Cells[reportTemplateNameColumn.Index].Value = editor.ReportName;
                     template.TemplateStatus = ReportTemplate.ReportTemplateStatus.EDIT_TEMPLATE_NAME;
-                    this.reportTemplatesGrid.InvalidateCell(this.reportTemplatesGrid.CurrentRow.Cells[2]);
+                    this.reportTemplatesGrid.InvalidateCell(this.reportTemplatesGrid.CurrentRow.Cells[reportTemplateNameColumn.Index]);
                     return;
                 }
         }
 
         private void RemoveReport_Click(object sender, EventArgs e)
         {
-            String reportName = (String)this.reportTemplatesGrid.CurrentRow.Cells[2].Value;
+            String reportName = (String)this.reportTemplatesGrid.CurrentRow.Cells[reportTemplateNameColumn.Index].Value;
             BindingList<ReportTemplate> newTemplates = new BindingList<ReportTemplate>();
             // A built-in template with the chosen name aborts the loop before the grid is rebound,
             // so nothing changes.
