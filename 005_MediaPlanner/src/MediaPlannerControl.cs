@@ -70,7 +70,7 @@ namespace MediaPlanner
 
         private Dictionary<ReportTypes, IReportParams> reports = new Dictionary<ReportTypes, IReportParams>();
 
-        private SyncContext syncContext = new SyncContext("MediaPlannerControl");
+        private SyncContext syncContext;
 
         private bool phonogramsFilter;
 

@@ -7,6 +7,7 @@ using System.Text;
 using System.Windows.Forms;
 
 using SourceGrid;
+using storm.controls;
 using SourceGrid.Cells;
 using SourceGrid.Cells.Controllers;
 using SourceGrid.Selection;

@@ -4,6 +4,7 @@ using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 using MediaPlanner.ObjectModel;
+using MediaPlanner.ObjectModel.GridCells;
 using MediaPlanner.Properties;
 using MediaPlanner.Utilities;
 using SourceGrid;

@@ -90,7 +90,7 @@ namespace MediaPlanner.Forms
             foreach (MediaPlan plan in mediaPlansListBox.CheckedItems)
             {
                 links.Add(account.AccountMediaplans.Find(a => a.MediaPlan == plan) ?? new AccountMediaPlan(account, plan));
-                plansCost += plan.Cost;
+                plansCost += plan.Cost ?? 0;
             }
             var services = new List<AccountService>();
             foreach (AccountService service in servicesListBox.Items)

@@ -84,7 +84,7 @@ namespace MediaPlanner.Reports
                     ScheduleReportForm.Add(row, "status", plan.Status.ToString());
                     ScheduleReportForm.Add(row, "from-date", plan.BeginDate.ToShortDateString());
                     ScheduleReportForm.Add(row, "to-date", plan.EndDate.ToShortDateString());
-                    ScheduleReportForm.Add(row, "cost", plan.Cost.ToString("F2"));
+                    ScheduleReportForm.Add(row, "cost", (plan.Cost ?? 0).ToString("F2"));
                 }
                 return new Dictionary<string, XmlDocument> { { string.Empty, doc } };
             }

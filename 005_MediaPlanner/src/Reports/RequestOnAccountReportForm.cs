@@ -228,7 +228,7 @@ namespace MediaPlanner.Reports
 						if (mediaPlan != (MediaPlan)null)
 						{
 							MediaGrid mediaGrid = this.component.GetMediaGrid(mediaPlan.Network);
-							MediaGridView mediaGridView = new MediaGridView(mediaGrid, mediaPlan, (GridVersion)null, mediaPlan.BeginDate, mediaPlan.EndDate, false);
+							MediaGridView mediaGridView = new MediaGridView(mediaGrid, mediaPlan, null, mediaPlan.BeginDate, mediaPlan.EndDate, false);
 							mediaGridView.MediaGridViewType = MediaGridView.MediaGridType.MediaplanGrid;
 							// Plans whose Status is above 3 are priced from grid version 1, all
 							// others from version 0. The range and CurrentVersion are pinned to
