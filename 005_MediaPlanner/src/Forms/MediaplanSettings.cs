@@ -244,7 +244,7 @@ namespace MediaPlanner.Forms
 			colorDialog.Color = selectStatusColorComboBox.Color;
 			if(colorDialog.ShowDialog() == DialogResult.OK) {
 				DisplayItem display = (DisplayItem)statusesListBox.SelectedItem;
-				display.BackColor = selectStatusColorComboBox.Color = colorDialog.Color;
+				display.ForeColor = selectStatusColorComboBox.Color = colorDialog.Color;
 			}
 		}
 
