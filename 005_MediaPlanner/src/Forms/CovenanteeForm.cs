@@ -427,7 +427,7 @@ namespace MediaPlanner.Forms
                     component.WriteLog(string.Format(
                         "@ Update organization @ Organization={0}({1})",
                         updatedOrganization.Id,
-                        updatedOrganization.Name), Utilities.Actions.Delete);
+                        updatedOrganization.Name), Utilities.Actions.Edit);
                 }
 
                 // Attributes are looked up under the instance from the grid, not the reloaded one,
@@ -446,7 +446,7 @@ namespace MediaPlanner.Forms
                                     "@ Add organization attribute @ Attribute={0}({1}), AttributeValue={2}",
                                     attribute.Id,
                                     attribute.Name,
-                                    attribute.Value), Utilities.Actions.Delete);
+                                    attribute.Value), Utilities.Actions.Add);
                             }
                         }
                         else
@@ -456,7 +456,7 @@ namespace MediaPlanner.Forms
                                     "@ Update organization attribute @ Attribute={0}({1}), AttributeValue={2}",
                                     attribute.Id,
                                     attribute.Name,
-                                    attribute.Value), Utilities.Actions.Delete);
+                                    attribute.Value), Utilities.Actions.Edit);
                         }
                     }
                 }

@@ -241,7 +241,7 @@ namespace MediaPlanner.Forms
             sb.AppendFormat("TariffScale={0}({1}), ", tariffScale.Id, tariffScale.Name);
             sb.AppendFormat("From={0}, ", tariffScale.BeginDate.ToString());
             sb.AppendFormat("To={0}", tariffScale.EndDate.ToString());
-            component.WriteLog(sb.ToString(), Actions.Delete_RateSheduling);
+            component.WriteLog(sb.ToString(), Actions.Edit);
         }
     }
 }

@@ -1029,7 +1029,7 @@ namespace MediaPlanner.Reports
                                     if (this.viewEmptyCells.Checked)
                                     {
                                         int releasedCount = 0;
-                                        for (int col = 0; col != CurrentMediaGridView.RowsCount; ++col)
+                                        for (int col = 0; col != CurrentMediaGridView.ColumnsCount; ++col)
                                         {
                                             if (this.CurrentMediaGridView.HasBlock(col, i))
                                             {

@@ -163,6 +163,8 @@ namespace MediaPlanner.Reports
             int total_not_released = 0;
 
             MediaPlanner.ObjectModel.Schedule selectedSchedule = (MediaPlanner.ObjectModel.Schedule)schedulesComboBox.SelectedItem;
+            if (selectedSchedule == null)
+                return new Dictionary<string, XmlDocument> { { string.Empty, null } };
 
             List<MediaPlanner.ObjectModel.PositionAttribute> positionAttributes = component.DataAccessor.GetPositions(selectedSchedule.Id, showVersions.SelectedIndex);
                 List<string> positionIds = new List<string> (); 
