@@ -29,6 +29,7 @@ namespace MediaPlanner.Forms
 
             currencyNameTextBox.Text = settings.CurrencyName;
             severalSpotsInBlockList.SelectedIndex = Math.Min((int)settings.SeveralSpotsInBlock, severalSpotsInBlockList.Items.Count - 1);
+            if (emptyPhLabelsList.Items.Count == 0) emptyPhLabelsList.Items.AddRange(new object[] { "Нет", "Да" });
             emptyPhLabelsList.SelectedIndex = Math.Min(settings.PhLabelsExists ? 1 : 0, emptyPhLabelsList.Items.Count - 1);
             useStaticSpotsInBlock.Checked = settings.UseStaticSpotsInBlockCheck;
             voiceRepeatCheckBox.Checked = settings.VoiceRepeatCheck.Enabled;
