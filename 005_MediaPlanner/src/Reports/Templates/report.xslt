@@ -8,7 +8,7 @@
   <xsl:variable name="ehead" select="(//*[local-name()='ehead']/*)[1]"/>
   <xsl:template match="/">
     <html>
-      <head><meta http-equiv="Content-Type" content="text/html; charset=utf-8"/><title><xsl:value-of select="$ehead/@title"/></title></head>
+      <head><title><xsl:value-of select="$ehead/@title"/></title></head>
       <body>
         <h2><xsl:value-of select="$ehead/@title"/></h2>
         <table>
