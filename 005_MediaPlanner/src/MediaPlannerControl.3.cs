@@ -9,30 +9,17 @@ using System.ComponentModel;
 using Solrovan.Plugins;
 using Solrovan.Sys;
 using Solrovan.Events;
-using Solrovan.Events.Commands;
-using Solrovan.Sys.Graphics;
-using Solrovan.Sys.XML;
 using Solrovan.Helpers;
 
 using storm.controls;
-using D3APIDesktop;
-using MediaPlanner.Events.Commands;
 using MediaPlanner.DataAccess;
 using MediaPlanner.ObjectModel;
 using MediaPlanner.Forms;
 using MediaPlanner.Reports;
 
-using CodeReason.Reports;
-using CodeReason.Reports.Interaction;
-using ExportReports;
-using Solrovan.Sys.StringResource;
 using MediaPlanner.Utilities;
-using MediaPlanner.Apis;
-using FilterAPI;
-using AppService.Common;
 
 // Что бы работали сервисы AppLog
-using Utils;
 
 namespace MediaPlanner
 {
@@ -390,12 +377,12 @@ namespace MediaPlanner
                 switch (e.KeyValue)
                 {
                     case 36: // Home
-                        this.SetCurrentGridRow(mediaplansGrid, 0);
+                        SetCurrentGridRow(mediaplansGrid, 0);
                         break;
                     case 35: // End
                         // Rows.Count is passed as it is. Whether this is clamped to the last row
                         // depends on SetCurrentGridRow.
-                        this.SetCurrentGridRow(mediaplansGrid, mediaplansGrid.Rows.Count);
+                        SetCurrentGridRow(mediaplansGrid, mediaplansGrid.Rows.Count);
                         break;
                     case 45: // Ins
                         this.addMediaPlanToolStripButton_Click(null, null);

@@ -6,20 +6,14 @@ using System.Collections.Generic;
 using System.Data;
 
 using SourceGrid.Cells;
-using Controls = System.Windows.Forms.Control.ControlCollection;
 
 using NetHelpers.Localized;
 using Solrovan.Helpers;
 
-using MediaPlanner.Marketing;
 using MediaPlanner.Utilities;
 using MediaPlanner.ObjectModel;
 using MediaPlanner.DataAccess;
 using MediaPlanner.Reports;
-using MediaPlanner.Marketing.Disproportions;
-using MediaPlanner.ObjectModel.Aggregation;
-using MediaPlanner.Marketing.QueueEditor;
-using MediaPlanner.Accounting;
 using MediaPlanner.Forms;
 
 
@@ -632,6 +626,18 @@ namespace MediaPlanner
 			return grid;
 		}
 
+		/// <summary>
+		/// The open media plan editors, whose unsaved changes closing asks about.
+		/// </summary>
+		private IEnumerable<IEditForm> OpenedForms
+		{
+			get
+			{
+				foreach (object form in openedMediaPlanForms.Values)
+					yield return (IEditForm)form;
+			}
+		}
+
 		private bool TryResolveEditingData(IntPtr parentWindowHandle)
 		{
 			// A copy is iterated because closing a form removes it from OpenedForms while the loop
@@ -733,10 +739,10 @@ namespace MediaPlanner
         /// </summary>
         /// <param name="permission">Проверяемое право</param>
         /// <returns>наличие соответствующего права</returns>
-        internal bool CheckPermission(Solrovan.Sys.RIGHTS permission, bool silent)
+        internal bool CheckPermission(Solrovan.Sys.RIGHTS permission, bool isInform = false)
         {
           bool hasPermission = CallbackTable.GetPermission((int)permission);
-          if (!hasPermission && !silent)
+          if (!hasPermission && !isInform)
              MessageBox.Show(Properties.Resources.Str_NoPermission, "",
                  MessageBoxButtons.OK, MessageBoxIcon.Stop);
           return hasPermission;

@@ -68,7 +68,7 @@ namespace MediaPlanner
 
         private Dictionary<ReportTypes, IReportParams> reports = new Dictionary<ReportTypes, IReportParams>();
 
-        private SyncContext syncContext = new SyncContext("MediaPlannerControl");
+        private SyncContext syncContext;
 
         private bool phonogramsFilter;
 
@@ -555,11 +555,11 @@ namespace MediaPlanner
             {
                     //If [Home] is Pressed, we select first row
                 case (int)Keys.Home:
-                    this.SetCurrentGridRow(paymentGrid, 0);
+                    SetCurrentGridRow(paymentGrid, 0);
                     break;
                     //If [End] is Pressed we select last row
                 case (int)Keys.End:
-                    this.SetCurrentGridRow(paymentGrid, paymentGrid.Rows.Count);
+                    SetCurrentGridRow(paymentGrid, paymentGrid.Rows.Count);
                     break;
                 case (int)Keys.Insert:
                     addPaymentBtn_Click(null, null);

@@ -7,20 +7,15 @@ using System.Text;
 using System.Windows.Forms;
 
 using SourceGrid;
+using storm.controls;
 using SourceGrid.Cells;
 using SourceGrid.Cells.Controllers;
 using SourceGrid.Selection;
-using SourceGrid.Cells.Editors;
-using SourceGrid.Cells.Models;
 using SourceGrid.Cells.Views;
 
 using MediaPlanner.ObjectModel;
 using MessageType = MediaPlanner.Utilities.ReportType;
 using MediaPlanner.Utilities;
-using MediaPlanner.Forms.ObjectEditor;
-using MediaPlanner.Forms.Permanent;
-using MediaPlanner.Forms.Observer;
-using storm.controls.Mixins;
 using Solrovan.Sys;
 
 #endregion

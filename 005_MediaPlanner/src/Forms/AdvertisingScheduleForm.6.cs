@@ -11,12 +11,11 @@ using SourceGrid.Cells.Editors;
 using MediaPlanner.ObjectModel;
 using MediaPlanner.ObjectModel.GridCells;
 using MediaPlanner.Properties;
+using Resources = MediaPlanner.Properties.Resources;
 using MediaPlanner;
 using SourceGrid.Cells;
 using MediaPlanner.Utilities;
 using Wintellect.PowerCollections;
-using SourceGrid.Cells.Models;
-using StormDiagnostics;
 using GridCells = MediaPlanner.ObjectModel.GridCells;
 
 namespace MediaPlanner.Forms

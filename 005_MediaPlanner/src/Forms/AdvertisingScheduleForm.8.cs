@@ -5,24 +5,16 @@ using System.Media;
 using System.Windows.Forms;
 using MediaPlanner.Forms;
 using MediaPlanner.ObjectModel;
-using MediaPlanner.ObjectModel.Forms;
 using MediaPlanner.Utilities;
-using MediaPlanner.Utilities.DX;
-using MediaPlanner.Utilities.ExceptionHandling;
 
-using Common.Controls.PopupWindow;
 
 using SourceGrid;
 using Position = SourceGrid.Position;
 using SourceGrid.Cells;
-using SourceGrid.Cells.Editors;
 using SourceGrid.Cells.Views;
 using SourceGrid.Selection;
 
-using StormLib.General;
-using StormLib.Image;
 
-using Cell = SourceGrid.Cell;
 using MediaPlanner.Properties;
 #endregion
 
@@ -93,7 +85,18 @@ namespace MediaPlanner.Forms
         {
             Normal = 0,
             Warning,
-            Error
+            Error,
+            Negative = Error
+        }
+
+        /// <summary>
+        /// Layers of a plan's positions: the planned one (the manager's request) and the factual
+        /// one (the traffic manager's release), as MediaPlanForm.Versions numbers them.
+        /// </summary>
+        private enum SpotVersions
+        {
+            Spot_Planned = 0,
+            Spot_Factual = 1
         }
         #endregion
     }

@@ -5,16 +5,15 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using MediaPlanner.Properties;
+
+using Resources = MediaPlanner.Properties.Resources;
 using MediaPlanner.ObjectModel;
 using Solrovan.Sys;
-using Solrovan.Core.Object;
-using Solrovan.Bms.GUI;
 using storm.controls.planningGrid;
 using System.Drawing.Imaging;
 using System.Collections;
 using System.Drawing.Printing;
 using storm.controls;
-using Solrovan.Bms.API;
 
 namespace MediaPlanner.Forms
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using Solrovan.Sys;
-using MediaPlanner.Enumerations;
 using MediaPlanner.ObjectModel;
 using ErrorMessages = MediaPlanner.Utilities.ReportType;
 using MediaPlanner.Properties;
@@ -602,9 +601,9 @@ namespace MediaPlanner.Forms
 			}
 
 			// Сбрасываем выделение ячеек с помощью клавиатуры
-			if (!e.Shift && (e.KeyData != Keys.Left ||
-				e.KeyData != Keys.Right ||
-				e.KeyData != Keys.Up ||
+			if (!e.Shift && (e.KeyData != Keys.Left &&
+				e.KeyData != Keys.Right &&
+				e.KeyData != Keys.Up &&
 				e.KeyData != Keys.Down))
 			{
 				// Selection is kept while Control or Alt is held, so copy, paste and shortcuts act

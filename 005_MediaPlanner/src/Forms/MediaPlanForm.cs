@@ -9,17 +9,13 @@ using storm.controls;
 using storm.controls.planningGrid;
 using System.Collections.Generic;
 using System.Collections;
-using storm.NetHelpers;
-using MediaPlanner.MPReports;
 using MediaPlanner.Utilities;
 using MediaPlanner.ObjectModel;
 using MediaPlanner.Properties;
-using SourceGrid.Cells.Editors;
+using Resources = MediaPlanner.Properties.Resources;
 using SourceGrid.Cells.Views;
 using SortOrder = storm.controls.planningGrid.SortOrder;
-using Constants = MediaPlanner.Utilities.Constants;
 using Schedule = MediaPlanner.ObjectModel.Schedule;
-using View = SourceGrid.Cells.Views.View;
 
 namespace MediaPlanner.Forms
 {
@@ -398,7 +394,7 @@ namespace MediaPlanner.Forms
 				return;
 
 			List<CellLocationTwice> locations=new List<CellLocationTwice>();
-			IList selection=GetSelectionOrActiveCells();
+			IEnumerable<CellLocation> selection=GetSelectionOrActiveCells();
 
 			foreach (CellLocation loc in selection)
 			{

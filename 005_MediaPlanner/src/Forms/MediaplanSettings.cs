@@ -3,10 +3,10 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using MediaPlanner.Components;
 using MediaPlanner.Properties;
 
 using storm.controls;
+using storm.controls.planningGrid;
 
 using MediaPlanner.ObjectModel;
 using MediaPlanner.Utilities;
@@ -244,7 +244,7 @@ namespace MediaPlanner.Forms
 			colorDialog.Color = selectStatusColorComboBox.Color;
 			if(colorDialog.ShowDialog() == DialogResult.OK) {
 				DisplayItem display = (DisplayItem)statusesListBox.SelectedItem;
-				display.BackColor = selectStatusColorComboBox.Color = colorDialog.Color;
+				display.ForeColor = selectStatusColorComboBox.Color = colorDialog.Color;
 			}
 		}
 

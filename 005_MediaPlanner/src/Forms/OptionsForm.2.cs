@@ -5,16 +5,13 @@ using System.Drawing;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
-using Solrovan.Data;
 using Solrovan.Sys;
-using Solrovan.Tools;
-using MediaPlanner.Forms.ReportTester;
 using MediaPlanner.ObjectModel;
-using MediaPlanner.ObjectModel.ReportTemplates;
 using MediaPlanner.Properties;
-using MediaPlanner.Resources;
+using Resources = MediaPlanner.Properties.Resources;
 using MediaPlanner.Utilities;
 using storm.controls;
+using storm.controls.planningGrid;
 using Wintellect.PowerCollections;
 
 namespace MediaPlanner.Forms

@@ -163,6 +163,8 @@ namespace MediaPlanner.Reports
             int total_not_released = 0;
 
             MediaPlanner.ObjectModel.Schedule selectedSchedule = (MediaPlanner.ObjectModel.Schedule)schedulesComboBox.SelectedItem;
+            if (selectedSchedule == null)
+                return new Dictionary<string, XmlDocument> { { string.Empty, null } };
 
             List<MediaPlanner.ObjectModel.PositionAttribute> positionAttributes = component.DataAccessor.GetPositions(selectedSchedule.Id, showVersions.SelectedIndex);
                 List<string> positionIds = new List<string> (); 
@@ -177,7 +179,7 @@ namespace MediaPlanner.Reports
             {
                 report = new XmlDocument();
                 // The item rows use this same namespace URI.
-                XmlNode root = report.CreateNode(XmlNodeType.Element, "tractt:tract-data", "urn:www.vendor.example:solrovan2:report-template");
+                XmlNode root = report.CreateNode(XmlNodeType.Element, "tractt:tract-data", "urn:www.tract.ru:solrovan2:report-template");
                 report.AppendChild(root);
 
                 XmlNode reportdata = report.CreateNode(XmlNodeType.Element, "tractt:report-data", string.Empty);
@@ -198,7 +200,7 @@ namespace MediaPlanner.Reports
                             else 
                                 ++total_not_released;
                                    
-                        XmlNode columnLine = report.CreateNode(XmlNodeType.Element, "item", "urn:www.vendor.example:solrovan2:report-template");
+                        XmlNode columnLine = report.CreateNode(XmlNodeType.Element, "item", "urn:www.tract.ru:solrovan2:report-template");
                         columnLine.AppendChild(ReportHelper.CreateColumn(report, "date", (positionAttr.ReleaseDate == null) ? string.Empty : 
                             positionAttr.ReleaseDate.Value.ToShortDateString() + " " + positionAttr.ReleaseDate.Value.ToShortTimeString()));
 
