@@ -164,15 +164,8 @@ namespace storm.controls.planningGrid {
 	/// </summary>
 	[Serializable]
 	public class MouseButtonInfo : GridBandRange {
-
-		public MouseButtonInfo(MouseButtons button, bool shiftKey, bool ctrlKey) {
-			Button = button;
-			ShiftKey = shiftKey;
-			CtrlKey = ctrlKey;
-		}
-
-		public MouseButtons Button { get; private set; }
-		public bool ShiftKey { get; private set; }
-		public bool CtrlKey { get; private set; }
+		public MouseButtons Button { get; set; }
+		public bool ShiftKey { get; set; }
+		public bool CtrlKey { get; set; }
 	}
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 
 namespace storm.controls.planningGrid {
@@ -5,6 +6,7 @@ namespace storm.controls.planningGrid {
 	/// How a spot number is written: its colour (Transparent: the grid's own) and font styles
 	/// (null: not set).
 	/// </summary>
+	[Serializable]
 	public class PlanningGridTrailerStyle {
 		public PlanningGridTrailerStyle(Color color, bool? bold, bool? italic, bool? underline) {
 			Color = color;
@@ -13,10 +15,19 @@ namespace storm.controls.planningGrid {
 			Underline = underline;
 		}
 
-		public Color Color { get; private set; }
-		public bool? Bold { get; private set; }
-		public bool? Italic { get; private set; }
-		public bool? Underline { get; private set; }
+		public Color Color { get; set; }
+		public bool? Bold { get; set; }
+		public bool? Italic { get; set; }
+		public bool? Underline { get; set; }
+
+		/// <summary>The default font with the styles that are set.</summary>
+		public Font GetRealFont() {
+			FontStyle fs = FontStyle.Regular;
+			if (Bold == true) fs |= FontStyle.Bold;
+			if (Italic == true) fs |= FontStyle.Italic;
+			if (Underline == true) fs |= FontStyle.Underline;
+			return new Font(SystemFonts.DefaultFont, fs);
+		}
 	}
 
 	/// <summary>
@@ -98,6 +109,11 @@ namespace storm.controls.planningGrid {
 		/// <summary>The colour shown for the default fore colour.</summary>
 		public virtual Color DefaultForeColorRepr {
 			get { return DefaultForeColorBase; }
+		}
+
+		/// <summary>The colour shown for the default back colour.</summary>
+		public virtual Color DefaultBackColorRepr {
+			get { return DefaultBackColorBase; }
 		}
 
 		public abstract void ResetSettings();
