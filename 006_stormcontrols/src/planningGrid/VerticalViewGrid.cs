@@ -58,7 +58,7 @@ namespace storm.controls.planningGrid {
 				for (int column = 0; column < view.ColumnsCount; column++) {
 					if (!view.ColumnVisible(column)) continue;
 					for (int row = 0; row < view.RowsCount; row++) {
-						if (!view.RowVisible(row) || !view.HasBlock(column, row)) continue;
+						if (!view.RowVisible(row) || view.GetBlock(column, row) == null) continue;
 						MediaPlanRow planRow = view.Rows[row];
 						MediaBlockInfo block = view.GetMediaBlock(row, column);
 						string[] spots = new string[block.Trailers.Count];
