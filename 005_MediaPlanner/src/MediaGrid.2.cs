@@ -7,7 +7,6 @@ using SourceGrid;
 using SourceGrid.Cells;
 using SourceGrid.Selection;
 using storm.controls.planningGrid;
-using MediaPlanner.Services;
 using MediaPlanner.Collections;
 
 namespace MediaPlanner

@@ -11,7 +11,6 @@ using System.Globalization;
 using Wintellect.PowerCollections;
 using System.Windows.Forms;
 using System.Threading;
-using CanvasLib;
 using Solrovan.Sys;
 
 namespace MediaPlanner

@@ -1371,7 +1371,7 @@ namespace MediaPlanner {
             {
                 MediaPlanner.ObjectModel.Phonogram localSpot = release.Phonogram;
                 if (localSpot.MediaPlan == (MediaPlanner.ObjectModel.BusinessEntity)this.MediaPlan)
-                    yield return !this.showAir ? new storm.controls.planningGrid.TrailerInfo(release.PlanNumber - 1, new int?(release.Version), new bool?(), release.Bonus, (int)release.PlacementMethod, release.ReferenceItemNumber, settings.AlphaIdentifierCheck) : new storm.controls.planningGrid.TrailerInfo(release.PlanNumber - 1, new int?(), release.Released, false, (int)release.PlacementMethod, release.ReferenceItemNumber, settings.AlphaIdentifierCheck);
+                    yield return !this.showAir ? new storm.controls.planningGrid.TrailerInfo(release.PlanNumber - 1, new int?(release.Version), new bool?(), release.Bonus, (int)release.PlacementMethod, (short)release.ReferenceItemNumber, settings.AlphaIdentifierCheck) : new storm.controls.planningGrid.TrailerInfo(release.PlanNumber - 1, new int?(), release.Released, false, (int)release.PlacementMethod, (short)release.ReferenceItemNumber, settings.AlphaIdentifierCheck);
             }
         }
 

@@ -7,7 +7,6 @@ using storm.controls;
 using storm.controls.planningGrid;
 using SourceGrid;
 using Position = SourceGrid.Position;
-using SourceGrid.Cells.Editors;
 using MediaPlanner.ObjectModel;
 using MediaPlanner.ObjectModel.GridCells;
 using MediaPlanner.Properties;
