@@ -1,0 +1,101 @@
+using System;
+using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using MediaPlanner;
+using MediaPlanner.DataAccess;
+using MediaPlanner.ObjectModel;
+using SqlServerStandIn;
+using Tests.Host;
+using Xunit;
+
+namespace Tests.MediaPlanner
+{
+    // MediaPlanDBAccessor against the SQL Server stand-in on a free port, with the shipped scripts.
+    public class MediaPlanDBAccessorTests : IDisposable
+    {
+        static readonly string Root = Path.GetFullPath(Path.Combine(Folder(), "..", ".."));
+        readonly string dbFile = Path.Combine(Path.GetTempPath(), "mp-" + Guid.NewGuid().ToString("N") + ".db");
+        readonly Server server;
+        readonly MediaPlanDBAccessor db;
+
+        public MediaPlanDBAccessorTests()
+        {
+            Assert.NotNull(TestHost.Environment);
+            server = new Server(0, dbFile, Path.Combine(Root, "stubs", "SqlServer", "host-schema.sql"), Path.Combine(Root, "005_MediaPlanner", "sql", "mediaplanner.sql"));
+            db = new MediaPlanDBAccessor(new MediaPlannerControl(), "Data Source=127.0.0.1," + server.Port + ";Initial Catalog=mdb;User ID=sa;Password=sa");
+        }
+
+        public void Dispose()
+        {
+            server.Dispose();
+            SqlConnection.ClearAllPools();
+            foreach (var f in new[] { dbFile, dbFile + "-journal" })
+                if (File.Exists(f)) File.Delete(f);
+        }
+
+        static string Folder([CallerFilePath] string file = "") { return Path.GetDirectoryName(file); }
+
+        [Fact]
+        public void ContractorMediaPlanAndBillAreWrittenAndReadBack()
+        {
+            db.SetDefaultPayments();
+            User manager = db.GetUser(1);
+            var covenantee = new Covenantee { Name = "Бакалея", Contacts = "тел. 123", ResponsibleManager = manager };
+            covenantee.Id = db.AddCovenantee(covenantee);
+            db.ClearCovenanteeCache();
+            Assert.Equal("Бакалея", db.GetCovenantee(covenantee.Id).Name);
+
+            Network network = db.GetNetworks().First();
+            var scale = new TariffScale { Name = "Базовая", Network = network, BeginDate = new DateTime(2026, 1, 1) };
+            scale.Id = db.AddTariffScale(scale);
+            var plan = new MediaPlan(db, false)
+            {
+                Name = "МП-1", BeginDate = new DateTime(2026, 12, 1), EndDate = new DateTime(2026, 12, 31), ModifyDate = DateTime.Now,
+                Covenantee = covenantee, Schedule = db.GetSchedules().First(), TariffScale = scale, UserCreator = manager,
+                Payment = db.GetPaymentTypes().First(), Network = network, Cost = 1500m
+            };
+            plan.Id = db.AddMediaPlan(plan);
+            db.ClearMediaPlanCache();
+            MediaPlan read = db.GetMediaPlan(plan.Id);
+            Assert.Equal("МП-1", read.Name);
+            Assert.Equal(covenantee.Id, read.Covenantee.Id);
+            Assert.Equal(1500m, read.Cost);
+
+            var bill = new Account { Covenantee = covenantee, Number = "С-7", Date = new DateTime(2026, 12, 2), Price = 1500m };
+            bill.AccountMediaplans.Add(new AccountMediaPlan(bill, read));
+            db.AddAccount(bill);
+            Account readBill = db.GetAccounts(covenantee).Single();
+            Assert.Equal("С-7", readBill.Number);
+            Assert.Equal(1500m, readBill.Price);
+            Assert.Equal(plan.Id, db.GetAccounts(read).Single().Id);
+        }
+
+        [Fact]
+        public void ActualDbVersionIsTheComponentsNewest()
+        {
+            Assert.Equal(220, db.GetActualDbVersion());
+            db.ExecuteQuery("INSERT INTO components (name, veri) VALUES ('MediaPlannerComponent', 221)");
+            Assert.Equal(221, db.GetActualDbVersion());
+        }
+
+        [Fact]
+        public void SettingsSurviveSaveAndLoad()
+        {
+            var node = new ExternalSettings();
+            node.SetIValueContainer(new SolrovanHost.PluginSite(TestHost.Environment, typeof(MediaPlannerControl)));
+            var settings = MediaPlannerComponentSettings.Load(db, node);
+            settings.ReportCatalog = "/tmp/reports";
+            settings.ShortCuts = new D3API.Common.Generic.ImmutableList<MpShortcut>(new[] { new MpShortcut(ShortCutType.MPSave) { ShortCutCode = 0x20053 } });
+            settings.LengthOverflowCheck = new Setting<int>(true, 15);
+            settings.Save(db, node);
+
+            var loaded = MediaPlannerComponentSettings.Load(db, node);
+            Assert.Equal("/tmp/reports", loaded.ReportCatalog);
+            Assert.Equal(ShortCutType.MPSave, loaded.ShortCuts.ToArray().Single().ShortCutType);
+            Assert.Equal(0x20053, loaded.ShortCuts.ToArray().Single().ShortCutCode);
+            Assert.Equal(15, loaded.LengthOverflowCheck.Value);
+        }
+    }
+}
