@@ -2,6 +2,7 @@ using System;
 using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using MediaPlanner;
 using MediaPlanner.DataAccess;
@@ -18,13 +19,14 @@ namespace Tests.MediaPlanner
         static readonly string Root = Path.GetFullPath(Path.Combine(Folder(), "..", ".."));
         readonly string dbFile = Path.Combine(Path.GetTempPath(), "mp-" + Guid.NewGuid().ToString("N") + ".db");
         readonly Server server;
+        readonly MediaPlannerControl control = new MediaPlannerControl();
         readonly MediaPlanDBAccessor db;
 
         public MediaPlanDBAccessorTests()
         {
             Assert.NotNull(TestHost.Environment);
             server = new Server(0, dbFile, Path.Combine(Root, "stubs", "SqlServer", "host-schema.sql"), Path.Combine(Root, "005_MediaPlanner", "sql", "mediaplanner.sql"));
-            db = new MediaPlanDBAccessor(new MediaPlannerControl(), "Data Source=127.0.0.1," + server.Port + ";Initial Catalog=mdb;User ID=sa;Password=sa");
+            db = new MediaPlanDBAccessor(control, "Data Source=127.0.0.1," + server.Port + ";Initial Catalog=mdb;User ID=sa;Password=sa");
         }
 
         public void Dispose()
@@ -96,6 +98,55 @@ namespace Tests.MediaPlanner
             Assert.Equal(ShortCutType.MPSave, loaded.ShortCuts.ToArray().Single().ShortCutType);
             Assert.Equal(0x20053, loaded.ShortCuts.ToArray().Single().ShortCutCode);
             Assert.Equal(15, loaded.LengthOverflowCheck.Value);
+        }
+
+        // The schedule editor around a block, as AdvertisingScheduleForm is.
+        class Editor : IAdvertisingScheduleEditor
+        {
+            public MediaPlannerControl Control;
+            public AdvertisingGridView View;
+            public MediaPlannerControl GetMediaPlannerControl() { return Control; }
+            public AdvertisingGridView GetAdvertisingGridView() { return View; }
+            public MediaPlan GetSelectedMediaPlan() { return null; }
+            public Network GetCurrentNetwork() { return View.MediaGrid.Network; }
+            public Schedule GetCurrentSchedule() { return null; }
+            public global::SourceGrid.Cells.ICell GetHorizontalCell(int row) { return null; }
+            public global::MediaPlanner.ObjectModel.GridCells.AdvertisingGridContentChecker GetContentChecker() { return null; }
+            public bool IsObjectLocked(int mediaplanId) { return false; }
+        }
+
+        [Fact]
+        public void BlockConflictsFlagTheSameSpotTwiceAndAnOverfullBlock()
+        {
+            typeof(MediaPlannerControl).GetField("dataAccessor", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(control, db);
+            control.Settings = new MediaPlannerComponentSettings();
+            DateTime day = new DateTime(2026, 12, 14);
+            var editor = new Editor { Control = control };
+            editor.View = new AdvertisingGridView(editor, new MediaGrid(control, db.GetNetworks().First()), day, day, 1);
+            editor.View.UpdateStatusFilter(MediaPlanStatus.None, true);
+            GridBlock block = editor.View.MediaGrid[day][new TimeSpan(10, 15, 0)];   // 120 s
+            var plan = new MediaPlan(db, false) { PlanType = MediaPlanType.Local };
+            var spotType = new SpotShowType(1, 0, "Реклама");
+            var conflicts = new GridBlockConflicts(block);
+            Action<short> addSpot = planNumber =>   // a spot of the default 30 s
+            {
+                var spot = new Phonogram(control) { MediaPlan = plan, PlanNumber = planNumber, Type = spotType };
+                spot.InnerPhonograms.Add(null, new ExternalPhonogram(1));
+                block.Phonograms.Add(block.Id, spot);
+            };
+
+            addSpot(1);
+            addSpot(2);
+            conflicts.CheckConflicts(editor, false);
+            Assert.False(conflicts.ConflictExists(Conflicts.TwoSpots));
+            Assert.False(conflicts.ConflictExists(Conflicts.BlockNotMatchBegin));
+
+            addSpot(1);
+            addSpot(3);
+            addSpot(4);
+            conflicts.CheckConflicts(editor, false);
+            Assert.True(conflicts.ConflictExists(Conflicts.TwoSpots));
+            Assert.True(conflicts.ConflictExists(Conflicts.BlockNotMatchBegin));
         }
     }
 }
