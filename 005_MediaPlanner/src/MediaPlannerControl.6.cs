@@ -93,6 +93,15 @@ namespace MediaPlanner
 		{
 			this.InitializeComponent();
 
+            // Mono's DataGridView maps its columns to the list only when its own DataSource is
+            // set, so a grid is bound again each time its BindingSource gets a new list.
+            foreach (DataGridView grid in new DataGridView[] { mediaplansGrid, covenanteesGrid, trailersGrid, accountsGrid, paymentGrid })
+            {
+                DataGridView boundGrid = grid;
+                BindingSource source = (BindingSource)grid.DataSource;
+                source.DataSourceChanged += (sender, e) => { boundGrid.DataSource = null; boundGrid.DataSource = source; };
+            }
+
             // A DataGridView can regenerate columns or reset their visibility after a data source
             // change. Hiding the columns therefore has to run on each change, not just once.
             this.bindingSourceAccounts.DataSourceChanged += ChangeVisibleColumnsOnDataSourceChanged;

@@ -19,12 +19,11 @@ namespace Tests.MediaPlanner
         static readonly string Root = Path.GetFullPath(Path.Combine(Folder(), "..", ".."));
         readonly string dbFile = Path.Combine(Path.GetTempPath(), "mp-" + Guid.NewGuid().ToString("N") + ".db");
         readonly Server server;
-        readonly MediaPlannerControl control = new MediaPlannerControl();
+        readonly MediaPlannerControl control = TestHost.OnUiThread(() => new MediaPlannerControl());
         readonly MediaPlanDBAccessor db;
 
         public MediaPlanDBAccessorTests()
         {
-            Assert.NotNull(TestHost.Environment);
             server = new Server(0, dbFile, Path.Combine(Root, "stubs", "SqlServer", "host-schema.sql"), Path.Combine(Root, "005_MediaPlanner", "sql", "mediaplanner.sql"));
             db = new MediaPlanDBAccessor(control, "Data Source=127.0.0.1," + server.Port + ";Initial Catalog=mdb;User ID=sa;Password=sa");
         }
