@@ -19,8 +19,8 @@ namespace Tests.MediaPlanner
         static readonly string Root = Path.GetFullPath(Path.Combine(Folder(), "..", ".."));
         readonly string dbFile = Path.Combine(Path.GetTempPath(), "mp-" + Guid.NewGuid().ToString("N") + ".db");
         readonly Server server;
-        readonly MediaPlannerControl control = TestHost.OnUiThread(() => new MediaPlannerControl());
-        readonly MediaPlanDBAccessor db;
+        internal readonly MediaPlannerControl control = TestHost.OnUiThread(() => new MediaPlannerControl());
+        internal readonly MediaPlanDBAccessor db;
 
         public MediaPlanDBAccessorTests()
         {
@@ -100,15 +100,16 @@ namespace Tests.MediaPlanner
         }
 
         // The schedule editor around a block, as AdvertisingScheduleForm is.
-        class Editor : IAdvertisingScheduleEditor
+        internal class Editor : IAdvertisingScheduleEditor
         {
             public MediaPlannerControl Control;
             public AdvertisingGridView View;
+            public Schedule Schedule;
             public MediaPlannerControl GetMediaPlannerControl() { return Control; }
             public AdvertisingGridView GetAdvertisingGridView() { return View; }
             public MediaPlan GetSelectedMediaPlan() { return null; }
             public Network GetCurrentNetwork() { return View.MediaGrid.Network; }
-            public Schedule GetCurrentSchedule() { return null; }
+            public Schedule GetCurrentSchedule() { return Schedule; }
             public global::SourceGrid.Cells.ICell GetHorizontalCell(int row) { return null; }
             public global::MediaPlanner.ObjectModel.GridCells.AdvertisingGridContentChecker GetContentChecker() { return null; }
             public bool IsObjectLocked(int mediaplanId) { return false; }

@@ -1,0 +1,159 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using MediaPlanner;
+using MediaPlanner.Forms;
+using MediaPlanner.ObjectModel;
+using Tests.Host;
+using Tests.Plugins;
+using Xunit;
+
+namespace Tests.MediaPlanner
+{
+    public class ModelAndDialogTests
+    {
+        static Phonogram Spot(MediaPlan plan)
+        {
+            return new Phonogram(null) { MediaPlan = plan };
+        }
+
+        static ReferenceSet<Phonogram>.ReferenceItem Placed(ReferenceSet<Phonogram> set, Phonogram spot, int id, int number, TrailerPlacementMethod placement)
+        {
+            var item = new ReferenceSet<Phonogram>.ReferenceItem(spot, id, null, number);
+            item.AddParam(spot.CurrentSchedule.Id, new PositionAttribute { Placement = placement });
+            set.Add(item);
+            return item;
+        }
+
+        [Fact]
+        public void BlockConflictsFlagMoreThanOneSpotInTheSamePlace()
+        {
+            using (var fixture = new MediaPlanDBAccessorTests())
+            {
+                MediaPlannerControl control = fixture.control;
+                typeof(MediaPlannerControl).GetField("dataAccessor", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(control, fixture.db);
+                control.Settings = new MediaPlannerComponentSettings();
+                DateTime day = new DateTime(2026, 12, 14);
+                var schedule = new Schedule(77);
+                var editor = new MediaPlanDBAccessorTests.Editor { Control = control, Schedule = schedule };
+                editor.View = new AdvertisingGridView(editor, new MediaGrid(control, fixture.db.GetNetworks().First()), day, day, 1);
+                GridBlock block = editor.View.MediaGrid[day][new TimeSpan(10, 15, 0)];
+                var plan = new MediaPlan(fixture.db, false) { PlanType = MediaPlanType.Local, Schedule = schedule };
+                var conflicts = new GridBlockConflicts(block);
+                var spotType = new SpotShowType(1, 0, "Реклама");
+                Func<Phonogram> spot = () =>
+                {
+                    var ph = new Phonogram(control) { MediaPlan = plan, Type = spotType };
+                    ph.InnerPhonograms.Add(null, new ExternalPhonogram(1));
+                    return ph;
+                };
+
+                Placed(block.Phonograms, spot(), 1, 1, TrailerPlacementMethod.FirstInBlock);
+                Placed(block.Phonograms, spot(), 2, 2, TrailerPlacementMethod.SecondInBlock);
+                conflicts.CheckConflicts(editor, false);
+                Assert.False(conflicts.ConflictExists(Conflicts.First));
+
+                Placed(block.Phonograms, spot(), 3, 3, TrailerPlacementMethod.FirstInBlock);
+                conflicts.CheckConflicts(editor, false);
+                Assert.True(conflicts.ConflictExists(Conflicts.First));
+                Assert.False(conflicts.ConflictExists(Conflicts.Second));
+            }
+        }
+
+        [Fact]
+        public void SpotsArePlacedFirstSecondThenFreeThenLast()
+        {
+            var plan = new MediaPlan(null, false) { PlanType = MediaPlanType.Local, Schedule = new Schedule(5) };
+            Func<ReferenceSet<Phonogram>, int[]> ids = set => set.Select(item => item.Id).ToArray();
+
+            // Stored spots: by place, then by number, then the newer id first.
+            var stored = new ReferenceSet<Phonogram>();
+            Placed(stored, Spot(plan), 1, 1, TrailerPlacementMethod.LastInBlock);
+            Placed(stored, Spot(plan), 2, 2, TrailerPlacementMethod.DependOnFrequency);
+            Placed(stored, Spot(plan), 3, 2, TrailerPlacementMethod.ClockBound);
+            Placed(stored, Spot(plan), 4, 4, TrailerPlacementMethod.SecondInBlock);
+            Placed(stored, Spot(plan), 5, 5, TrailerPlacementMethod.FirstInBlock);
+            Assert.True(SpotsSorter.SortSpots(plan.Schedule, stored));
+            Assert.Equal(new[] { 5, 4, 3, 2, 1 }, ids(stored));
+
+            // With an unsaved spot, the placed ones move to the ends and the rest keep their order.
+            var changed = new ReferenceSet<Phonogram>();
+            Placed(changed, Spot(plan), 11, 1, TrailerPlacementMethod.LastInBlock);
+            Placed(changed, Spot(plan), -12, 2, TrailerPlacementMethod.DependOnFrequency);
+            Placed(changed, Spot(plan), 13, 3, TrailerPlacementMethod.ThirdInBlock);
+            Placed(changed, Spot(plan), 14, 4, TrailerPlacementMethod.DependOnFrequency);
+            Placed(changed, Spot(plan), 15, 5, TrailerPlacementMethod.FirstInBlock);
+            Assert.True(SpotsSorter.SortSpots(plan.Schedule, changed));
+            Assert.Equal(new[] { 15, 13, -12, 14, 11 }, ids(changed));
+        }
+
+        [Fact]
+        public void MainDialogsReturnWhatTheUserSet()
+        {
+            // The period: a reversed range is refused with a message, the mended one comes back.
+            DateRangeSelectForm range = null;
+            DialogResult rangeResult = DialogResult.None;
+            UiSteps.Run(() => { range = new DateRangeSelectForm(); rangeResult = range.ShowDialog(); },
+                () =>
+                {
+                    if (UiSteps.Visible<DateRangeSelectForm>() == null) return false;
+                    UiSteps.Field<DateTimePicker>(range, "beginPicker").Value = new DateTime(2026, 12, 20);
+                    UiSteps.Field<DateTimePicker>(range, "endPicker").Value = new DateTime(2026, 12, 1);
+                    return UiSteps.Click(range, "okButton");
+                },
+                () =>
+                {
+                    Form box = UiSteps.VisibleMessageBox();
+                    if (box == null) return false;
+                    box.Close();
+                    return true;
+                },
+                () =>
+                {
+                    if (UiSteps.VisibleMessageBox() != null || UiSteps.Visible<DateRangeSelectForm>() == null) return false;
+                    UiSteps.Field<DateTimePicker>(range, "endPicker").Value = new DateTime(2026, 12, 31);
+                    return UiSteps.Click(range, "okButton");
+                });
+            Assert.Equal(DialogResult.OK, rangeResult);
+            Assert.Equal(new DateTime(2026, 12, 20), range.Begin);
+            Assert.Equal(new DateTime(2026, 12, 31), range.End);
+
+            // A plan's name, as the control asks it: a name the check refuses keeps the dialog open.
+            EditStringItemForm name = null;
+            DialogResult nameResult = DialogResult.None;
+            var checkedNames = new List<string>();
+            UiSteps.Run(() =>
+                {
+                    name = new EditStringItemForm("МП-1");
+                    name.OnCheckString += (parent, value) => { checkedNames.Add(value); return value != "МП-1"; };
+                    nameResult = name.ShowDialog();
+                },
+                () => UiSteps.Visible<EditStringItemForm>() != null && UiSteps.Click(name, "okButton"),
+                () =>
+                {
+                    if (checkedNames.Count == 0) return false;
+                    Assert.True(name.Visible);
+                    UiSteps.Field<TextBox>(name, "valueTextBox").Text = "МП-2";
+                    return UiSteps.Click(name, "okButton");
+                });
+            Assert.Equal(DialogResult.OK, nameResult);
+            Assert.Equal(new[] { "МП-1", "МП-2" }, checkedNames);
+            Assert.Equal("МП-2", name.StringName);
+
+            // The type of a new plan.
+            MediaPlanTypeForm type = null;
+            DialogResult typeResult = DialogResult.None;
+            UiSteps.Run(() => { type = new MediaPlanTypeForm(); typeResult = type.ShowDialog(); },
+                () =>
+                {
+                    if (UiSteps.Visible<MediaPlanTypeForm>() == null) return false;
+                    UiSteps.Field<RadioButton>(type, "multiLocalRadioButton").Checked = true;
+                    return UiSteps.Click(type, "okButton");
+                });
+            Assert.Equal(DialogResult.OK, typeResult);
+            Assert.Equal(MediaPlanType.MultiLocal, type.SelectedMediaPlanType);
+        }
+    }
+}
