@@ -27,14 +27,20 @@ namespace Tests.MediaPlanner
             return item;
         }
 
+        // The fixture's control on its database, with default settings.
+        static MediaPlannerControl Wired(MediaPlanDBAccessorTests fixture)
+        {
+            typeof(MediaPlannerControl).GetField("dataAccessor", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(fixture.control, fixture.db);
+            fixture.control.Settings = new MediaPlannerComponentSettings();
+            return fixture.control;
+        }
+
         [Fact]
         public void BlockConflictsFlagMoreThanOneSpotInTheSamePlace()
         {
             using (var fixture = new MediaPlanDBAccessorTests())
             {
-                MediaPlannerControl control = fixture.control;
-                typeof(MediaPlannerControl).GetField("dataAccessor", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(control, fixture.db);
-                control.Settings = new MediaPlannerComponentSettings();
+                MediaPlannerControl control = Wired(fixture);
                 DateTime day = new DateTime(2026, 12, 14);
                 var schedule = new Schedule(77);
                 var editor = new MediaPlanDBAccessorTests.Editor { Control = control, Schedule = schedule };
@@ -154,6 +160,40 @@ namespace Tests.MediaPlanner
                 });
             Assert.Equal(DialogResult.OK, typeResult);
             Assert.Equal(MediaPlanType.MultiLocal, type.SelectedMediaPlanType);
+        }
+
+        [Fact]
+        public void PaymentDialogOpensWithTheContractorsBillsAndStoresWhatTheUserSet()
+        {
+            using (var fixture = new MediaPlanDBAccessorTests())
+            {
+                MediaPlannerControl control = Wired(fixture);
+                var covenantee = new Covenantee { Name = "Бакалея", Contacts = "", ResponsibleManager = fixture.db.GetUser(1) };
+                covenantee.Id = fixture.db.AddCovenantee(covenantee);
+                var bill = new Account { Covenantee = covenantee, Number = "С-7", Date = new DateTime(2026, 12, 2), Price = 1500m };
+                fixture.db.AddAccount(bill);
+
+                PaymentForm form = null;
+                DialogResult result = DialogResult.None;
+                UiSteps.Run(() => { form = new PaymentForm(control, covenantee); result = form.ShowDialog(); },
+                    () =>
+                    {
+                        if (UiSteps.Visible<PaymentForm>() == null) return false;
+                        Assert.Equal("С-7", ((Account)UiSteps.Field<ComboBox>(form, "accountComboBox").SelectedItem).Number);
+                        UiSteps.Field<DateTimePicker>(form, "datePicker").Value = new DateTime(2026, 12, 10);
+                        UiSteps.Field<TextBox>(form, "priceTextBox").Text = "1000";
+                        UiSteps.Field<TextBox>(form, "orderTextBox").Text = "П-3";
+                        UiSteps.Field<CheckBox>(form, "barterCheckBox").Checked = true;
+                        return UiSteps.Click(form, "okButton");
+                    });
+                Assert.Equal(DialogResult.OK, result);
+                Payment stored = fixture.db.GetPayments(fixture.db.GetAccounts(covenantee).Single()).Single();
+                Assert.Equal(form.Payment.Id, stored.Id);
+                Assert.Equal(new DateTime(2026, 12, 10), stored.PaymentDate);
+                Assert.Equal(1000m, stored.Price);
+                Assert.Equal("П-3", stored.OrderNumber);
+                Assert.True(stored.Barter);
+            }
         }
     }
 }
