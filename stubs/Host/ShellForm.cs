@@ -148,6 +148,7 @@ namespace SolrovanHost
                 tab.Window.DestroyWindow();
                 PluginManager.ShutdownPlugin(tab.Window, tab.Site);
             }
+            ActiveControl = _tabs; // else Mono moves the focus from the removed page into the empty TabControl, which throws
             _tabs.TabPages.Remove(page);
             return true;
         }
