@@ -204,13 +204,31 @@ namespace SolrovanHost
         public bool EditDbItem(int gui_owner_hwnd, int db_id) { return NoDevice("cannot edit item " + db_id); }
 
         /// <summary>
-        /// Asks for item ids, separated by commas.
+        /// Lists the items of the media database (its ph table, read through the MDB connection
+        /// string) and gives back the ids of those chosen.
         /// </summary>
         public bool BrowseForDbItems(int gui_owner_hwnd, MediaType type, ref int[] dst_array)
         {
-            string text = Prompt("Media database: " + type, "Item ids (comma separated):", "");
-            if (text == null) return false;
-            dst_array = text.Split(',').Select(s => Int32.TryParse(s.Trim(), out int v) ? v : 0).Where(v => v > 0).ToArray();
+            var items = new List<KeyValuePair<int, string>>();
+            using (var connection = new System.Data.SqlClient.SqlConnection(_mdbConnection))
+            using (var command = new System.Data.SqlClient.SqlCommand("SELECT id, Name FROM ph WHERE Deleted = 0 ORDER BY Name", connection))
+            {
+                connection.Open();
+                using (var reader = command.ExecuteReader())
+                    while (reader.Read()) items.Add(new KeyValuePair<int, string>(reader.GetInt32(0), reader.GetString(1)));
+            }
+            using (var form = new Form { Text = "Media database: " + type, Width = 360, Height = 320, FormBorderStyle = FormBorderStyle.FixedDialog })
+            {
+                var list = new ListBox { Left = 10, Top = 10, Width = 320, Height = 220, SelectionMode = SelectionMode.MultiExtended, DisplayMember = "Value" };
+                list.Items.AddRange(items.Cast<object>().ToArray());
+                var ok = new Button { Text = "OK", Left = 170, Top = 240, DialogResult = DialogResult.OK };
+                var cancel = new Button { Text = "Cancel", Left = 255, Top = 240, DialogResult = DialogResult.Cancel };
+                form.Controls.AddRange(new Control[] { list, ok, cancel });
+                form.AcceptButton = ok;
+                form.CancelButton = cancel;
+                if (form.ShowDialog() != DialogResult.OK) return false;
+                dst_array = list.SelectedItems.Cast<KeyValuePair<int, string>>().Select(i => i.Key).ToArray();
+            }
             return true;
         }
 
