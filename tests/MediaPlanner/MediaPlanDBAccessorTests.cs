@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Data;
 using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
@@ -7,6 +9,7 @@ using System.Runtime.CompilerServices;
 using MediaPlanner;
 using MediaPlanner.DataAccess;
 using MediaPlanner.ObjectModel;
+using Solrovan.Sys;
 using SqlServerStandIn;
 using Tests.Host;
 using Xunit;
@@ -21,11 +24,13 @@ namespace Tests.MediaPlanner
         readonly Server server;
         readonly MediaPlannerControl control = TestHost.OnUiThread(() => new MediaPlannerControl());
         readonly MediaPlanDBAccessor db;
+        readonly string connection;
 
         public MediaPlanDBAccessorTests()
         {
             server = new Server(0, dbFile, Path.Combine(Root, "stubs", "SqlServer", "host-schema.sql"), Path.Combine(Root, "005_MediaPlanner", "sql", "mediaplanner.sql"));
-            db = new MediaPlanDBAccessor(control, "Data Source=127.0.0.1," + server.Port + ";Initial Catalog=mdb;User ID=sa;Password=sa");
+            connection = "Data Source=127.0.0.1," + server.Port + ";Initial Catalog=mdb;User ID=sa;Password=sa";
+            db = new MediaPlanDBAccessor(control, connection);
         }
 
         public void Dispose()
@@ -38,16 +43,12 @@ namespace Tests.MediaPlanner
 
         static string Folder([CallerFilePath] string file = "") { return Path.GetDirectoryName(file); }
 
-        [Fact]
-        public void ContractorMediaPlanAndBillAreWrittenAndReadBack()
+        MediaPlan AddPlan()
         {
             db.SetDefaultPayments();
             User manager = db.GetUser(1);
             var covenantee = new Covenantee { Name = "Бакалея", Contacts = "тел. 123", ResponsibleManager = manager };
             covenantee.Id = db.AddCovenantee(covenantee);
-            db.ClearCovenanteeCache();
-            Assert.Equal("Бакалея", db.GetCovenantee(covenantee.Id).Name);
-
             Network network = db.GetNetworks().First();
             var scale = new TariffScale { Name = "Базовая", Network = network, BeginDate = new DateTime(2026, 1, 1) };
             scale.Id = db.AddTariffScale(scale);
@@ -58,6 +59,16 @@ namespace Tests.MediaPlanner
                 Payment = db.GetPaymentTypes().First(), Network = network, Cost = 1500m
             };
             plan.Id = db.AddMediaPlan(plan);
+            return plan;
+        }
+
+        [Fact]
+        public void ContractorMediaPlanAndBillAreWrittenAndReadBack()
+        {
+            MediaPlan plan = AddPlan();
+            Covenantee covenantee = plan.Covenantee;
+            db.ClearCovenanteeCache();
+            Assert.Equal("Бакалея", db.GetCovenantee(covenantee.Id).Name);
             db.ClearMediaPlanCache();
             MediaPlan read = db.GetMediaPlan(plan.Id);
             Assert.Equal("МП-1", read.Name);
@@ -71,6 +82,77 @@ namespace Tests.MediaPlanner
             Assert.Equal("С-7", readBill.Number);
             Assert.Equal(1500m, readBill.Price);
             Assert.Equal(plan.Id, db.GetAccounts(read).Single().Id);
+        }
+
+        // Position elements as MediaGrid's BindList writes them: one element per column.
+        static string Positions(params string[] positions)
+        {
+            return "<positions>" + string.Concat(positions.Select(p => "<position>" + p + "</position>")) + "</positions>";
+        }
+
+        static string Spot(int planId, int position)
+        {
+            return string.Format("<mediaplans_id>{0}</mediaplans_id><users_id>1</users_id><date>2026-12-14 10:15:00</date><block_number>1</block_number><plan_number>{1}</plan_number>" +
+                "<first>0</first><version>0</version><type>1</type><position>{1}</position><placementMethod>0</placementMethod><is_bonus>0</is_bonus><grid_block_id>1</grid_block_id>", planId, position);
+        }
+
+        int[] InsertSpots(MediaPlan plan)
+        {
+            DataTable inserted = db.BindArrayUpdate(MediaPlanDBAccessor.GetMpPositionsInsertQuery(), Positions(Spot(plan.Id, 1), Spot(plan.Id, 2)));
+            return inserted.Rows.Cast<DataRow>().OrderBy(r => (int)r["position"]).Select(r => (int)r["id"]).ToArray();
+        }
+
+        [Fact]
+        public void PositionsAreInsertedWithTheirNewIdsThenUpdatedAndDeletedInBulk()
+        {
+            MediaPlan plan = AddPlan();
+            int[] ids = InsertSpots(plan);
+            Assert.Equal(2, ids.Length);
+            Func<string> positions = () => string.Join(",", db.ExecuteQuery("SELECT id, position FROM mp_positions ORDER BY id").Rows.Cast<DataRow>().Select(r => r["id"] + ":" + r["position"]));
+            Assert.Equal(ids[0] + ":1," + ids[1] + ":2", positions());
+
+            DataTable updated = db.BindArrayUpdate(MediaPlanDBAccessor.GetMpPositionsUpdateQuery(), Positions("<id>" + ids[0] + "</id>" + Spot(plan.Id, 5)));
+            Assert.Equal(0, updated.Rows.Count);
+            db.BindArrayUpdate(MediaPlanDBAccessor.GetMpPositionsDeleteQuery(), Positions("<id>" + ids[1] + "</id>"));
+            Assert.Equal(ids[0] + ":5", positions());
+        }
+
+        [Fact]
+        public void CopyMediaPlanCopiesThePositionsOfTheVersion()
+        {
+            MediaPlan plan = AddPlan();
+            InsertSpots(plan);
+            Assert.True(db.CopyMediaPlan(plan, "МП-1 копия", plan.Schedule.Id.ToString(), 0));
+            int copyId = Convert.ToInt32(db.ExecuteQuery("SELECT MAX(id) AS id FROM mp_mediaplans").Rows[0]["id"]);
+            Assert.NotEqual(plan.Id, copyId);
+            Assert.Equal(2, db.GetSpotsCount(new List<int> { copyId }, 0)[copyId]);
+        }
+
+        [Fact]
+        public void AFailingBatchIsReportedAndRolledBack()
+        {
+            MediaPlan plan = AddPlan();
+            long logged = new FileInfo(DebugLog.LogFile).Length;
+            DataTable inserted = db.BindArrayUpdate(MediaPlanDBAccessor.GetMpPositionsInsertQuery(), Positions(Spot(plan.Id, 1)) + "<positions>");
+            Assert.Equal(0, inserted.Rows.Count);
+            Assert.Equal(0, db.ExecuteQuery("SELECT id FROM mp_positions").Rows.Count);
+            using (var stream = new FileStream(DebugLog.LogFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            {
+                stream.Position = logged;
+                Assert.Contains("MEDIA_PLANNER: MSG: Database error.", new StreamReader(stream).ReadToEnd());
+            }
+        }
+
+        [Fact]
+        public void InitializePassesTheVersionCheckAndSeedsSpotAndPaymentTypes()
+        {
+            Assert.True(TestHost.OnUiThread(() =>
+            {
+                control.SetSite(new SolrovanHost.PluginSite(TestHost.Environment, typeof(MediaPlannerControl)));
+                return control.Initialize(new System.Windows.Forms.Panel(), connection, 1, 1049);
+            }));
+            Assert.NotEmpty(control.SpotShowTypes);
+            Assert.NotEmpty(db.GetPaymentTypes());
         }
 
         [Fact]
