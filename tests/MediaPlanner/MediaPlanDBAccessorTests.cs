@@ -43,7 +43,7 @@ namespace Tests.MediaPlanner
 
         static string Folder([CallerFilePath] string file = "") { return Path.GetDirectoryName(file); }
 
-        MediaPlan AddPlan()
+        internal MediaPlan AddPlan()
         {
             db.SetDefaultPayments();
             User manager = db.GetUser(1);

@@ -1403,6 +1403,7 @@ namespace MediaPlanner.Forms
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.BackColor = System.Drawing.SystemColors.Control;
             this.CancelButton = this.cancelButton;
+            this.Controls.Add(this.splitContainer2);
             this.Controls.Add(this.tb_managers);
             this.Controls.Add(this.label_managers);
             this.Controls.Add(this.schedulesComboBox);
@@ -1413,7 +1414,6 @@ namespace MediaPlanner.Forms
             this.Controls.Add(this.covenanteeName);
             this.Controls.Add(this.bottomPanel);
             this.Controls.Add(this.frequencyLabel);
-            this.Controls.Add(this.splitContainer2);
             this.Controls.Add(this.versionSelectionPanel);
             this.Controls.Add(this.changePeriodButton);
             this.Controls.Add(this.mediaplanNameLabel);

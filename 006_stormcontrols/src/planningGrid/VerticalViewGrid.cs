@@ -126,7 +126,7 @@ namespace storm.controls.planningGrid {
 		}
 
 		private CellLocation SelectedLocation() {
-			return grid.SelectedRows.Count == 0 ? CellLocation.Empty : (CellLocation)grid.SelectedRows[0].Tag;
+			return grid.SelectedRows.Count == 0 || grid.SelectedRows[0].Tag == null ? CellLocation.Empty : (CellLocation)grid.SelectedRows[0].Tag;
 		}
 
 		private void OnGridSelectionChanged(object sender, EventArgs e) {
