@@ -17,7 +17,7 @@ namespace Tests.Sdk
         [Fact]
         public void VCLoader_ReadsTypedValuesWithDefaults()
         {
-            var vc = new MemoryContainer();
+            var vc = new SolrovanHost.SettingsNode("root");
             vc.SetValue("node\\Name", "batch");
             vc.SetValue("node\\Count", 5L);
             vc.SetValue("Range.From", new DateTime(2026, 1, 2).Ticks);
@@ -42,7 +42,7 @@ namespace Tests.Sdk
         [Fact]
         public void VCSerializer_And_SerializerHelper_RoundTrip()
         {
-            var vc = new MemoryContainer();
+            var vc = new SolrovanHost.SettingsNode("root");
             var obj = new Sample { Name = "x", Items = new List<int> { 1, 2 } };
             new VCSerializer().Serialize(obj, vc);
             var back = new VCSerializer().Deserialize<Sample>(vc);
