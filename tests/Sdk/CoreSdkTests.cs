@@ -66,26 +66,10 @@ namespace Tests.Sdk
             Assert.Equal(0, m.Runtime);
         }
 
-        private class Elem : IMediaElem
-        {
-            public MediaType Type { get; set; }
-            public uint DbId { get; set; }
-            public string Name { get; set; }
-            public string Comment { get; set; }
-            public string FileName { get; set; }
-            public string IdNumber { get; set; }
-            public uint SamplingFrequency { get; set; }
-            public PhonoTypes PhonoType { get; set; }
-            public int PlanSize { get; set; }
-            public List<AttributeValue> Category { get; set; }
-            public List<AttributeValue> Artist { get; set; }
-            public List<AttributeValue> Author { get; set; }
-        }
-
         [Fact]
         public void MedaElemHelper_ReadsEachAttributeList()
         {
-            var e = new Elem
+            var e = new SolrovanHost.MediaElem
             {
                 Artist = new List<AttributeValue> { new AttributeValue("A1"), new AttributeValue("A2") },
                 Author = new List<AttributeValue> { new AttributeValue("W") },
