@@ -12,6 +12,7 @@ using MediaPlanner.ObjectModel;
 using Solrovan.Sys;
 using SqlServerStandIn;
 using Tests.Host;
+using Tests.SqlServer;
 using Xunit;
 
 namespace Tests.MediaPlanner
@@ -19,29 +20,20 @@ namespace Tests.MediaPlanner
     // MediaPlanDBAccessor against the SQL Server stand-in on a free port, with the shipped scripts.
     public class MediaPlanDBAccessorTests : IDisposable
     {
-        static readonly string Root = Path.GetFullPath(Path.Combine(Folder(), "..", ".."));
-        readonly string dbFile = Path.Combine(Path.GetTempPath(), "mp-" + Guid.NewGuid().ToString("N") + ".db");
-        readonly Server server;
+        readonly StandInDatabase database = new StandInDatabase();
         internal readonly MediaPlannerControl control = TestHost.OnUiThread(() => new MediaPlannerControl());
         internal readonly MediaPlanDBAccessor db;
-        readonly string connection;
+        string connection { get { return database.ConnectionString; } }
 
         public MediaPlanDBAccessorTests()
         {
-            server = new Server(0, dbFile, Path.Combine(Root, "stubs", "SqlServer", "host-schema.sql"), Path.Combine(Root, "005_MediaPlanner", "sql", "mediaplanner.sql"));
-            connection = "Data Source=127.0.0.1," + server.Port + ";Initial Catalog=mdb;User ID=sa;Password=sa";
             db = new MediaPlanDBAccessor(control, connection);
         }
 
         public void Dispose()
         {
-            server.Dispose();
-            SqlConnection.ClearAllPools();
-            foreach (var f in new[] { dbFile, dbFile + "-journal" })
-                if (File.Exists(f)) File.Delete(f);
+            database.Dispose();
         }
-
-        static string Folder([CallerFilePath] string file = "") { return Path.GetDirectoryName(file); }
 
         internal MediaPlan AddPlan()
         {

@@ -13,26 +13,14 @@ namespace Tests.SqlServer
     // are read from its source).
     public class SqlServerStandInTests : IDisposable
     {
-        static readonly string Root = Path.GetFullPath(Path.Combine(Folder(), "..", ".."));
-        readonly string dbFile = Path.Combine(Path.GetTempPath(), "standin-" + Guid.NewGuid().ToString("N") + ".db");
-        readonly Server server;
-        readonly string connectionString;
-
-        public SqlServerStandInTests()
-        {
-            server = new Server(0, dbFile, Path.Combine(Root, "stubs", "SqlServer", "host-schema.sql"), Path.Combine(Root, "005_MediaPlanner", "sql", "mediaplanner.sql"));
-            connectionString = "Data Source=127.0.0.1," + server.Port + ";Initial Catalog=mdb;User ID=sa;Password=sa";
-        }
+        static readonly string Root = StandInDatabase.Root;
+        readonly StandInDatabase database = new StandInDatabase();
+        string connectionString { get { return database.ConnectionString; } }
 
         public void Dispose()
         {
-            server.Dispose();
-            SqlConnection.ClearAllPools();
-            foreach (var f in new[] { dbFile, dbFile + "-journal" })
-                if (File.Exists(f)) File.Delete(f);
+            database.Dispose();
         }
-
-        static string Folder([CallerFilePath] string file = "") { return Path.GetDirectoryName(file); }
 
         /// <summary>The verbatim SQL text that follows the method's name in a DataAccess file.</summary>
         static string Batch(string file, string method)
