@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 using MediaPlanner.DataAccess;
@@ -14,12 +15,13 @@ namespace Tests.MediaPlanner
     // through the window as the host's shell opens it.
     public class WindowMenuBackgroundTests
     {
-        // A second schedule of the network and a multi-local plan on the first, as the host and
-        // MediaPlanForm enter them; the window reloads and selects the plan.
-        static MediaPlan AddMultiLocalPlan(W w)
+        // A second schedule of the network, as the host enters it, and a plan on the first, as
+        // MediaPlanForm enters it (a multi-local plan keeps its schedules in mp_mediaplan_scheds);
+        // the window reloads and selects the plan.
+        static MediaPlan AddPlan(W w, MediaPlanType type)
         {
             MediaPlanDBAccessor db = w.Db;
-            db.ExecuteNonQuery("INSERT INTO schedules (name, path, disabled, network_id) VALUES ('Radio One city', '{ROOT}\\Schedules\\City', 0, 1)");
+            db.ExecuteInsertQuery("schedules", new Dictionary<string, object> { { "name", "Radio One city" }, { "path", "{ROOT}\\Schedules\\City" }, { "disabled", 0 }, { "network_id", 1 } });
             db.SetDefaultPayments();
             User manager = db.GetUser(1);
             var covenantee = new Covenantee { Name = "Бакалея", Contacts = "тел. 123", ResponsibleManager = manager };
@@ -27,17 +29,33 @@ namespace Tests.MediaPlanner
             Network network = db.GetNetworks().First();
             var scale = new TariffScale { Name = "Базовая", Network = network, BeginDate = new DateTime(2026, 1, 1) };
             scale.Id = db.AddTariffScale(scale);
+            Schedule air = db.GetSchedules().First();
             var plan = new MediaPlan(db, false)
             {
                 Name = "МП-1", BeginDate = new DateTime(2026, 12, 1), EndDate = new DateTime(2026, 12, 31), ModifyDate = DateTime.Now,
-                Covenantee = covenantee, Schedule = new Schedule(-1), TariffScale = scale, UserCreator = manager,
-                Payment = db.GetPaymentTypes().First(), Network = network, Cost = 1500m, PlanType = MediaPlanType.MultiLocal
+                Covenantee = covenantee, Schedule = type == MediaPlanType.MultiLocal ? new Schedule(-1) : air, TariffScale = scale,
+                UserCreator = manager, Payment = db.GetPaymentTypes().First(), Network = network, Cost = 1500m, PlanType = type
             };
-            plan.ScheduleItems[network.Id] = new List<Schedule> { db.GetSchedules().First() };
+            plan.ScheduleItems[network.Id] = new List<Schedule> { air };
             plan.Id = db.AddMediaPlan(plan);
-            db.AddMediaPlanSchedule(plan);
+            if (type == MediaPlanType.MultiLocal) db.AddMediaPlanSchedule(plan);
             w.Click("refreshToolStripMenuItem");
             return plan;
+        }
+
+        // The plan's spot (the host's first sound) placed as MediaGrid saves it: the hour, the
+        // advertising block's index in that hour, the layer; the schedule's release mark beside it.
+        static int Place(W w, MediaPlan plan, DateTime hour, int block, int version = 0, bool? released = null)
+        {
+            if (w.Db.GetPhonograms(plan).Count == 0)
+                w.Db.ExecuteInsertQuery("mp_phonograms", new Dictionary<string, object> { { "ph_id", 1 }, { "mediaplan_id", plan.Id },
+                    { "covenantee_id", plan.Covenantee.Id }, { "plan_number", 1 }, { "text", "Хлеб" }, { "duration", 30000 } });
+            int id = w.Db.ExecuteInsertQuery("mp_positions", new Dictionary<string, object> { { "mediaplans_id", plan.Id }, { "users_id", 1 },
+                { "date", hour }, { "block_number", 0 }, { "plan_number", 1 }, { "version", version }, { "type", 1 }, { "position", block } });
+            w.Db.ExecuteInsertQuery("mp_position_replacement", new Dictionary<string, object> { { "position_id", id },
+                { "schedules_id", plan.Schedule.Id }, { "release_date", released.HasValue ? (object)hour : null }, { "released", released } });
+            w.Db.ClearMediaPlanCache();
+            return id;
         }
 
         static List<string> PlanSchedules(W w, int planId)
@@ -59,7 +77,7 @@ namespace Tests.MediaPlanner
         {
             using (var w = new W())
             {
-                MediaPlan plan = AddMultiLocalPlan(w);
+                MediaPlan plan = AddPlan(w, MediaPlanType.MultiLocal);
                 W.WhenShown<SelectScheduleForm>(f => W.Field<Button>(f, "okButton").PerformClick());
                 w.Click("addScheduleMenuItem");
                 Assert.Equal(new[] { "Radio One air", "Radio One city" }, PlanSchedules(w, plan.Id));
@@ -74,6 +92,83 @@ namespace Tests.MediaPlanner
                 W.WhenShown<ExtractSchedule>(f => { W.AnswerMessageBox(DialogResult.OK); CheckSchedules(f, "Radio One city"); });
                 w.Click("ChangeSchedulesMenuItem");
                 Assert.Equal(new[] { "Radio One city" }, PlanSchedules(w, plan.Id));
+                Assert.Empty(w.Errors);
+            }
+        }
+
+        [Fact]
+        public void TransformTurnsAMultiLocalPlanLocalAndBack()
+        {
+            using (var w = new W())
+            {
+                MediaPlan plan = AddPlan(w, MediaPlanType.MultiLocal);
+                W.WhenShown<ExtractSchedule>(f => { W.AnswerMessageBox(DialogResult.OK); CheckSchedules(f, "Radio One air"); });
+                w.Click("mpTransformMenuItem");
+                MediaPlan local = w.Db.GetMediaPlan(plan.Id);
+                Assert.Equal(MediaPlanType.Local, local.PlanType);
+                Assert.Equal("Radio One air", local.Schedule.Name);
+                Assert.Empty(PlanSchedules(w, plan.Id));
+
+                W.AnswerMessageBox(DialogResult.OK);
+                w.Click("mpTransformMenuItem");
+                Assert.Equal(MediaPlanType.MultiLocal, w.Db.GetMediaPlan(plan.Id).PlanType);
+                Assert.Equal(new[] { "Radio One air" }, PlanSchedules(w, plan.Id));
+                Assert.Empty(w.Errors);
+            }
+        }
+
+        [Fact]
+        public void DayIsClosedAndReopened()
+        {
+            using (var w = new W())
+            {
+                W.WhenShown<CloseDayForm>(f =>
+                {
+                    W.Field<DateTimePicker>(f, "dayPicker").Value = new DateTime(2026, 12, 10);
+                    W.Field<Button>(f, "closeDayButton").PerformClick();
+                    Assert.Equal(new DateTime(2026, 12, 10), w.Db.GetClosedDays(1).Single().Day);
+                    var days = W.Field<ListBox>(f, "closedDaysListBox");
+                    days.SelectedIndex = 0;
+                    W.Field<Button>(f, "openDayButton").PerformClick();
+                    Assert.Equal(0, days.Items.Count);
+                    f.Close();
+                });
+                w.Click("closeDayToolStripMenuItem");
+                Assert.Empty(w.Db.GetClosedDays(1));
+                Assert.Empty(w.Errors);
+            }
+        }
+
+        [Fact]
+        public void ReleaseAndFilesControlShowTheSpotsOfTheDay()
+        {
+            using (var w = new W())
+            {
+                MediaPlan plan = AddPlan(w, MediaPlanType.Local);
+                Place(w, plan, DateTime.Today.AddHours(10), 0, released: true);
+                Place(w, plan, DateTime.Today.AddHours(11), 0, released: false);
+                Place(w, plan, DateTime.Today.AddHours(12), 0);
+                Place(w, plan, DateTime.Today.AddDays(1).AddHours(10), 0, released: true);
+                string summary = null;
+                W.WhenShown<ReleasedForm>(f =>
+                {
+                    W.Field<Button>(f, "showButton").PerformClick();
+                    summary = W.Field<Label>(f, "summaryLabel").Text;
+                    f.Close();
+                });
+                w.Click("releaseControlMenuItem");
+                Assert.Equal("Вышло: 1   Не вышло: 1   Без отметки: 1", summary);
+
+                DataTable missing = null;
+                W.WhenShown<SetPeriodFilesControl>(f =>
+                {
+                    W.Field<DateTimePicker>(f, "beginPicker").Value = new DateTime(2026, 12, 1);
+                    W.Field<Button>(f, "checkButton").PerformClick();
+                    missing = (DataTable)W.Field<DataGridView>(f, "filesGrid").DataSource;
+                    f.Close();
+                });
+                w.Click("FilesControlMenuItem");
+                Assert.Equal("Bakery spot", missing.Rows.Cast<DataRow>().Single()["ph_name"]);
                 Assert.Empty(w.Errors);
             }
         }
