@@ -172,5 +172,46 @@ namespace Tests.MediaPlanner
                 Assert.Empty(w.Errors);
             }
         }
+
+        static DataTable Positions(W w) { return w.Db.Select("SELECT date, position, grid_block_id FROM mp_positions ORDER BY id"); }
+
+        // The night clock has one advertising block an hour (:30), the day clock two (:15, :45);
+        // a spot in the second block at 23:00 has lost its block, and the nearest is 22:45.
+        [Fact]
+        public void RelocatingMovesSpotsOffAVanishedBlockToTheNearest()
+        {
+            using (var w = new W())
+            {
+                MediaPlan plan = AddPlan(w, MediaPlanType.Local);
+                Place(w, plan, new DateTime(2026, 12, 10, 23, 0, 0), 1);
+                Place(w, plan, new DateTime(2026, 12, 11, 23, 0, 0), 1);
+                W.WhenShown<ArrangeLostPhonogramsForm>(f =>
+                {
+                    W.Field<ComboBox>(f, "actionComboBox").SelectedIndex = 2;
+                    W.Field<Button>(f, "okButton").PerformClick();
+                });
+                w.Click("relocatingSpotsMenuItem");
+                Assert.Equal(new[] { "12/10/2026 22:00:00 1 2", "12/11/2026 22:00:00 1 2" },
+                    Positions(w).Rows.Cast<DataRow>().Select(r => string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:MM/dd/yyyy HH:mm:ss} {1} {2}", r[0], r[1], r[2])));
+                Assert.Empty(w.Errors);
+            }
+        }
+
+        [Fact]
+        public void CheckPlansAndReferentialIntegrityRepairTheLinks()
+        {
+            using (var w = new W())
+            {
+                MediaPlan plan = AddPlan(w, MediaPlanType.Local);
+                Place(w, plan, new DateTime(2026, 12, 10, 10, 0, 0), 1);
+                w.Click("checkMediaplansMenuItem");
+                Assert.Equal(new[] { "Radio One air" }, PlanSchedules(w, plan.Id));
+
+                W.WhenShown<DateRangeSelectForm>(f => { f.Begin = plan.BeginDate; W.Field<Button>(f, "okButton").PerformClick(); });
+                w.Click("ReferentialIntegrityToolStripMenuItem");
+                Assert.Equal(new object[] { 1, 2 }, new[] { Positions(w).Rows[0]["position"], Positions(w).Rows[0]["grid_block_id"] });
+                Assert.Empty(w.Errors);
+            }
+        }
     }
 }

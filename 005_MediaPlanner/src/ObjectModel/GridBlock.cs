@@ -89,6 +89,21 @@ namespace MediaPlanner.ObjectModel
 			return block2 < block1;
 		}
 
+		/// <summary>
+		/// A clock's block keeps its grid_blocks id in every hour and on every day the clock
+		/// stands, so a block of the grid is its id at its start.
+		/// </summary>
+		public override bool Equals(object obj)
+		{
+			var block = obj as GridBlock;
+			return base.Equals(obj) && (IsNew() || block.DateTime == DateTime);
+		}
+
+		public override int GetHashCode()
+		{
+			return base.GetHashCode() ^ DateTime.GetHashCode();
+		}
+
 		public override string ToString()
 		{
 			return DateTime.ToString();
