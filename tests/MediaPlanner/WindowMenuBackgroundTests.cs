@@ -2,11 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using MediaPlanner.DataAccess;
 using MediaPlanner.Forms;
 using MediaPlanner.ObjectModel;
 using Xunit;
+using Timer = System.Windows.Forms.Timer;
 using W = Tests.MediaPlanner.MediaPlannerWindow;
 
 namespace Tests.MediaPlanner
@@ -211,6 +213,68 @@ namespace Tests.MediaPlanner
                 w.Click("ReferentialIntegrityToolStripMenuItem");
                 Assert.Equal(new object[] { 1, 2 }, new[] { Positions(w).Rows[0]["position"], Positions(w).Rows[0]["grid_block_id"] });
                 Assert.Empty(w.Errors);
+            }
+        }
+
+        // Fires a WinForms timer of the control as its interval would.
+        static void Tick(W w, string timer)
+        {
+            w.Ui(() => typeof(Timer).GetMethod("OnTick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(W.Field<Timer>(w.Control, timer), new object[] { EventArgs.Empty }));
+        }
+
+        [Fact]
+        public void PresenceIsKeptAndAnotherPlannersContractorReachesTheGrid()
+        {
+            using (var w = new W())
+            {
+                Assert.Contains("operator", (string)w.Db.Select("SELECT owner_name FROM mp_running_app").Rows.Cast<DataRow>().Single()[0]);
+                var other = w.Ui(() => new SyncContext(w.Control));
+                var covenantee = new Covenantee { Name = "Автосалон", Contacts = "тел. 5", ResponsibleManager = w.Db.GetUser(1) };
+                covenantee.Id = w.Db.AddCovenantee(covenantee);
+                other.AddSyncEvent(new SyncEvent(SyncEventType.ContractorSync));
+                object sync = W.Field<SyncContext>(w.Control, "syncContext");
+                w.Ui(() => sync.GetType().GetMethod("TimeTick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(sync, new object[] { null, EventArgs.Empty }));
+                var grid = W.Field<DataGridView>(w.Control, "covenanteesGrid");
+                Assert.Equal(1, w.Ui(() => grid.Rows.Count));
+                Assert.Equal(2, w.Db.Select("SELECT owner_name FROM mp_running_app").Rows.Count);
+                w.Ui(() => other.Dispose());
+                Assert.Empty(w.Errors);
+            }
+        }
+
+        [Fact]
+        public void ExpiredReservationFallsBackAndItsTrafficLayerIsDropped()
+        {
+            using (var w = new W())
+            {
+                MediaPlan plan = AddPlan(w, MediaPlanType.Local);
+                plan.Status = MediaPlanStatus.Reserved;
+                plan.PrevStatus = MediaPlanStatus.Agreed;
+                plan.ReservTerm = 1;
+                plan.ReservDateFrom = DateTime.Now.AddHours(-2);
+                w.Db.UpdateMediaPlan(plan);
+                Place(w, plan, new DateTime(2026, 12, 10, 10, 0, 0), 0);
+                Place(w, plan, new DateTime(2026, 12, 10, 11, 0, 0), 0, version: 1);
+                Tick(w, "mpStateTimer");
+                w.Db.ClearMediaPlanCache();
+                MediaPlan read = w.Db.GetMediaPlan(plan.Id);
+                Assert.Equal(new object[] { MediaPlanStatus.Agreed, null, null }, new object[] { read.Status, read.ReservTerm, read.PrevStatus });
+                Assert.Equal(new[] { 0 }, w.Db.Select("SELECT version FROM mp_positions").Rows.Cast<DataRow>().Select(r => (int)r[0]));
+                Assert.Empty(w.Errors);
+            }
+        }
+
+        [Fact]
+        public void DateLabelTurnsAtMidnight()
+        {
+            using (var w = new W())
+            {
+                var label = W.Field<Label>(w.Control, "dateTimeLabel");
+                w.Ui(() => label.Text = "");
+                Tick(w, "dateChangeTimer");
+                Assert.EndsWith(DateTime.Today.ToLongDateString(), w.Ui(() => label.Text));
+                int interval = w.Ui(() => W.Field<Timer>(w.Control, "dateChangeTimer").Interval);
+                Assert.InRange(DateTime.Now.AddMilliseconds(interval), DateTime.Today.AddDays(1).AddSeconds(-5), DateTime.Today.AddDays(1).AddSeconds(1));
             }
         }
     }
