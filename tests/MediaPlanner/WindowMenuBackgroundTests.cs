@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using MediaPlanner;
 using MediaPlanner.DataAccess;
 using MediaPlanner.Forms;
 using MediaPlanner.ObjectModel;
@@ -275,6 +276,47 @@ namespace Tests.MediaPlanner
                 Assert.EndsWith(DateTime.Today.ToLongDateString(), w.Ui(() => label.Text));
                 int interval = w.Ui(() => W.Field<Timer>(w.Control, "dateChangeTimer").Interval);
                 Assert.InRange(DateTime.Now.AddMilliseconds(interval), DateTime.Today.AddDays(1).AddSeconds(-5), DateTime.Today.AddDays(1).AddSeconds(1));
+            }
+        }
+
+        // The licence check stays: the host stand-in refuses MP_COMMERCIAL_SCHED, so the menu
+        // hides the item; behind it the view opens as its handler opens it.
+        [Fact]
+        public void AdvertisingScheduleStaysBehindTheLicenceAndShowsItsGrid()
+        {
+            using (var w = new W())
+            {
+                Assert.False(w.Ui(() => W.Field<ToolStripItem>(w.Control, "viewingGridsToolStripMenuItem").Available));
+                MediaPlan plan = AddPlan(w, MediaPlanType.Local);
+                plan.Status = MediaPlanStatus.Reserved;
+                w.Db.UpdateMediaPlan(plan);
+                Place(w, plan, new DateTime(2026, 12, 10, 10, 0, 0), 0, version: 1);
+                var texts = new List<string>();
+                string spot = null;
+                w.Ui(() =>
+                {
+                    var select = new AdvertisingScheduleChangeForm(w.Control, null, null, new DateTime(2026, 12, 10));
+                    W.WhenShown<AdvertisingScheduleChangeForm>(f => W.Field<Button>(f, "okButton").PerformClick());
+                    Assert.Equal(DialogResult.OK, select.ShowDialog());
+                    var form = new AdvertisingScheduleForm(w.Control, select.Network, select.Schedule, select.DateTime);
+                    W.WhenShown<AdvertisingScheduleForm>(f =>
+                    {
+                        foreach (string name in new[] { "HorizontalGrid", "VerticalGrid" })
+                        {
+                            var grid = W.Field<SourceGrid.Grid>(f, name);
+                            for (int r = 0; r < grid.RowsCount; r++)
+                                for (int c = 0; c < grid.ColumnsCount; c++)
+                                    if (grid[r, c] != null && grid[r, c].Value != null) texts.Add(grid[r, c].Value.ToString());
+                        }
+                        using (var day = W.Field<AdvertisingGridView>(f, "advertisingGridView").MediaGrid[new DateTime(2026, 12, 10)])
+                            spot = day.Single(b => b.Phonograms.Count > 0).DateTime.ToString("HH:mm ") + day.Single(b => b.Phonograms.Count > 0).Phonograms.Single().Value.Text;
+                        f.Close();
+                    });
+                    form.ShowDialog();
+                });
+                Assert.Subset(new HashSet<string>(texts), new HashSet<string> { "Декабрь", "10", "10:15:00", "10:45:00", "Ролики", "Свободно" });
+                Assert.Equal("10:15 Bakery spot", spot);
+                Assert.Empty(w.Errors);
             }
         }
     }
