@@ -319,5 +319,26 @@ namespace Tests.MediaPlanner
                 Assert.Empty(w.Errors);
             }
         }
+
+        // Another planner holds the plan's lock: the schedule commands are disabled, and the
+        // handler itself refuses with a message and leaves the plan as it was.
+        [Fact]
+        public void ScheduleCommandsRefuseAPlanAnotherEditorHolds()
+        {
+            using (var w = new W())
+            {
+                MediaPlan plan = AddPlan(w, MediaPlanType.MultiLocal);
+                w.Db.SelectScalar("INSERT INTO locked_objects (obj_name, last_update, owner_name) VALUES (@obj, GETDATE(), @owner)",
+                    new Dictionary<string, object> { { "@obj", plan.Name + "_" + plan.Id }, { "@owner", "manager@other" } });
+                w.Click("refreshToolStripMenuItem");
+                foreach (string item in new[] { "addScheduleMenuItem", "extractScheduleMenuItem", "ChangeSchedulesMenuItem", "mpTransformMenuItem" })
+                    Assert.False(w.Ui(() => W.Field<ToolStripItem>(w.Control, item).Enabled), item);
+                string message = null;
+                W.WhenShown(f => f.GetType().Name == "MessageBoxForm", f => { message = f.Text; f.Close(); });
+                w.Ui(() => w.Control.GetType().GetMethod("AddScheduleMenuItem_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(w.Control, new object[] { null, EventArgs.Empty }));
+                Assert.Equal("Внимание", message);
+                Assert.Equal(new[] { "Radio One air" }, PlanSchedules(w, plan.Id));
+            }
+        }
     }
 }
