@@ -253,6 +253,7 @@ namespace MediaPlanner
 			finally
 			{
 				locker.Unlock();
+				RefreshMediaPlanToolbarButtons();
 				locker.OnError -= lockEditor_OnError;
 			}
 		}
@@ -294,6 +295,7 @@ namespace MediaPlanner
 			finally
 			{
 				locker.Unlock();
+				RefreshMediaPlanToolbarButtons();
 				locker.OnError -= lockEditor_OnError;
 			}
 		}
@@ -351,6 +353,7 @@ namespace MediaPlanner
 			finally
 			{
 				locker.Unlock();
+				RefreshMediaPlanToolbarButtons();
 				locker.OnError -= lockEditor_OnError;
 			}
 		}
@@ -429,6 +432,7 @@ namespace MediaPlanner
 			finally
 			{
 				locker.Unlock();
+				RefreshMediaPlanToolbarButtons();
 				locker.OnError -= lockEditor_OnError;
 			}
 		}

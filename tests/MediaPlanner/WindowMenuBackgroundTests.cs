@@ -61,6 +61,13 @@ namespace Tests.MediaPlanner
             return id;
         }
 
+        // Clicks a menu item as the user can: only while it is enabled.
+        static void ClickEnabled(W w, string item)
+        {
+            Assert.True(w.Ui(() => W.Field<ToolStripItem>(w.Control, item).Enabled), item);
+            w.Click(item);
+        }
+
         static List<string> PlanSchedules(W w, int planId)
         {
             return w.Db.GetMediaplanSchedules(planId).Select(s => s.Name).OrderBy(n => n).ToList();
@@ -82,18 +89,18 @@ namespace Tests.MediaPlanner
             {
                 MediaPlan plan = AddPlan(w, MediaPlanType.MultiLocal);
                 W.WhenShown<SelectScheduleForm>(f => W.Field<Button>(f, "okButton").PerformClick());
-                w.Click("addScheduleMenuItem");
+                ClickEnabled(w, "addScheduleMenuItem");
                 Assert.Equal(new[] { "Radio One air", "Radio One city" }, PlanSchedules(w, plan.Id));
 
                 W.WhenShown<ExtractSchedule>(f => CheckSchedules(f, "Radio One city"));
-                w.Click("extractScheduleMenuItem");
+                ClickEnabled(w, "extractScheduleMenuItem");
                 Assert.Equal(new[] { "Radio One air" }, PlanSchedules(w, plan.Id));
                 MediaPlan extracted = w.Db.GetMediaPlans().Single(p => p.Id != plan.Id);
                 Assert.Equal(MediaPlanType.MultiLocal, extracted.PlanType);
                 Assert.Equal(new[] { "Radio One city" }, PlanSchedules(w, extracted.Id));
 
                 W.WhenShown<ExtractSchedule>(f => { W.AnswerMessageBox(DialogResult.OK); CheckSchedules(f, "Radio One city"); });
-                w.Click("ChangeSchedulesMenuItem");
+                ClickEnabled(w, "ChangeSchedulesMenuItem");
                 Assert.Equal(new[] { "Radio One city" }, PlanSchedules(w, plan.Id));
                 Assert.Empty(w.Errors);
             }
@@ -106,14 +113,14 @@ namespace Tests.MediaPlanner
             {
                 MediaPlan plan = AddPlan(w, MediaPlanType.MultiLocal);
                 W.WhenShown<ExtractSchedule>(f => { W.AnswerMessageBox(DialogResult.OK); CheckSchedules(f, "Radio One air"); });
-                w.Click("mpTransformMenuItem");
+                ClickEnabled(w, "mpTransformMenuItem");
                 MediaPlan local = w.Db.GetMediaPlan(plan.Id);
                 Assert.Equal(MediaPlanType.Local, local.PlanType);
                 Assert.Equal("Radio One air", local.Schedule.Name);
                 Assert.Empty(PlanSchedules(w, plan.Id));
 
                 W.AnswerMessageBox(DialogResult.OK);
-                w.Click("mpTransformMenuItem");
+                ClickEnabled(w, "mpTransformMenuItem");
                 Assert.Equal(MediaPlanType.MultiLocal, w.Db.GetMediaPlan(plan.Id).PlanType);
                 Assert.Equal(new[] { "Radio One air" }, PlanSchedules(w, plan.Id));
                 Assert.Empty(w.Errors);
