@@ -22,7 +22,6 @@ namespace Tests.MediaPlanner
         public readonly List<Exception> Errors = new List<Exception>();
         public readonly ShellForm Shell;
         public readonly MediaPlannerControl Control;
-        readonly Solrovan.Sys.IMdbEngine hostEngine = SolrovanEnvironment.MdbEngineImpl;
 
         public MediaPlannerWindow()
         {
@@ -105,7 +104,7 @@ namespace Tests.MediaPlanner
             }
             finally
             {
-                Solrovan.Sys.MdbEngine.Implementation = SolrovanEnvironment.MdbEngineImpl = hostEngine;
+                Solrovan.Sys.MdbEngine.Implementation = SolrovanEnvironment.MdbEngineImpl = TestHost.Environment.MdbEngine;
                 Database.Dispose();
             }
         }
