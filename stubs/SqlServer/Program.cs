@@ -35,6 +35,7 @@ namespace SqlServerStandIn
                 while (true)
                 {
                     var client = listener.AcceptTcpClient();
+                    client.NoDelay = true; // else each small reply waits for the client's delayed ACK
                     new Thread(() => new TdsSession(client, dbPath).Run()) { IsBackground = true }.Start();
                 }
             }
