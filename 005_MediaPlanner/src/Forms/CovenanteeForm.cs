@@ -21,6 +21,7 @@ namespace MediaPlanner.Forms
         private BindingList<OrganizationAttribute> attributes;
         private Dictionary<Organization, BindingList<OrganizationAttribute>> allAttributes;
         private readonly List<OrganizationAttribute> deletedOrganizationAttributes;
+        private Organization newOrganization;
 
         /// <summary>
         /// Stays false while Load fills the combo box, so the data source and the initial selection
@@ -132,6 +133,13 @@ namespace MediaPlanner.Forms
             // Binding happens after the list may have been replaced, so the grid shows the loaded
             // organizations.
             organizationsGrid.DataSource = organizations;
+            // Mono's DataGridView loses a row the user adds to a bound list (its OnUserAddedRow
+            // throws), so a blank organization of the list stands in for the grid's new row.
+            if (organizationsGrid.AllowUserToAddRows)
+            {
+                organizationsGrid.AllowUserToAddRows = false;
+                organizations.Add(newOrganization = new Organization());
+            }
 
             IsLoadFinish = true;
         }
@@ -208,7 +216,7 @@ namespace MediaPlanner.Forms
             bool isValid = true;
             foreach (DataGridViewRow row in organizationsGrid.Rows)
             {
-                if (!row.IsNewRow)
+                if (!row.IsNewRow && row.DataBoundItem != newOrganization)
                 {
                     DataGridViewCell cell = row.Cells[organizationNameColumn.Name];
                     if (cell.Value == null || cell.Value.ToString() == string.Empty)
@@ -278,6 +286,10 @@ namespace MediaPlanner.Forms
                 if (cell.ErrorText != string.Empty && cell.Value != null && cell.Value.ToString() != string.Empty)
                 {
                     cell.ErrorText = string.Empty;
+                }
+                if (cell.OwningRow.DataBoundItem == newOrganization && !string.IsNullOrEmpty(newOrganization.Name))
+                {
+                    organizations.Add(newOrganization = new Organization());
                 }
             }
         }
