@@ -37,6 +37,53 @@ namespace Tests.MediaPlanner
             MediaPlannerWindow.Field<Button>(f, "okButton").PerformClick();
         }
 
+        // What other jobs enter: a contractor and a tariff scale of the first network; the window reloads.
+        static Covenantee Seed(MediaPlannerWindow w, string name)
+        {
+            w.Db.SetDefaultPayments();
+            var covenantee = new Covenantee { Name = name, Contacts = "", ResponsibleManager = w.Db.GetUser(1) };
+            covenantee.Id = w.Db.AddCovenantee(covenantee);
+            if (w.Db.TatiffScaleCount() == 0)
+                w.Db.AddTariffScale(new TariffScale { Name = "Base", Network = w.Db.GetNetworks().First(n => n.Id != -1), BeginDate = new DateTime(2026, 1, 1) });
+            w.Click("refreshToolStripMenuItem");
+            return covenantee;
+        }
+
+        // A local plan through the window: type, schedule, tariff scale, then OK in MediaPlanForm.
+        static MediaPlan CreatePlan(MediaPlannerWindow w, Covenantee covenantee, string name)
+        {
+            MediaPlannerWindow.WhenShown<MediaPlanTypeForm>(f => f.DialogResult = DialogResult.OK);
+            MediaPlannerWindow.WhenShown<AdvancedScheduleSelector>(f =>
+            {
+                var tree = MediaPlannerWindow.Field<TreeView>(f, "schedulesTreeView");
+                tree.SelectedNode = tree.Nodes[0].Nodes[0];
+                MediaPlannerWindow.Field<Button>(f, "okButton").PerformClick();
+            });
+            MediaPlannerWindow.WhenShown<ChangeTariffScale>(f => MediaPlannerWindow.Field<Button>(f, "ApplyBtn").PerformClick());
+            w.Click("addMediaplanToolStripButton");
+            w.Ui(() =>
+            {
+                MediaPlanForm form = Application.OpenForms.OfType<MediaPlanForm>().Single();
+                MediaPlannerWindow.Field<TextBox>(form, "mediaplanNameTextBox").Text = name;
+                MediaPlannerWindow.Field<Button>(form, "okButton").PerformClick();
+            });
+            Until(w, () => w.Db.GetMediaPlans(covenantee).Any(p => p.Name == name));
+            return w.Db.GetMediaPlans(covenantee).Single(p => p.Name == name);
+        }
+
+        [Fact]
+        public void PlanCreatedThroughTheWindowIsStoredWithItsTypeScaleAndContractor()
+        {
+            using (var w = new MediaPlannerWindow())
+            {
+                Covenantee covenantee = Seed(w, "Beta");
+                MediaPlan plan = CreatePlan(w, covenantee, "Spring");
+                Assert.Equal(MediaPlanType.Local, plan.PlanType);
+                Assert.Equal("Base", plan.TariffScale.Name);
+                Assert.Empty(w.Errors);
+            }
+        }
+
         [Fact]
         public void ContractorAddedThroughTheWindowIsStoredWithItsOrganization()
         {

@@ -19,10 +19,11 @@ namespace MediaPlanner.ObjectModel
 		private MediaPlanSettings settings = new MediaPlanSettings();
 
 		/// <summary>
-		/// A new plan.
+		/// A new plan; it starts today, as a stored plan without spots does.
 		/// </summary>
 		public MediaPlan(MediaPlanDBAccessor db, bool fullLoad) : this(db, -1, fullLoad)
 		{
+			BeginDate = DateTime.Today;
 		}
 
 		/// <summary>

@@ -55,7 +55,7 @@ namespace storm.controls.planningGrid {
 			filling = true;
 			try {
 				grid.Rows.Clear();
-				for (int column = 0; column < view.ColumnsCount; column++) {
+				for (int column = 0; view != null && column < view.ColumnsCount; column++) {
 					if (!view.ColumnVisible(column)) continue;
 					for (int row = 0; row < view.RowsCount; row++) {
 						if (!view.RowVisible(row) || view.GetBlock(column, row) == null) continue;
