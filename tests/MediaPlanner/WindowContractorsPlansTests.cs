@@ -52,6 +52,7 @@ namespace Tests.MediaPlanner
         // A local plan through the window: type, schedule, tariff scale, then OK in MediaPlanForm.
         static MediaPlan CreatePlan(MediaPlannerWindow w, Covenantee covenantee, string name)
         {
+            Select(w, "covenanteesGrid", "covenanteeIdColumn", covenantee.Id);
             MediaPlannerWindow.WhenShown<MediaPlanTypeForm>(f => f.DialogResult = DialogResult.OK);
             MediaPlannerWindow.WhenShown<AdvancedScheduleSelector>(f =>
             {
@@ -71,8 +72,26 @@ namespace Tests.MediaPlanner
             return w.Db.GetMediaPlans(covenantee).Single(p => p.Name == name);
         }
 
+        // Selects the row of that id in one of the control's grids, as a click on it does.
+        static void Select(MediaPlannerWindow w, string grid, string idColumn, int id)
+        {
+            w.Ui(() =>
+            {
+                var view = MediaPlannerWindow.Field<storm.controls.DataGridViewEx>(w.Control, grid);
+                string column = MediaPlannerWindow.Field<DataGridViewColumn>(w.Control, idColumn).Name;
+                view.SelectRow(view.Rows.Cast<DataGridViewRow>().Single(r => (int)r.Cells[column].Value == id).Index);
+            });
+        }
+
+        static void SelectPlan(MediaPlannerWindow w, int id) { Select(w, "mediaplansGrid", "mediaPlanIdColumn", id); }
+
+        static MediaPlanForm OpenForm(MediaPlannerWindow w)
+        {
+            return w.Ui(() => Application.OpenForms.OfType<MediaPlanForm>().SingleOrDefault());
+        }
+
         [Fact]
-        public void PlanCreatedThroughTheWindowIsStoredWithItsTypeScaleAndContractor()
+        public void PlanCreatedThroughTheWindowIsStoredWithItsTypeScaleAndContractorAndReopens()
         {
             using (var w = new MediaPlannerWindow())
             {
@@ -80,6 +99,58 @@ namespace Tests.MediaPlanner
                 MediaPlan plan = CreatePlan(w, covenantee, "Spring");
                 Assert.Equal(MediaPlanType.Local, plan.PlanType);
                 Assert.Equal("Base", plan.TariffScale.Name);
+                Assert.Null(OpenForm(w));
+
+                SelectPlan(w, plan.Id);
+                w.Click("changeMediaplanToolStripButton");
+                MediaPlanForm form = OpenForm(w);
+                Assert.Equal(plan.Id, form.MediaPlan.Id);
+                Assert.Equal("Spring", w.Ui(() => MediaPlannerWindow.Field<TextBox>(form, "mediaplanNameTextBox").Text));
+                w.Ui(() => MediaPlannerWindow.Field<Button>(form, "okButton").PerformClick());
+                Assert.Empty(w.Errors);
+            }
+        }
+
+        [Fact]
+        public void PlanCopiedMovedToAnotherContractorGivenOwnersAndDeletedThroughTheWindow()
+        {
+            using (var w = new MediaPlannerWindow())
+            {
+                Covenantee other = Seed(w, "Other");
+                Covenantee covenantee = Seed(w, "Beta");
+                MediaPlan plan = CreatePlan(w, covenantee, "Spring");
+
+                MediaPlannerWindow.AnswerMessageBox(DialogResult.Yes);
+                SelectPlan(w, plan.Id);
+                w.Click("copyMediaplanButton");
+                Until(w, () => w.Db.GetMediaPlans(covenantee).Count == 2);
+
+                MediaPlannerWindow.WhenShown<MoveMediaPlanForm>(f =>
+                {
+                    var contractors = MediaPlannerWindow.Field<ComboBox>(f, "covenanteeComboBox");
+                    contractors.SelectedItem = contractors.Items.Cast<Covenantee>().Single(c => c.Id == other.Id);
+                    MediaPlannerWindow.Field<Button>(f, "okButton").PerformClick();
+                });
+                SelectPlan(w, plan.Id);
+                w.Click("moveMediaPlanButton");
+                w.Db.ClearMediaPlanCache();
+                Assert.Equal(other.Id, w.Db.GetMediaPlan(plan.Id).Covenantee.Id);
+
+                MediaPlannerWindow.WhenShown<ManagersEditor>(f =>
+                {
+                    for (int i = 0; i < f.LBox.Items.Count; i++) f.LBox.SetItemChecked(i, true);
+                    f.DialogResult = DialogResult.OK;
+                });
+                MediaPlan copy = w.Db.GetMediaPlans(covenantee).Single();
+                SelectPlan(w, copy.Id);
+                w.Click("editMpOwnersButton");
+                w.Db.ClearMediaPlanCache();
+                Assert.Equal(w.Db.GetUsers().Count, w.Db.GetMediaPlan(copy.Id).GetOwners().Count());
+
+                MediaPlannerWindow.AnswerMessageBox(DialogResult.Yes);
+                SelectPlan(w, copy.Id);
+                w.Click("removeMediaplanToolStripButton");
+                Assert.Empty(w.Db.GetMediaPlans(covenantee));
                 Assert.Empty(w.Errors);
             }
         }
