@@ -332,7 +332,8 @@ namespace SqlServerStandIn
                     if (d1 || d2) { type = SqlType.Of("datetime"); return d1 ? "tsql('dateadd', 'day', " + c + ", " + a + ")" : "tsql('dateadd', 'day', " + a + ", " + c + ")"; }
                     break;
                 case BinaryExpressionType.Subtract:
-                    if (d1 && d2) { type = t1; return "tsql('datesub', " + a + ", " + c + ")"; }
+                    // A column has no type here: datesub tells a date from a number of days when it runs.
+                    if (d1 && (d2 || t2 == null)) { type = t1; return "tsql('datesub', " + a + ", " + c + ")"; }
                     if (d1) { type = t1; return "tsql('dateadd', 'day', -(" + c + "), " + a + ")"; }
                     break;
             }

@@ -187,6 +187,7 @@ namespace SqlServerStandIn
                 case "dateadd": return args[2] == null || args[3] == null ? null : DateAdd((string)args[1], Convert.ToDouble(args[2], Inv), Conv.ParseDate(Convert.ToString(args[3], Inv)));
                 case "datesub":
                     if (args[1] == null || args[2] == null) return null;
+                    if (!(args[2] is string)) return DateAdd("day", -Convert.ToDouble(args[2], Inv), Conv.ParseDate(Convert.ToString(args[1], Inv)));
                     var diff = Conv.ParseDate(Convert.ToString(args[1], Inv)) - Conv.ParseDate(Convert.ToString(args[2], Inv));
                     return new DateTime(1900, 1, 1).Add(diff).ToString(Conv.DateFormat, Inv);
                 case "xquery": return args[1] == null ? null : Conv.XmlQuery((string)args[1], (string)args[2], false);

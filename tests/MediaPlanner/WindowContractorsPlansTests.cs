@@ -168,5 +168,110 @@ namespace Tests.MediaPlanner
                 Assert.Empty(w.Errors);
             }
         }
+        [Fact]
+        public void ContractorChangedAndRemovedThroughTheWindow()
+        {
+            using (var w = new MediaPlannerWindow())
+            {
+                Covenantee covenantee = Seed(w, "Gamma");
+                w.Db.AddOrganization(new Organization { Name = "Gamma Ltd", Covenantee = covenantee });
+                Select(w, "covenanteesGrid", "covenanteeIdColumn", covenantee.Id);
+                MediaPlannerWindow.WhenShown<CovenanteeForm>(f =>
+                {
+                    MediaPlannerWindow.Field<TextBox>(f, "nameTextBox").Text = "Gamma Group";
+                    MediaPlannerWindow.Field<Button>(f, "okButton").PerformClick();
+                });
+                w.Click("changeCovenanteesToolStripButton");
+                Until(w, () => w.Db.GetCovenantees().Any(c => c.Name == "Gamma Group"));
+
+                MediaPlannerWindow.AnswerMessageBox(DialogResult.Yes);
+                Select(w, "covenanteesGrid", "covenanteeIdColumn", covenantee.Id);
+                w.Click("removeCovenanteeToolStripButton");
+                Assert.DoesNotContain(w.Db.GetCovenantees(), c => c.Id == covenantee.Id);
+                Assert.Empty(w.Errors);
+            }
+        }
+
+        [Fact]
+        public void ContractorColumnFilterIsClearedAndTheActivityFilterShowsOnlyContractorsWithPlansInThePeriod()
+        {
+            using (var w = new MediaPlannerWindow())
+            {
+                Seed(w, "Idle");
+                Covenantee active = Seed(w, "Active");
+                CreatePlan(w, active, "Now");
+                var grid = MediaPlannerWindow.Field<storm.controls.DataGridViewEx>(w.Control, "covenanteesGrid");
+                Func<string[]> shown = () => w.Ui(() => grid.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells["covenanteeNameColumn"].Value).OrderBy(n => n).ToArray());
+                Assert.Equal(new[] { "Active", "Idle" }, shown());
+
+                w.Ui(() => grid.SetFilter("name", "Idle"));
+                Assert.Equal(new[] { "Idle" }, shown());
+                w.Click("clearContractorFiltersBtn");
+                Assert.Equal(new[] { "Active", "Idle" }, shown());
+
+                MediaPlannerWindow.WhenShown<storm.controls.PopupForm>(f =>
+                {
+                    var period = f.Controls.OfType<storm.controls.CovenanteeActivityFilterControl>().Single();
+                    period.StartDatePicker.Value = DateTime.Today.AddDays(-1);
+                    period.EndDatePicker.Value = DateTime.Today.AddDays(1);
+                    period.AcceptButton.PerformClick();
+                });
+                w.Click("lastActivityFilterButton");
+                Assert.Equal(new[] { "Active" }, shown());
+                w.Click("lastActivityFilterButton");
+                Assert.Equal(new[] { "Active", "Idle" }, shown());
+                Assert.Empty(w.Errors);
+            }
+        }
+
+        [Fact]
+        public void UserWithoutTheContractorRightIsRefusedTheContractorForm()
+        {
+            using (var w = new MediaPlannerWindow())
+            {
+                Solrovan.Sys.IAdministration host = Solrovan.Sys.Administration.Implementation;
+                var user = new SolrovanHost.HostUser { Login = host.CurrentUser.Login, DbId = host.CurrentUser.DbId };
+                Solrovan.Sys.Administration.Implementation = new SolrovanHost.HostAdministration(user, "", "ACC_MP_LOOK_OTHER_COVENANTEE,ACC_MP_EDIT_OWN_MP");
+                try
+                {
+                    bool refused = false;
+                    MediaPlannerWindow.WhenShown(f => f.GetType().Name == "MessageBoxForm", f => { refused = true; f.DialogResult = DialogResult.OK; });
+                    w.Click("addCovenanteeToolStripButton");
+                    Assert.True(refused);
+                    Assert.Empty(w.Ui(() => Application.OpenForms.OfType<CovenanteeForm>().ToList()));
+                }
+                finally
+                {
+                    Solrovan.Sys.Administration.Implementation = host;
+                }
+            }
+        }
+
+        [Fact]
+        public void PlanLockedByAnotherEditorOpensReadOnlyAndAPlanWithBillsIsNotDeleted()
+        {
+            using (var w = new MediaPlannerWindow())
+            {
+                Covenantee covenantee = Seed(w, "Delta");
+                MediaPlan plan = CreatePlan(w, covenantee, "Locked");
+                w.Db.SelectScalar("INSERT INTO locked_objects (obj_name, last_update, owner_name) VALUES (@obj, GETDATE(), @owner)",
+                    new System.Collections.Generic.Dictionary<string, object> { { "@obj", "Locked_" + plan.Id }, { "@owner", "other@desk" } });
+                MediaPlannerWindow.AnswerMessageBox(DialogResult.OK);
+                SelectPlan(w, plan.Id);
+                w.Click("changeMediaplanToolStripButton");
+                MediaPlanForm form = OpenForm(w);
+                Assert.True(MediaPlannerWindow.Field<bool>(form, "viewonlyFlag"));
+                w.Ui(() => MediaPlannerWindow.Field<Button>(form, "cancelButton").PerformClick());
+
+                var bill = new Account { Covenantee = covenantee, Number = "B-1", Date = DateTime.Today, Price = 100m };
+                bill.AccountMediaplans.Add(new AccountMediaPlan(bill, plan));
+                w.Db.AddAccount(bill);
+                MediaPlannerWindow.AnswerMessageBox(DialogResult.OK);
+                SelectPlan(w, plan.Id);
+                w.Click("removeMediaplanToolStripButton");
+                Assert.Single(w.Db.GetMediaPlans(covenantee));
+                Assert.Empty(w.Errors);
+            }
+        }
     }
 }
