@@ -273,5 +273,45 @@ namespace Tests.MediaPlanner
                 Assert.Empty(w.Errors);
             }
         }
+        [Fact]
+        public void AirCertificateAndMediaPlanReportsOfAPlanAreWrittenToTheReportFolder()
+        {
+            using (var w = new MediaPlannerWindow())
+            {
+                Covenantee covenantee = Seed(w, "Epsilon");
+                MediaPlan plan = CreatePlan(w, covenantee, "Reported");
+                string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+                w.Control.Settings.ReportCatalog = folder;
+                w.Control.Settings.AutoOpenReport = false;
+                bool done = false;
+                Action<global::MediaPlanner.Reports.InputValueForm> answer = null;
+                answer = f =>
+                {
+                    if (done) return;
+                    MediaPlannerWindow.Field<TextBox>(f, "valueTextBox").Text = "Epsilon Ltd";
+                    f.DialogResult = DialogResult.OK;
+                    MediaPlannerWindow.WhenShown(answer);
+                };
+                MediaPlannerWindow.WhenShown(answer);
+                try
+                {
+                    foreach (string button in new[] { "mediaPlanAirCertificateReportBtn", "mediaPlanReportToolStripBtn" })
+                    {
+                        MediaPlannerWindow.WhenShown<global::MediaPlanner.Reports.MediaPlanReportForm>(f => MediaPlannerWindow.Field<Button>(f, "acceptButton").PerformClick());
+                        SelectPlan(w, plan.Id);
+                        w.Click(button);
+                    }
+                    string[] reports = System.IO.Directory.GetFiles(folder);
+                    Assert.Equal(2, reports.Length);
+                    Assert.All(reports, r => Assert.Contains("Reported", System.IO.File.ReadAllText(r)));
+                }
+                finally
+                {
+                    done = true;
+                    if (System.IO.Directory.Exists(folder)) System.IO.Directory.Delete(folder, true);
+                }
+                Assert.Empty(w.Errors);
+            }
+        }
     }
 }
