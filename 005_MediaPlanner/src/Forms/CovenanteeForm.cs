@@ -216,7 +216,7 @@ namespace MediaPlanner.Forms
             bool isValid = true;
             foreach (DataGridViewRow row in organizationsGrid.Rows)
             {
-                if (!row.IsNewRow && row.DataBoundItem != newOrganization)
+                if (!row.IsNewRow && row.DataBoundItem != (object)newOrganization)
                 {
                     DataGridViewCell cell = row.Cells[organizationNameColumn.Name];
                     if (cell.Value == null || cell.Value.ToString() == string.Empty)
@@ -287,7 +287,7 @@ namespace MediaPlanner.Forms
                 {
                     cell.ErrorText = string.Empty;
                 }
-                if (cell.OwningRow.DataBoundItem == newOrganization && !string.IsNullOrEmpty(newOrganization.Name))
+                if (cell.OwningRow.DataBoundItem == (object)newOrganization && !string.IsNullOrEmpty(newOrganization.Name))
                 {
                     organizations.Add(newOrganization = new Organization());
                 }
