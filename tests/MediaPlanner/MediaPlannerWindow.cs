@@ -97,7 +97,11 @@ namespace Tests.MediaPlanner
                 {
                     var tabs = Shell.Controls.OfType<TabControl>().Single();
                     foreach (TabPage page in tabs.TabPages.Cast<TabPage>().ToList())
-                        Shell.CloseTab(page);
+                        if (!Shell.CloseTab(page))
+                        {
+                            page.Controls.OfType<MediaPlannerControl>().Single().Shutdown();
+                            throw new InvalidOperationException("The window refused to close");
+                        }
                     Shell.Dispose();
                     Application.ThreadException -= OnError;
                 });
