@@ -35,7 +35,10 @@ namespace Tests.MediaPlanner
             database.Dispose();
         }
 
-        internal MediaPlan AddPlan()
+        internal MediaPlan AddPlan() { return AddPlan(db); }
+
+        // A contractor with a plan, as the window's contractor and plan jobs enter them.
+        internal static MediaPlan AddPlan(MediaPlanDBAccessor db)
         {
             db.SetDefaultPayments();
             User manager = db.GetUser(1);
