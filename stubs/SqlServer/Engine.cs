@@ -388,6 +388,19 @@ namespace SqlServerStandIn
             return res;
         }
 
+        /// <summary>The declared type of a column named with its table (table.column), else null.</summary>
+        SqlType DeclaredType(ColumnReferenceExpression c)
+        {
+            var ids = c?.MultiPartIdentifier?.Identifiers;
+            if (ids == null || ids.Count < 2) return null;
+            using (var cmd = new SqliteCommand("SELECT type FROM pragma_table_info(@t) WHERE name = @c COLLATE NOCASE", db))
+            {
+                cmd.Parameters.AddWithValue("@t", ids[ids.Count - 2].Value);
+                cmd.Parameters.AddWithValue("@c", ids[ids.Count - 1].Value);
+                return SqlType.Of(cmd.ExecuteScalar() as string);
+            }
+        }
+
         void Sqlite(string sql, List<object> args = null)
         {
             using (var cmd = new SqliteCommand(sql, db))

@@ -393,7 +393,12 @@ namespace SqlServerStandIn
                 case "COUNT": type = SqlType.Of("int"); return "count(" + distinct + Expr(ps[0]) + ")";
                 case "COUNT_BIG": type = SqlType.Of("bigint"); return "count(" + distinct + Expr(ps[0]) + ")";
                 case "MAX": case "MIN": case "SUM": case "AVG":
-                    return name.ToLowerInvariant() + "(" + distinct + Expr(ps[0], out type) + ")";
+                    {
+                        string sql = name.ToLowerInvariant() + "(" + distinct + Expr(ps[0], out type) + ")";
+                        // SQL Server's aggregate keeps the column's type (SUM of money is money); SQLite's has none.
+                        type = type ?? DeclaredType(ps[0] as ColumnReferenceExpression);
+                        return sql;
+                    }
                 case "LEN": type = SqlType.Of("int"); return "length(rtrim(" + Expr(ps[0]) + "))";
                 case "SUBSTRING": type = SqlType.Of("nvarchar"); return "substr(" + string.Join(", ", ps.Select(Expr)) + ")";
                 case "UPPER": case "LOWER": case "LTRIM": case "RTRIM": case "REPLACE": type = SqlType.Of("nvarchar"); break;

@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using MediaPlanner.DataAccess;
 using MediaPlanner.Forms;
 using MediaPlanner.ObjectModel;
+using Resources = MediaPlanner.Properties.Resources;
 using Solrovan;
 using Solrovan.Sys;
 using SolrovanHost;
@@ -137,6 +138,168 @@ namespace Tests.MediaPlanner
                 Assert.Empty(Column(w, "trailersGrid", "trailerNameColumn"));
                 Assert.Equal(0, w.Db.ExecuteQuery("SELECT * FROM mp_phonograms").Rows.Count);
                 Assert.Empty(w.Errors);
+            }
+        }
+
+        [Fact]
+        public void SpotPlacedInBlocksRefusesDeletion()
+        {
+            using (var w = new MediaPlannerWindow())
+            {
+                MediaPlan plan = AddPlan(w);
+                EnterText("Свежий хлеб", 20);
+                ClickSpotType(w, SpotType.DirectInclusionSpot);
+                w.Db.ExecuteInsertQuery("mp_positions", new Dictionary<string, object> { { "mediaplans_id", plan.Id }, { "users_id", 1 },
+                    { "date", new DateTime(2026, 12, 14, 10, 15, 0) }, { "block_number", 1 }, { "plan_number", 1 }, { "first", 0 }, { "version", 0 },
+                    { "type", 1 }, { "position", 1 }, { "placementMethod", 0 }, { "is_bonus", 0 }, { "grid_block_id", 1 } });
+                Select(w, "trailersGrid", 0);
+                Func<string> refusal = NextMessage(DialogResult.OK);
+                w.Click("deleteTrailerBtn");
+                Assert.Equal(Resources.Str_PhonogramIsInUse, refusal());
+                Assert.Equal(new[] { "Свежий хлеб" }, Column(w, "trailersGrid", "trailerNameColumn"));
+            }
+        }
+
+        // A bill of the plan with a payment of 500, as the bill and payment jobs enter them.
+        static Account AddPaidBill(MediaPlannerWindow w, MediaPlan plan, string number)
+        {
+            var bill = new Account { Covenantee = plan.Covenantee, Number = number, Date = new DateTime(2026, 12, 2), Price = 1500m };
+            bill.AccountMediaplans.Add(new AccountMediaPlan(bill, plan));
+            bill.Id = w.Db.AddAccount(bill);
+            w.Db.AddPayment(new Payment { Account = bill, PaymentDate = new DateTime(2026, 12, 3), Price = 500m, OrderNumber = "П-" + number });
+            return bill;
+        }
+
+        static void FillBill(string number, string price)
+        {
+            MediaPlannerWindow.WhenShown<BillForm>(f =>
+            {
+                Field<TextBox>(f, "numberTextBox").Text = number;
+                Field<TextBox>(f, "priceTextBox").Text = price;
+                Field<Button>(f, "okButton").PerformClick();
+            });
+        }
+
+        static void FillPayment(string price, string order)
+        {
+            MediaPlannerWindow.WhenShown<PaymentForm>(f =>
+            {
+                Field<TextBox>(f, "priceTextBox").Text = price;
+                Field<TextBox>(f, "orderTextBox").Text = order;
+                Field<Button>(f, "okButton").PerformClick();
+            });
+        }
+
+        [Fact]
+        public void BillIsAddedChangedAndRemoved()
+        {
+            using (var w = new MediaPlannerWindow())
+            {
+                MediaPlan plan = AddPlan(w);
+                FillBill("С-1", "");
+                w.Click("addAccountStrBtn");
+                Assert.Equal(new[] { "С-1" }, Column(w, "accountsGrid", "billNumberColumn"));
+                Account bill = w.Db.GetAccounts(plan).Single();
+                Assert.Equal(1500m, bill.Price);
+
+                Select(w, "accountsGrid", 0);
+                FillBill("С-2", "1200");
+                w.Click("changeAccountStrBtn");
+                Assert.Equal(new[] { "С-2" }, Column(w, "accountsGrid", "billNumberColumn"));
+                Assert.Equal(1200m, w.Db.GetAccount(bill.Id).Price);
+
+                Select(w, "accountsGrid", 0);
+                Func<string> question = NextMessage(DialogResult.Yes);
+                w.Click("removeAccountStrBtn");
+                Assert.Equal(Resources.Str_AccountRemoveConfirmation, question());
+                Assert.Empty(Column(w, "accountsGrid", "billNumberColumn"));
+                Assert.Empty(w.Db.GetAccounts(plan));
+                Assert.Empty(w.Errors);
+            }
+        }
+
+        [Fact]
+        public void PaymentIsAddedChangedAndRemoved()
+        {
+            using (var w = new MediaPlannerWindow())
+            {
+                MediaPlan plan = AddPlan(w);
+                var bill = new Account { Covenantee = plan.Covenantee, Number = "С-1", Date = new DateTime(2026, 12, 2), Price = 1500m };
+                bill.AccountMediaplans.Add(new AccountMediaPlan(bill, plan));
+                bill.Id = w.Db.AddAccount(bill);
+                w.Click("refreshToolStripMenuItem");
+                Select(w, "accountsGrid", 0);
+                FillPayment("500", "П-1");
+                w.Click("addPaymentStrBtn");
+                Assert.Equal(new[] { "П-1" }, Column(w, "paymentGrid", "order_number"));
+                Assert.Equal(500m, w.Db.GetPayments(bill).Single().Price);
+
+                Select(w, "paymentGrid", 0);
+                FillPayment("700", "П-2");
+                w.Click("changePaymentStrBtn");
+                Assert.Equal(new[] { "П-2" }, Column(w, "paymentGrid", "order_number"));
+                Assert.Equal(700m, w.Db.GetPayments(bill).Single().Price);
+
+                Select(w, "paymentGrid", 0);
+                Func<string> question = NextMessage(DialogResult.Yes);
+                w.Click("removePaymentStrBtn");
+                Assert.Equal(Resources.Str_PaymentRemoveConfirmation, question());
+                Assert.Empty(Column(w, "paymentGrid", "order_number"));
+                Assert.Empty(w.Db.GetPayments(bill));
+                Assert.Empty(w.Errors);
+            }
+        }
+
+        [Fact]
+        public void FiltersShowTheBillsOfTheSelectedPlanAndThePaymentsOfTheSelectedBill()
+        {
+            using (var w = new MediaPlannerWindow())
+            {
+                AddPaidBill(w, MediaPlanDBAccessorTests.AddPlan(w.Db), "С-1");
+                AddPaidBill(w, AddPlan(w), "С-2");
+                Select(w, "covenanteesGrid", 1);
+                Assert.Equal(new[] { "С-1", "С-2" }, Column(w, "accountsGrid", "billNumberColumn").OrderBy(n => n));
+                w.Click("accountsFilterStrBtn");
+                Assert.Equal(new[] { "С-2" }, Column(w, "accountsGrid", "billNumberColumn"));
+                w.Click("accountsFilterStrBtn");
+                Assert.Equal(2, Column(w, "accountsGrid", "billNumberColumn").Count);
+
+                Assert.Equal(new[] { "П-С-1", "П-С-2" }, Column(w, "paymentGrid", "order_number").OrderBy(n => n));
+                int second = Column(w, "accountsGrid", "billNumberColumn").IndexOf("С-2");
+                Select(w, "accountsGrid", second);
+                w.Click("paymentFilterStrToolStripBtn");
+                Assert.Equal(new[] { "П-С-2" }, Column(w, "paymentGrid", "order_number"));
+                Assert.Empty(w.Errors);
+            }
+        }
+
+        [Fact]
+        public void PaidBillRefusesRemovalAndUserWithoutRightsCannotAddBillsOrPayments()
+        {
+            using (var w = new MediaPlannerWindow())
+            {
+                MediaPlan plan = AddPlan(w);
+                Account bill = AddPaidBill(w, plan, "С-1");
+                w.Click("refreshToolStripMenuItem");
+                Select(w, "accountsGrid", 0);
+                Func<string> refusal = NextMessage(DialogResult.OK);
+                w.Click("removeAccountStrBtn");
+                Assert.Equal(string.Format(Resources.Str_AccountDontRemoveUsedPayments, "С-1"), refusal());
+                Assert.NotNull(w.Db.GetAccount(bill.Id));
+
+                string rights = string.Join(",", TestHost.Environment.Settings["UserRights"].Split(',')
+                    .Where(r => r != "ACC_MP_GENERATE_BILL_FORM" && r != "ACC_MP_EDIT_PAYMENTS_LIST"));
+                WithRights(rights, () =>
+                {
+                    foreach (string button in new[] { "addAccountStrBtn", "addPaymentStrBtn" })
+                    {
+                        refusal = NextMessage(DialogResult.OK);
+                        w.Click(button);
+                        Assert.Equal(Resources.Str_NoPermission, refusal());
+                    }
+                });
+                Assert.Single(w.Db.GetAccounts(plan));
+                Assert.Single(w.Db.GetPayments(bill));
             }
         }
     }
