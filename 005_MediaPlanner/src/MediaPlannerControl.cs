@@ -388,10 +388,12 @@ namespace MediaPlanner
             if (accountsGrid.SelectedRows.Count < 1)
                 return null;
 
-            // The id cell is cast straight to int, so the bound column must always hold a non-null
-            // integer.
-            int id = (int)accountsGrid.SelectedRows[0].Cells[accountIdColumn.Name].Value;
-            return component.DataAccessor.GetAccount(id);
+            // Mono raises SelectionChanged while it rebinds the grid, before the row's cells hold
+            // their values.
+            object id = accountsGrid.SelectedRows[0].Cells[accountIdColumn.Name].Value;
+            if (id == null)
+                return null;
+            return component.DataAccessor.GetAccount((int)id);
         }       
         
         private void UpdateAccountsGrid()

@@ -190,29 +190,30 @@ namespace Tests.MediaPlanner
             });
         }
 
+        // Clicks the button with the grid's first row selected, if any, after answer readies the form or
+        // message box it opens; the grid's column then shows these values.
+        static void Step(MediaPlannerWindow w, string grid, string column, string button, Action answer, params string[] shown)
+        {
+            if (w.Ui(() => Grid(w, grid).Rows.Count) > 0) Select(w, grid, 0);
+            answer();
+            w.Click(button);
+            Assert.Equal(shown, Column(w, grid, column));
+        }
+
         [Fact]
         public void BillIsAddedChangedAndRemoved()
         {
             using (var w = new MediaPlannerWindow())
             {
                 MediaPlan plan = AddPlan(w);
-                FillBill("С-1", "");
-                w.Click("addAccountStrBtn");
-                Assert.Equal(new[] { "С-1" }, Column(w, "accountsGrid", "billNumberColumn"));
+                Step(w, "accountsGrid", "billNumberColumn", "addAccountStrBtn", () => FillBill("С-1", ""), "С-1");
                 Account bill = w.Db.GetAccounts(plan).Single();
                 Assert.Equal(1500m, bill.Price);
-
-                Select(w, "accountsGrid", 0);
-                FillBill("С-2", "1200");
-                w.Click("changeAccountStrBtn");
-                Assert.Equal(new[] { "С-2" }, Column(w, "accountsGrid", "billNumberColumn"));
+                Step(w, "accountsGrid", "billNumberColumn", "changeAccountStrBtn", () => FillBill("С-2", "1200"), "С-2");
                 Assert.Equal(1200m, w.Db.GetAccount(bill.Id).Price);
-
-                Select(w, "accountsGrid", 0);
-                Func<string> question = NextMessage(DialogResult.Yes);
-                w.Click("removeAccountStrBtn");
+                Func<string> question = null;
+                Step(w, "accountsGrid", "billNumberColumn", "removeAccountStrBtn", () => question = NextMessage(DialogResult.Yes));
                 Assert.Equal(Resources.Str_AccountRemoveConfirmation, question());
-                Assert.Empty(Column(w, "accountsGrid", "billNumberColumn"));
                 Assert.Empty(w.Db.GetAccounts(plan));
                 Assert.Empty(w.Errors);
             }
@@ -229,25 +230,22 @@ namespace Tests.MediaPlanner
                 bill.Id = w.Db.AddAccount(bill);
                 w.Click("refreshToolStripMenuItem");
                 Select(w, "accountsGrid", 0);
-                FillPayment("500", "П-1");
-                w.Click("addPaymentStrBtn");
-                Assert.Equal(new[] { "П-1" }, Column(w, "paymentGrid", "order_number"));
+                Step(w, "paymentGrid", "order_number", "addPaymentStrBtn", () => FillPayment("500", "П-1"), "П-1");
                 Assert.Equal(500m, w.Db.GetPayments(bill).Single().Price);
-
-                Select(w, "paymentGrid", 0);
-                FillPayment("700", "П-2");
-                w.Click("changePaymentStrBtn");
-                Assert.Equal(new[] { "П-2" }, Column(w, "paymentGrid", "order_number"));
+                Step(w, "paymentGrid", "order_number", "changePaymentStrBtn", () => FillPayment("700", "П-2"), "П-2");
                 Assert.Equal(700m, w.Db.GetPayments(bill).Single().Price);
-
-                Select(w, "paymentGrid", 0);
-                Func<string> question = NextMessage(DialogResult.Yes);
-                w.Click("removePaymentStrBtn");
+                Func<string> question = null;
+                Step(w, "paymentGrid", "order_number", "removePaymentStrBtn", () => question = NextMessage(DialogResult.Yes));
                 Assert.Equal(Resources.Str_PaymentRemoveConfirmation, question());
-                Assert.Empty(Column(w, "paymentGrid", "order_number"));
                 Assert.Empty(w.Db.GetPayments(bill));
                 Assert.Empty(w.Errors);
             }
+        }
+
+        // Sets a filter button's state; the window opens with the filters as it closed last time.
+        static void Filter(MediaPlannerWindow w, string button, bool on)
+        {
+            if (w.Ui(() => Field<ToolStripButton>(w.Control, button).Checked) != on) w.Click(button);
         }
 
         [Fact]
@@ -255,6 +253,8 @@ namespace Tests.MediaPlanner
         {
             using (var w = new MediaPlannerWindow())
             {
+                Filter(w, "accountsFilterStrBtn", false);
+                Filter(w, "paymentFilterStrToolStripBtn", true);
                 AddPaidBill(w, MediaPlanDBAccessorTests.AddPlan(w.Db), "С-1");
                 AddPaidBill(w, AddPlan(w), "С-2");
                 Select(w, "covenanteesGrid", 1);
@@ -264,11 +264,10 @@ namespace Tests.MediaPlanner
                 w.Click("accountsFilterStrBtn");
                 Assert.Equal(2, Column(w, "accountsGrid", "billNumberColumn").Count);
 
-                Assert.Equal(new[] { "П-С-1", "П-С-2" }, Column(w, "paymentGrid", "order_number").OrderBy(n => n));
-                int second = Column(w, "accountsGrid", "billNumberColumn").IndexOf("С-2");
-                Select(w, "accountsGrid", second);
-                w.Click("paymentFilterStrToolStripBtn");
+                Select(w, "accountsGrid", Column(w, "accountsGrid", "billNumberColumn").IndexOf("С-2"));
                 Assert.Equal(new[] { "П-С-2" }, Column(w, "paymentGrid", "order_number"));
+                w.Click("paymentFilterStrToolStripBtn");
+                Assert.Equal(new[] { "П-С-1", "П-С-2" }, Column(w, "paymentGrid", "order_number").OrderBy(n => n));
                 Assert.Empty(w.Errors);
             }
         }
