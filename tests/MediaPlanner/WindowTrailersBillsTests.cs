@@ -21,10 +21,6 @@ namespace Tests.MediaPlanner
     // Spots ("trailers"), bills and payments through MediaPlannerControl's toolbars and forms.
     public class WindowTrailersBillsTests
     {
-        // The host's environment is up before a window keeps the host's media engine to put it back
-        // (MediaPlannerWindow's field initialiser reads it before its constructor starts the host).
-        public WindowTrailersBillsTests() { Assert.NotNull(TestHost.Environment); }
-
         // The contractor and plan another group's jobs enter; the window then reloads and selects them.
         static MediaPlan AddPlan(MediaPlannerWindow w)
         {
