@@ -94,6 +94,7 @@ CREATE TABLE mp_base_costs (
 )
 CREATE TABLE mp_step_tariffing_values (id int IDENTITY(1,1) PRIMARY KEY, tariff_scales_id int NOT NULL, min_spot_duration smallint NOT NULL, max_spot_duration smallint NOT NULL, ratio decimal(18,4) NOT NULL)
 CREATE TABLE mp_discount_types (id int NOT NULL PRIMARY KEY, name nvarchar(255) NOT NULL, apply_method smallint NOT NULL)
+INSERT INTO mp_discount_types (id, name, apply_method) VALUES (1, N'Свободное размещение', 1), (2, N'Первое место', 1), (3, N'Скидка за объём', 1), (4, N'Сезонная скидка', 1), (6, N'Второе место', 1), (7, N'Третье место', 1), (8, N'Последнее место', 1)
 CREATE TABLE mp_discount_values (
     id int IDENTITY(1,1) PRIMARY KEY,
     name nvarchar(255) NULL,

@@ -528,7 +528,8 @@ namespace MediaPlanner.Forms
 
             if (cell.OwningColumn.Name != baseCostTimeColumn.Name)
             {
-                string val = e.FormattedValue as string;
+                // Mono hands the already parsed value here, not the typed text.
+                string val = Convert.ToString(e.FormattedValue);
                 decimal res;
                 e.Cancel = !Decimal.TryParse(val, out res);
                 eP.SetError(baseCostsGrid, e.Cancel ? Resources.Str_InvalidInputValue : "");

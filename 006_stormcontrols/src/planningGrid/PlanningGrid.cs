@@ -321,6 +321,10 @@ namespace storm.controls.planningGrid {
 				g.FillRectangle(header, 0, cells.Bottom, ClientSize.Width, ClientSize.Height - cells.Bottom);
 			}
 			if (mediaPlan == null) return;
+			// A source that rebuilds its rows behind a progress dialog is painted before its
+			// MetadataChanged brings new mappings; it is skipped until then.
+			if (rowMapping.Count > 0 && rowMapping[rowMapping.Count - 1] >= mediaPlan.RowsCount
+				|| columnMapping.Count > 0 && columnMapping[columnMapping.Count - 1] >= mediaPlan.ColumnsCount) return;
 			int lastRow = Math.Min(rowMapping.Count, vScroll.Value + VisibleRowCount() + 1);
 			int lastColumn = Math.Min(columnMapping.Count, hScroll.Value + VisibleColumnCount() + 1);
 			StringFormat center = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center };
