@@ -365,6 +365,8 @@ namespace MediaPlanner
 			DataAccessor.SetDefaultPayments();
 			UpdateAttributes();
 			CreateReportsIfNotExists();
+			// The Reports menu was built on Load, before a new database had its templates.
+			UpdateReports();
 			return true;
 		}
 		#endregion

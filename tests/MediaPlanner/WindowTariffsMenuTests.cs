@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
@@ -6,6 +7,7 @@ using MediaPlanner;
 using MediaPlanner.DataAccess;
 using MediaPlanner.Forms;
 using MediaPlanner.ObjectModel;
+using MediaPlanner.Reports;
 using MediaPlanner.StepTariffingGrid;
 using Xunit;
 using W = Tests.MediaPlanner.MediaPlannerWindow;
@@ -156,13 +158,16 @@ namespace Tests.MediaPlanner
                 MediaPlanForm planForm = w.Ui(() => Application.OpenForms.OfType<MediaPlanForm>().Single(f => f.Visible));
                 Assert.Equal(2000m.ToString("N2"), Cost(w, planForm, 2000m.ToString("N2")));
 
+                bool removable = true;
                 InScaleList(w, select =>
                 {
                     SelectScale(select, "Базовая");
+                    removable = W.Field<ToolStripButton>(select, "removeScaleToolStripButton").Enabled;
                     W.AnswerMessageBox(DialogResult.OK);
                     save("Базовая-2", "1500");
                     W.Field<ToolStripButton>(select, "editScaleToolStripButton").PerformClick();
                 });
+                Assert.False(removable);
                 Assert.Equal(1000m, w.Db.GetBaseCosts(plan.TariffScale).Single().Cost);
                 Assert.Equal(2000m.ToString("N2"), Cost(w, planForm, 2000m.ToString("N2")));
 
@@ -210,6 +215,74 @@ namespace Tests.MediaPlanner
                 });
                 w.Click("managersToolStripMenuItem");
                 Assert.Equal(new object[] { true, false, false }, shown);
+            }
+        }
+
+        // Opens the options from the main menu, changes them and presses OK.
+        static void Options(W w, string item, Action<OptionsForm> change)
+        {
+            W.WhenShown<OptionsForm>(form =>
+            {
+                change(form);
+                W.Field<Button>(form, "okButton").PerformClick();
+                if (form.Visible) form.Close();
+            });
+            w.Click(item);
+        }
+
+        static string NewCatalog()
+        {
+            return Path.Combine(Path.GetTempPath(), "mp-reports-" + Guid.NewGuid().ToString("N"));
+        }
+
+        [Fact]
+        public void CommonAndLocalOptionsAreSavedOnOkAndShownWhenOpenedAgain()
+        {
+            using (var w = new W())
+            {
+                string catalog = NewCatalog();
+                Options(w, "optionsToolStripMenuItem", form =>
+                {
+                    W.Field<TextBox>(form, "currencyNameTextBox").Text = "EUR";
+                    W.Field<TextBox>(form, "ReportCatalogTextBox").Text = catalog;
+                });
+                Options(w, "localSettingsToolStripMenuItem", form => W.Field<CheckBox>(form, "openReportCheckBox").Checked = false);
+                MediaPlannerComponentSettings saved = MediaPlannerComponentSettings.Load(w.Db, w.Control.SettingsNode);
+                Assert.Equal(new object[] { "EUR", catalog, false }, new object[] { saved.CurrencyName, saved.ReportCatalog, saved.AutoOpenReport });
+
+                string shown = null;
+                W.WhenShown<OptionsForm>(form => { shown = W.Field<TextBox>(form, "currencyNameTextBox").Text; form.Close(); });
+                w.Click("optionsToolStripMenuItem");
+                Assert.Equal("EUR", shown);
+                Assert.Empty(w.Errors);
+            }
+        }
+
+        [Fact]
+        public void ReportsMenuOffersTheTemplatesAndWritesTheChosenReportToTheCatalog()
+        {
+            using (var w = new W())
+            {
+                Func<ToolStripItem[]> items = () => w.Ui(() => W.Field<ToolStripMenuItem>(w.Control, "reportsToolStripMenuItem").DropDownItems.Cast<ToolStripItem>().ToArray());
+                Assert.Equal(w.Db.GetReportTemplates().Select(t => t.ReportType).Where(t => t != ReportTypes.RequestOnAccount && t != ReportTypes.AirCertificate && t != ReportTypes.MediaPlan),
+                    items().Select(i => ((ReportTemplate)i.Tag).ReportType));
+                string catalog = NewCatalog();
+                Options(w, "optionsToolStripMenuItem", form =>
+                {
+                    W.Field<TextBox>(form, "ReportCatalogTextBox").Text = catalog;
+                    W.Field<CheckBox>(form, "openReportCheckBox").Checked = false;
+                });
+                var covenantee = new Covenantee { Name = "Бакалея", Contacts = "тел. 123", ResponsibleManager = w.Db.GetUser(1) };
+                covenantee.Id = w.Db.AddCovenantee(covenantee);
+
+                W.WhenShown<CovenanteeBalansReportForm>(form =>
+                {
+                    W.Field<ComboBox>(form, "covenanteeComboBox").SelectedIndex = 0;
+                    W.Field<Button>(form, "acceptButton").PerformClick();
+                });
+                w.Ui(() => items().Single(i => ((ReportTemplate)i.Tag).ReportType == ReportTypes.CovenanteeBalance).PerformClick());
+                Assert.Contains("Бакалея", File.ReadAllText(Directory.GetFiles(catalog).Single()));
+                Directory.Delete(catalog, true);
             }
         }
 

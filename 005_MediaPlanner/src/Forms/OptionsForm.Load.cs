@@ -158,6 +158,8 @@ namespace MediaPlanner.Forms
                 item.BindToProperty(tempSettings, styles[i, 0]);
                 elementsListBox.Items.Add(item);
             }
+            // OK saves the item on screen, so one is always selected.
+            elementsListBox.SelectedIndex = 0;
         }
 
         private void AddMouseAction(string name, string property)
