@@ -77,6 +77,8 @@ namespace Tests.MediaPlanner
                     if (form == null) return;
                     timer.Dispose();
                     act(form);
+                    // A modal loop sees the form's DialogResult only with its next message.
+                    if (form.IsHandleCreated && !form.IsDisposed) form.BeginInvoke(new Action(() => { }));
                 };
                 timer.Start();
                 return 0;
