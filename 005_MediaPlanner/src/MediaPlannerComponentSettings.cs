@@ -85,7 +85,8 @@ namespace MediaPlanner
 				new CommitedOperation(CommitedOperations.FirstOperation, true), new CommitedOperation(CommitedOperations.SecondOperation, true),
 				new CommitedOperation(CommitedOperations.ThirdOperation, true), new CommitedOperation(CommitedOperations.FourthOperation, true) });
 			ActiveDoubleClickAction = DoubleClickActions.SpotPropertyAction;
-			ShortCuts = new ImmutableList<MpShortcut>();
+			// MediaPlanForm's grid commands, for its context menu; keys are set in the options.
+			ShortCuts = new ImmutableList<MpShortcut>(Enumerable.Range(0, (int)ShortCutType.MP_SELECT_ALL_SPOTS + 1).Select(t => new MpShortcut((ShortCutType)t)));
 			HorizontalGridScaleValue = 1f;
 			AdvertisingVerticalGridCellWidth = 60;
 			MediaPlanDefaultPeriodView = 1;

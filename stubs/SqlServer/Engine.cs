@@ -381,7 +381,9 @@ namespace SqlServerStandIn
             {
                 if (res.Types[i] != null) continue;
                 var first = res.Rows.Select(row => row[i]).FirstOrDefault(v => v != null);
-                res.Types[i] = SqlType.Of(first is long ? "int" : first is double ? "float" : first is byte[] ? "varbinary" : "nvarchar");
+                // A text in the stored date format is a datetime (MIN/MAX of a datetime column).
+                bool date = first is string s && s.Length == Conv.DateFormat.Length && DateTime.TryParseExact(s, Conv.DateFormat, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime _);
+                res.Types[i] = SqlType.Of(first is long ? "int" : first is double ? "float" : first is byte[] ? "varbinary" : date ? "datetime" : "nvarchar");
             }
             foreach (var row in res.Rows)
                 for (int i = 0; i < row.Length; i++) row[i] = Conv.To(row[i], res.Types[i]);

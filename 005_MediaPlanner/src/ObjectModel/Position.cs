@@ -32,6 +32,8 @@ namespace MediaPlanner.ObjectModel
 
 		public PositionAttribute()
 		{
+			// Not saved yet: SaveBlocks inserts attributes with a negative id and updates the others.
+			Id = -1;
 			Placement = TrailerPlacementMethod.Unbound;
 		}
 
