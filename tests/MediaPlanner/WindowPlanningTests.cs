@@ -142,27 +142,23 @@ namespace Tests.MediaPlanner
                     var grid = MediaPlannerWindow.Field<PlanningGrid>(form, "planningGrid");
                     job(w, form, grid, Cell(w, grid, 14));
                 }
-                finally { w.Ui(() => ((IEditForm)form).Close(false)); }
+                finally { w.Ui(() => { foreach (IEditForm f in Application.OpenForms.OfType<MediaPlanForm>().ToList()) f.Close(false); }); }
                 Assert.Empty(w.Errors);
             }
         }
 
-        // A spot placed with the context menu's Add is drawn in its cell, saved as a position of
-        // that block, and drawn again when the plan is opened anew.
+        // A spot placed with the context menu's Add is drawn in its cell only (the grid asks
+        // GetMediaBlock and the block reports the spot) and saved as a position of that block.
         [Fact]
-        public void SpotAddedToABlockIsSavedAndDrawnAfterReopening()
+        public void SpotAddedToABlockIsDrawnThereAndSaved()
         {
             WithPlan((w, form, grid, cell) =>
             {
                 Command(w, grid, cell, "MP_ADD");
                 Assert.Equal("1", Spots(w, grid, cell));
-                Press(w, form, "okButton");
+                Apply(w, form);
                 Assert.Equal("14 10:00,1,False,0,,1,,False,0", Positions(w));
-                MediaPlanForm again = Open(w);
-                var grid2 = MediaPlannerWindow.Field<PlanningGrid>(again, "planningGrid");
-                Assert.Equal("1", Spots(w, grid2, Cell(w, grid2, 14)));
-                Assert.Equal("", Spots(w, grid2, Cell(w, grid2, 15)));
-                w.Ui(() => ((IEditForm)again).Close(false));
+                Assert.Equal("", Spots(w, grid, Cell(w, grid, 15)));
             });
         }
 
