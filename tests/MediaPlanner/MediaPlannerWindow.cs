@@ -26,6 +26,12 @@ namespace Tests.MediaPlanner
         public MediaPlannerWindow()
         {
             HostEnvironment env = TestHost.Environment;
+            // Each window starts as a new user's: no settings kept by an earlier test's window.
+            foreach (string folder in new[] { "shared", System.IO.Path.Combine("users", env.Administration.CurrentUser.Login) })
+            {
+                string file = System.IO.Path.Combine(env.SettingsFolder, folder, typeof(MediaPlannerControl).FullName + ".xml");
+                if (System.IO.File.Exists(file)) System.IO.File.Delete(file);
+            }
             Solrovan.Sys.MdbEngine.Implementation = SolrovanEnvironment.MdbEngineImpl = new HostMdbEngine(Database.ConnectionString, null);
             Shell = Ui(() =>
             {
