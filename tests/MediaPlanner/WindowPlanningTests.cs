@@ -159,6 +159,11 @@ namespace Tests.MediaPlanner
                 Apply(w, form);
                 Assert.Equal("14 10:00,1,False,0,,1,,False,0", Positions(w));
                 Assert.Equal("", Spots(w, grid, Cell(w, grid, 15)));
+                w.Ui(() => form.Close());
+                PlanningGrid reopened = MediaPlannerWindow.Field<PlanningGrid>(Open(w), "planningGrid");
+                // Saving fits the plan's period to its placements (RefreshMediaPlanDates), so it reopens on 14.12.
+                Assert.Equal(new DateTime(2026, 12, 14), w.Ui(() => reopened.MediaPlan.GetColumnDate(0).Date));
+                Assert.Equal("1", Spots(w, reopened, new CellLocation(cell.Row, 0)));
             });
         }
 
