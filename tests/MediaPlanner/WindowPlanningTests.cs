@@ -69,8 +69,14 @@ namespace Tests.MediaPlanner
             {
                 grid.Selection.Clear();
                 grid.ActiveCell = cell;
-                grid.ContextMenu.Items.Find(command, true).Single().PerformClick();
+                Find(grid.ContextMenu.Items, command).PerformClick();
             });
+        }
+
+        // Mono's Items.Find does not look into sub-menus such as "Позиция в блоке".
+        static ToolStripItem Find(ToolStripItemCollection items, string name)
+        {
+            return items.Cast<ToolStripItem>().Select(i => i.Name == name ? i : i is ToolStripDropDownItem d ? Find(d.DropDownItems, name) : null).FirstOrDefault(i => i != null);
         }
 
         static string Spots(MediaPlannerWindow w, PlanningGrid grid, CellLocation cell)
@@ -164,6 +170,19 @@ namespace Tests.MediaPlanner
                 // Saving fits the plan's period to its placements (RefreshMediaPlanDates), so it reopens on 14.12.
                 Assert.Equal(new DateTime(2026, 12, 14), w.Ui(() => reopened.MediaPlan.GetColumnDate(0).Date));
                 Assert.Equal("1", Spots(w, reopened, new CellLocation(cell.Row, 0)));
+            });
+        }
+
+        [Fact]
+        public void SpotIsGivenThePlacementInItsBlock()
+        {
+            WithPlan((w, form, grid, cell) =>
+            {
+                Command(w, grid, cell, "MP_ADD");
+                Command(w, grid, cell, "MP_SECOND_POS");
+                Apply(w, form);
+                // TrailerPlacementMethod.SecondInBlock (3), kept for the plan's schedule.
+                Assert.Equal("14 10:00,1,False,0,,1,,False,3", Positions(w));
             });
         }
 
