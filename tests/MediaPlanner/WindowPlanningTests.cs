@@ -26,20 +26,8 @@ namespace Tests.MediaPlanner
         static MediaPlan Seed(MediaPlannerWindow w)
         {
             MediaPlanDBAccessor db = w.Db;
-            User manager = db.GetUser(1);
-            var covenantee = new Covenantee { Name = "Бакалея", Contacts = "тел. 123", ResponsibleManager = manager };
-            covenantee.Id = db.AddCovenantee(covenantee);
-            Network network = db.GetNetworks().First();
-            var scale = new TariffScale { Name = "Базовая", Network = network, BeginDate = new DateTime(2026, 1, 1) };
-            scale.Id = db.AddTariffScale(scale);
-            var plan = new MediaPlan(db, false)
-            {
-                Name = "МП-1", BeginDate = new DateTime(2026, 12, 1), EndDate = new DateTime(2026, 12, 31), ModifyDate = DateTime.Now,
-                Covenantee = covenantee, Schedule = db.GetSchedules().First(), TariffScale = scale, UserCreator = manager,
-                Payment = db.GetPaymentTypes().First(), Network = network, Cost = 1500m
-            };
-            plan.Id = db.AddMediaPlan(plan);
-            var spot = new Phonogram(w.Control) { MediaPlan = plan, PlanNumber = 1, CovenanteeID = covenantee.Id, Type = w.Control.SpotShowTypes.First() };
+            MediaPlan plan = MediaPlanDBAccessorTests.AddPlan(db);
+            var spot = new Phonogram(w.Control) { MediaPlan = plan, PlanNumber = 1, CovenanteeID = plan.Covenantee.Id, Type = w.Control.SpotShowTypes.First() };
             spot.InnerPhonograms.Add(null, new ExternalPhonogram(1));
             db.UpdatePhonogram(spot);
             return plan;
@@ -107,7 +95,6 @@ namespace Tests.MediaPlanner
                 {
                     foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
                     {
-                        Console.WriteLine("BOX " + box.Text + ": " + string.Join("|", box.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(string)).Select(f => f.GetValue(box))));
                         box.DialogResult = DialogResult.Cancel;
                     }
                 });
