@@ -38,10 +38,11 @@ INSERT INTO schedules (name, path, user_name, disabled, network_id) VALUES ('Rad
 INSERT INTO users (login, fullname, description) VALUES ('operator', 'Operator', 'the host''s current user')
 INSERT INTO groups (str_id, name) VALUES ('saleman', 'Sales'), ('chifman', 'Sales chiefs'), ('trafman', 'Traffic')
 INSERT INTO user_group (user_id, group_id) VALUES (1, 1)
-INSERT INTO ph (Name, FileName, Duration, ID_Number) VALUES
-    ('Bakery spot', 'media\bakery.wav', 30000, 'A-001'),
-    ('Car dealer spot', 'media\cars.wav', 20000, 'A-002'),
-    ('Station jingle', 'media\jingle.wav', 5000, NULL)
+-- Each item's stop mark, in samples at the default 44100 Hz, spans its Duration (ms).
+INSERT INTO ph (Name, FileName, Duration, Ph_Stop, ID_Number) VALUES
+    ('Bakery spot', 'media\bakery.wav', 30000, 1323000, 'A-001'),
+    ('Car dealer spot', 'media\cars.wav', 20000, 882000, 'A-002'),
+    ('Station jingle', 'media\jingle.wav', 5000, 220500, NULL)
 INSERT INTO ATTRIBS (Name, Type, NICK) VALUES ('Category', 1, 'CATEGORY'), ('Artist', 1, 'ARTIST')
 INSERT INTO ATTRIB_VALS (Name, attr_id) VALUES ('Food', 1), ('Cars', 1)
 INSERT INTO PH_TO_ATTRVALS (ph_id, attrval_id) VALUES (1, 1), (2, 2)

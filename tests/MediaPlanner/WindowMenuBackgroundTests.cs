@@ -159,6 +159,7 @@ namespace Tests.MediaPlanner
                 Place(w, plan, DateTime.Today.AddHours(11), 0, released: false);
                 Place(w, plan, DateTime.Today.AddHours(12), 0);
                 Place(w, plan, DateTime.Today.AddDays(1).AddHours(10), 0, released: true);
+                Place(w, plan, DateTime.Today.AddDays(1).AddHours(12), 0);
                 string summary = null;
                 W.WhenShown<ReleasedForm>(f =>
                 {

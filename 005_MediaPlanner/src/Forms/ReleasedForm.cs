@@ -32,8 +32,8 @@ namespace MediaPlanner.Forms
             var schedule = scheduleComboBox.SelectedItem as Schedule;
             if (schedule == null) return;
             DateTime day = datePicker.Value.Date;
-            var positions = component.DataAccessor.GetPositions(schedule.Id).FindAll(
-                p => !p.ReleaseDate.HasValue || p.ReleaseDate.Value.Date == day);
+            var placed = component.DataAccessor.GetPositionsAttribute(((Network) networkComboBox.SelectedItem).Id, day, day.AddDays(1).AddSeconds(-1));
+            var positions = component.DataAccessor.GetPositions(schedule.Id).FindAll(p => placed.ContainsKey(p.PositionId));
             int released = 0, notReleased = 0;
             foreach (PositionAttribute position in positions)
             {

@@ -494,6 +494,9 @@ namespace MediaPlanner.Reports
                     case "can_hide_strings":
                         return Convert.ToInt32(viewEmptyCells.Checked).ToString();
 
+                    case "can_hide_columns":
+                        return Convert.ToInt32(viewEmptyRows.Checked).ToString();
+
                     case "show_discounts":
                         return Convert.ToInt32(addDiscountsCheckBox.Checked).ToString();
 
@@ -619,6 +622,9 @@ namespace MediaPlanner.Reports
 
                     case "can_hide_strings":
                         return Convert.ToInt32(viewEmptyCells.Checked).ToString();
+
+                    case "can_hide_columns":
+                        return Convert.ToInt32(viewEmptyRows.Checked).ToString();
 
                     case "show_discounts":
                         return Convert.ToInt32(addDiscountsCheckBox.Checked).ToString();

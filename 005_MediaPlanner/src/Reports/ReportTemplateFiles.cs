@@ -7,8 +7,9 @@ namespace MediaPlanner.Reports
 {
     /// <summary>
     /// The report templates that ship with the plug-in (Reports/Templates): the XML template of
-    /// each report type and the XSLT, which gets the type's header fields as tractt:field
-    /// elements. They fill the report applications that CreateReportsIfNotExists stores.
+    /// each report type and the XSLT, which gets the type's header fields and options as
+    /// tractt:field elements. They fill the report applications that CreateReportsIfNotExists
+    /// stores.
     /// </summary>
     internal static class ReportTemplateFiles
     {
@@ -29,7 +30,7 @@ namespace MediaPlanner.Reports
             if (report == null) return application;
             if (!string.IsNullOrEmpty(template.Name)) report.SetAttribute("title", template.Name);
             string fields = string.Empty;
-            foreach (XmlElement field in report.SelectNodes("field"))
+            foreach (XmlElement field in report.SelectNodes("field|option"))
                 fields += string.Format("<tractt:field name=\"{0}\" title=\"{1}\"/>", field.GetAttribute("name"), field.GetAttribute("title"));
             application.XmlTemplate = report.OuterXml;
             application.XsltTemplate = Read("report.xslt").Replace("<!--fields-->", fields);

@@ -1,7 +1,8 @@
 <?xml version="1.0" encoding="utf-8"?>
 <!-- The plainest report: title and captions from the report's XML template (ehead), the header
      values, then one table per report-data element, one row per child element. The tractt:field
-     elements (inserted for each report type) name the header values asked for. -->
+     elements (inserted for each report type) name the header values asked for; those of the
+     template's options are not printed. -->
 <xsl:stylesheet version="1.0" xmlns:xsl="http://www.w3.org/1999/XSL/Transform" xmlns:tractt="urn:www.tract.ru:solrovan2:report-template" exclude-result-prefixes="tractt">
   <!--fields-->
   <xsl:output method="html" encoding="utf-8" indent="yes"/>
@@ -12,7 +13,7 @@
       <body>
         <h2><xsl:value-of select="$ehead/@title"/></h2>
         <table>
-          <xsl:for-each select="//*[local-name()='header']/*[string(.)!='']">
+          <xsl:for-each select="//*[local-name()='header']/*[string(.)!=''][not(local-name()=$ehead/*[local-name()='option']/@name)]">
             <tr><td><b><xsl:call-template name="caption"/></b></td><td><xsl:value-of select="."/></td></tr>
           </xsl:for-each>
         </table>
