@@ -43,7 +43,7 @@ namespace MediaPlanner.ObjectModel
 		public virtual string Text { get; set; }
 
 		/// <summary>
-		/// Milliseconds; unless set, the span from start to stop mark at the recording's sample rate.
+		/// Seconds; unless set, the span from start to stop mark at the recording's sample rate.
 		/// </summary>
 		public virtual int Duration
 		{
@@ -51,7 +51,7 @@ namespace MediaPlanner.ObjectModel
 			{
 				if (duration.HasValue)
 					return duration.Value;
-				return Frequency > 0 ? (int)((long)(PhStop - PhStart) * 1000 / Frequency) : 0;
+				return Frequency > 0 ? (PhStop - PhStart) / Frequency : 0;
 			}
 			set { duration = value; }
 		}

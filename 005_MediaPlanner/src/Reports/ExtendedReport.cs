@@ -105,7 +105,7 @@ namespace MediaPlanner.Reports
                             ScheduleReportForm.Add(row, "time", block.DateTime.ToShortTimeString());
                             ScheduleReportForm.Add(row, "block", block.Name);
                             ScheduleReportForm.Add(row, "spot", spot.Text);
-                            ScheduleReportForm.Add(row, "duration", (spot.Duration / 1000).ToString());
+                            ScheduleReportForm.Add(row, "duration", spot.Duration.ToString());
                             ScheduleReportForm.Add(row, "media-plan", spot.MediaPlanName);
                             ScheduleReportForm.Add(row, "covenantee", spot.CovenanteeName);
                         }

@@ -104,7 +104,7 @@ namespace MediaPlanner.Reports
                             if (spot == null || (plan != null ? spot.MediaPlan != plan : schedule != null && spot.MediaPlan != null && !spot.MediaPlan.ScheduleExists(schedule.Id)))
                                 continue;
                             spots.Add(spot.Text);
-                            occupied += spot.Duration;
+                            occupied += spot.Duration * 1000;
                         }
                         if (onlyFilledCheckBox.Checked && spots.Count == 0) continue;
                         XmlElement row = doc.CreateElement("item", Ns);
