@@ -7,7 +7,7 @@ namespace MediaPlanner.Forms
 {
 	/// <summary>
 	/// Enters a text item (a live read) with its duration in seconds; Item gives it back as a
-	/// TextPhonogram whose duration is in milliseconds.
+	/// TextPhonogram of that duration.
 	/// </summary>
 	public partial class PhonogramTextInputForm : Form
 	{
@@ -27,14 +27,14 @@ namespace MediaPlanner.Forms
 
 		public IPhonogramItem Item
 		{
-			get { return new TextPhonogram { Text = textBox.Text.Trim(), Duration = (int)(Duration * 1000) }; }
+			get { return new TextPhonogram { Text = textBox.Text.Trim(), Duration = (int)Duration }; }
 			set
 			{
 				ExternalPhonogram item = value as ExternalPhonogram;
 				if (item == null)
 					return;
 				textBox.Text = item.Text;
-				Duration = item.Duration / 1000m;
+				Duration = item.Duration;
 			}
 		}
 
