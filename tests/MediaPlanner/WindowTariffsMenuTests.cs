@@ -81,7 +81,11 @@ namespace Tests.MediaPlanner
                             W.Field<NumericUpDown>(discount, "defaultUpDown").Value = 10;
                             W.Field<Button>(discount, "okButton").PerformClick();
                         });
-                        W.Field<TextBox>(form, "maxDiscountRateTextBox").Text = "25";
+                        // The cap goes into the field a click beside its caption reaches on the discounts page.
+                        TabPage discounts = W.Field<TabPage>(form, "discountsTabPage");
+                        W.Field<TabControl>(form, "mainTabControl").SelectedTab = discounts;
+                        Label caption = W.Field<Label>(form, "maxDiscountRateLabel");
+                        ((TextBox)discounts.GetChildAtPoint(new System.Drawing.Point(caption.Right + 20, caption.Top + caption.Height / 2))).Text = "25";
                         W.Field<ToolStripButton>(form, "addDiscountButton").PerformClick();
                         W.Field<Button>(form, "saveButton").PerformClick();
                     });
