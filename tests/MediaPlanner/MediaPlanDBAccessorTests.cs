@@ -38,7 +38,7 @@ namespace Tests.MediaPlanner
         internal MediaPlan AddPlan() { return AddPlan(db); }
 
         // A contractor with a plan, as the window's contractor and plan jobs enter them.
-        internal static MediaPlan AddPlan(MediaPlanDBAccessor db)
+        internal static MediaPlan AddPlan(MediaPlanDBAccessor db, MediaPlanType type = MediaPlanType.Local)
         {
             db.SetDefaultPayments();
             User manager = db.GetUser(1);
@@ -47,13 +47,17 @@ namespace Tests.MediaPlanner
             Network network = db.GetNetworks().First();
             var scale = new TariffScale { Name = "Базовая", Network = network, BeginDate = new DateTime(2026, 1, 1) };
             scale.Id = db.AddTariffScale(scale);
+            Schedule air = db.GetSchedules().First();
             var plan = new MediaPlan(db, false)
             {
                 Name = "МП-1", BeginDate = new DateTime(2026, 12, 1), EndDate = new DateTime(2026, 12, 31), ModifyDate = DateTime.Now,
-                Covenantee = covenantee, Schedule = db.GetSchedules().First(), TariffScale = scale, UserCreator = manager,
-                Payment = db.GetPaymentTypes().First(), Network = network, Cost = 1500m
+                Covenantee = covenantee, Schedule = type == MediaPlanType.MultiLocal ? new Schedule(-1) : air, TariffScale = scale,
+                UserCreator = manager, Payment = db.GetPaymentTypes().First(), Network = network, Cost = 1500m, PlanType = type
             };
+            plan.ScheduleItems[network.Id] = new List<Schedule> { air };
             plan.Id = db.AddMediaPlan(plan);
+            // a multi-local plan keeps its schedules in mp_mediaplan_scheds
+            if (type == MediaPlanType.MultiLocal) db.AddMediaPlanSchedule(plan);
             return plan;
         }
 

@@ -19,29 +19,11 @@ namespace Tests.MediaPlanner
     public class WindowMenuBackgroundTests
     {
         // A second schedule of the network, as the host enters it, and a plan on the first, as
-        // MediaPlanForm enters it (a multi-local plan keeps its schedules in mp_mediaplan_scheds);
-        // the window reloads and selects the plan.
+        // MediaPlanForm enters it; the window reloads and selects the plan.
         static MediaPlan AddPlan(W w, MediaPlanType type)
         {
-            MediaPlanDBAccessor db = w.Db;
-            db.ExecuteInsertQuery("schedules", new Dictionary<string, object> { { "name", "Radio One city" }, { "path", "{ROOT}\\Schedules\\City" }, { "disabled", 0 }, { "network_id", 1 } });
-            db.SetDefaultPayments();
-            User manager = db.GetUser(1);
-            var covenantee = new Covenantee { Name = "Бакалея", Contacts = "тел. 123", ResponsibleManager = manager };
-            covenantee.Id = db.AddCovenantee(covenantee);
-            Network network = db.GetNetworks().First();
-            var scale = new TariffScale { Name = "Базовая", Network = network, BeginDate = new DateTime(2026, 1, 1) };
-            scale.Id = db.AddTariffScale(scale);
-            Schedule air = db.GetSchedules().First();
-            var plan = new MediaPlan(db, false)
-            {
-                Name = "МП-1", BeginDate = new DateTime(2026, 12, 1), EndDate = new DateTime(2026, 12, 31), ModifyDate = DateTime.Now,
-                Covenantee = covenantee, Schedule = type == MediaPlanType.MultiLocal ? new Schedule(-1) : air, TariffScale = scale,
-                UserCreator = manager, Payment = db.GetPaymentTypes().First(), Network = network, Cost = 1500m, PlanType = type
-            };
-            plan.ScheduleItems[network.Id] = new List<Schedule> { air };
-            plan.Id = db.AddMediaPlan(plan);
-            if (type == MediaPlanType.MultiLocal) db.AddMediaPlanSchedule(plan);
+            w.Db.ExecuteInsertQuery("schedules", new Dictionary<string, object> { { "name", "Radio One city" }, { "path", "{ROOT}\\Schedules\\City" }, { "disabled", 0 }, { "network_id", 1 } });
+            MediaPlan plan = MediaPlanDBAccessorTests.AddPlan(w.Db, type);
             w.Click("refreshToolStripMenuItem");
             return plan;
         }
