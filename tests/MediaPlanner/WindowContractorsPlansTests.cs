@@ -304,6 +304,8 @@ namespace Tests.MediaPlanner
                     string[] reports = System.IO.Directory.GetFiles(folder);
                     Assert.Equal(2, reports.Length);
                     Assert.All(reports, r => Assert.Contains("Reported", System.IO.File.ReadAllText(r)));
+                    // The grid's rows (year, month, row) print as rows: a time slot stands alone in the first cell of its row.
+                    Assert.All(reports, r => Assert.Matches(@"<tr>\s*<td>\s*\d\d:\d\d:\d\d - \d\d:\d\d:\d\d\s*</td>", System.IO.File.ReadAllText(r)));
                 }
                 finally
                 {

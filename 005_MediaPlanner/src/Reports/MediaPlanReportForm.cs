@@ -106,6 +106,9 @@ namespace MediaPlanner.Reports
             mediaPlanComboBox.DisplayMember = "Name";
             mediaPlanComboBox.ValueMember = "Id";
 
+            foreach (ReportApplication app in Applications.GetApplications())
+                UnloadListTypes.Items.Add(app.ApplicationName);
+
             FillLocaleVersions();
             LoadSettings();
 
@@ -1573,6 +1576,7 @@ namespace MediaPlanner.Reports
         public void SetTitle(string title)
         {
             this.Text = title;
+            SetUnloadAppType();
         }
 
         #endregion

@@ -1,6 +1,8 @@
 <?xml version="1.0" encoding="utf-8"?>
 <!-- The plainest report: title and captions from the report's XML template (ehead), the header
-     values, then one table per report-data element, one row per child element. The tractt:field
+     values, then one table per report-data element, one row per element that holds values (an
+     element with a child of no children of its own), at whatever depth it stands below wrappers
+     such as year and month; its children are the row's cells. The tractt:field
      elements (inserted for each report type) name the header values asked for; those of the
      template's options are not printed. -->
 <xsl:stylesheet version="1.0" xmlns:xsl="http://www.w3.org/1999/XSL/Transform" xmlns:tractt="urn:www.tract.ru:solrovan2:report-template" exclude-result-prefixes="tractt">
@@ -19,13 +21,19 @@
         </table>
         <xsl:for-each select="//*[local-name()='report-data'][*]">
           <table border="1" cellspacing="0" cellpadding="3">
-            <tr><xsl:for-each select="*[1]/*"><th><xsl:call-template name="caption"/></th></xsl:for-each></tr>
-            <xsl:for-each select="*"><tr><xsl:for-each select="*"><td><xsl:value-of select="."/></td></xsl:for-each></tr></xsl:for-each>
+            <tr><xsl:for-each select="(.//*[*[not(*)]])[1]/*"><th><xsl:call-template name="caption"/></th></xsl:for-each></tr>
+            <xsl:apply-templates select="*" mode="row"/>
           </table>
           <br/>
         </xsl:for-each>
       </body>
     </html>
+  </xsl:template>
+  <xsl:template match="*" mode="row">
+    <xsl:choose>
+      <xsl:when test="*[not(*)]"><tr><xsl:for-each select="*"><td><xsl:value-of select="."/></td></xsl:for-each></tr></xsl:when>
+      <xsl:otherwise><xsl:apply-templates select="*" mode="row"/></xsl:otherwise>
+    </xsl:choose>
   </xsl:template>
   <xsl:template name="caption">
     <xsl:variable name="name" select="local-name()"/>
