@@ -689,6 +689,8 @@ namespace MediaPlanner
             MediaPlanReportForm mediaPlanReportForm =
                 new MediaPlanReportForm(component, mediaPlan, true);
 
+            mediaPlanReportForm.SetTitle(AvailableReports.GetReportByType(ReportTypes.MediaPlan).Name);
+
             ReportHelper.CallReport(this.component, ReportTypes.MediaPlan, mediaPlanReportForm, String.Empty, true);
 
             DataAccessor.ClearMediaPlanCache(mediaPlan.Id);
