@@ -20,6 +20,9 @@ namespace MediaPlanner.Forms
             this.discount = discount;
             methodComboBox.Items.AddRange(new object[] { DiscountApplyMethod.Auto, DiscountApplyMethod.Manual, DiscountApplyMethod.NotApply });
             combinationComboBox.DataSource = Enum.GetValues(typeof(DiscountCombinationType));
+            // The combination is listed by its caption, as the scale's grid shows it.
+            combinationComboBox.FormattingEnabled = true;
+            combinationComboBox.Format += (s, e) => e.Value = (DiscountCombinationType)e.ListItem == DiscountCombinationType.Addition ? Properties.Resources.Str_Addition : Properties.Resources.Str_Multiplication;
             nameTextBox.Text = discount.Name;
             minUpDown.Value = (decimal)discount.MinValue;
             maxUpDown.Value = (decimal)discount.MaxValue;

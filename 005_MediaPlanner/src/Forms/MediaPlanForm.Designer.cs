@@ -942,7 +942,7 @@ namespace MediaPlanner.Forms
             // discountSelectedColumn
             // 
             this.discountSelectedColumn.DataPropertyName = "UseDiscount";
-            this.discountSelectedColumn.FillWeight = 9.330658F;
+            this.discountSelectedColumn.FillWeight = 50F;
             resources.ApplyResources(this.discountSelectedColumn, "discountSelectedColumn");
             this.discountSelectedColumn.Name = "discountSelectedColumn";
             this.discountSelectedColumn.ReadOnly = true;

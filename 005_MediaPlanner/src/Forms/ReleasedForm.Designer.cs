@@ -23,8 +23,8 @@ namespace MediaPlanner.Forms
             this.filterPanel = new Panel { Dock = DockStyle.Top, Height = 36 };
             this.networkComboBox = new ComboBox { Location = new Point(8, 8), Size = new Size(150, 21), DropDownStyle = ComboBoxStyle.DropDownList };
             this.scheduleComboBox = new ComboBox { Location = new Point(164, 8), Size = new Size(150, 21), DropDownStyle = ComboBoxStyle.DropDownList };
-            this.datePicker = new DateTimePicker { Location = new Point(320, 8), Size = new Size(130, 20) };
-            this.showButton = new Button { Location = new Point(456, 7), Size = new Size(90, 23), Text = "Показать" };
+            this.datePicker = new DateTimePicker { Location = new Point(320, 8), Size = new Size(220, 20) };
+            this.showButton = new Button { Location = new Point(546, 7), Size = new Size(90, 23), Text = "Показать" };
             this.summaryLabel = new Label { Dock = DockStyle.Bottom, Height = 22 };
             this.positionsGrid = new DataGridView { Dock = DockStyle.Fill, AllowUserToAddRows = false, AllowUserToDeleteRows = false, ReadOnly = true, AutoGenerateColumns = false, RowHeadersVisible = false };
             this.positionColumn = new DataGridViewTextBoxColumn { DataPropertyName = "PositionId", HeaderText = "Позиция", Width = 80 };
@@ -37,7 +37,7 @@ namespace MediaPlanner.Forms
             this.showButton.Click += new System.EventHandler(this.showButton_Click);
             this.filterPanel.Controls.AddRange(new Control[] { this.networkComboBox, this.scheduleComboBox, this.datePicker, this.showButton });
             this.positionsGrid.Columns.AddRange(new DataGridViewColumn[] { this.positionColumn, this.releasedColumn, this.releaseDateColumn, this.placementColumn, this.bonusColumn });
-            this.ClientSize = new Size(600, 400);
+            this.ClientSize = new Size(650, 400);
             this.Controls.AddRange(new Control[] { this.positionsGrid, this.filterPanel, this.summaryLabel });
             this.MinimizeBox = false;
             this.Name = "ReleasedForm";

@@ -49,9 +49,10 @@ namespace MediaPlanner.ObjectModel
 		public int ShortCutCode { get; set; }
 		public Guid ShortCutObjectId { get; set; }
 
+		/// <summary>The command's caption (Resources' Str_Shortcut_ and its name), else its name.</summary>
 		public string Description
 		{
-			get { return ShortCutType.ToString(); }
+			get { return Properties.Resources.ResourceManager.GetString("Str_Shortcut_" + ShortCutType, Properties.Resources.Culture) ?? ShortCutType.ToString(); }
 		}
 
 		/// <summary>The key as text, e.g. "Ctrl+S"; empty when no key is set.</summary>

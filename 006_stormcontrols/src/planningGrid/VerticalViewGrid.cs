@@ -26,11 +26,11 @@ namespace storm.controls.planningGrid {
 			grid.MultiSelect = false;
 			grid.RowHeadersVisible = false;
 			grid.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
-			grid.Columns.Add("Date", "Date");
-			grid.Columns.Add("Time", "Time");
-			grid.Columns.Add("Type", "Type");
-			grid.Columns.Add("Occupation", "Occupation");
-			grid.Columns.Add("Spots", "Spots");
+			grid.Columns.Add("Date", "Дата");
+			grid.Columns.Add("Time", "Время");
+			grid.Columns.Add("Type", "Тип");
+			grid.Columns.Add("Occupation", "Занятость");
+			grid.Columns.Add("Spots", "Ролики");
 			grid.Columns["Spots"].AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
 			grid.SelectionChanged += OnGridSelectionChanged;
 			grid.CellDoubleClick += OnGridCellDoubleClick;
