@@ -10,8 +10,7 @@ using MediaPlanner;
 using MediaPlanner.DataAccess;
 using MediaPlanner.Forms;
 using MediaPlanner.ObjectModel;
-using Solrovan;
-using Solrovan.Sys;
+using storm.controls;
 using storm.controls.planningGrid;
 using Xunit;
 
@@ -221,11 +220,7 @@ namespace Tests.MediaPlanner
         [Fact]
         public void SpotIsMadeBonusWithTheRightToAddBonusSpots()
         {
-            var rights = MediaPlannerWindow.Field<HashSet<RIGHTS>>(SolrovanEnvironment.AdministrationImpl, "_rights");
-            rights.Add(RIGHTS.MPS_ADD_BONUS_SPOTS);
-            try
-            {
-                WithPlan((w, form, grid, cell) =>
+            WithPlan((w, form, grid, cell) =>
             {
                 Command(w, grid, cell, "MP_ADD");
                 Apply(w, form);
@@ -234,8 +229,31 @@ namespace Tests.MediaPlanner
                 Apply(w, form);
                 Assert.Equal("14 10:00,1,False,0,,1,,True,0", Positions(w));
             });
-            }
-            finally { rights.Remove(RIGHTS.MPS_ADD_BONUS_SPOTS); }
+        }
+
+        // The status strip's buttons take a plan with a placed spot through reservation to "Закрыт",
+        // another from "В эфире" to "Заблокирован"; each step is confirmed, saved by OK and reopened
+        // (an on-air plan opens read-only until "Редактировать").
+        [Fact]
+        public void PlanIsTakenThroughItsStatusesByTheStrip()
+        {
+            foreach (MediaPlanStatus last in new[] { MediaPlanStatus.Closed, MediaPlanStatus.Blocked })
+                WithPlan((w, form, grid, cell) =>
+                {
+                    Command(w, grid, cell, "MP_ADD");
+                    Apply(w, form);
+                    foreach (MediaPlanStatus status in new[] { MediaPlanStatus.Agreed, MediaPlanStatus.Reserved, MediaPlanStatus.Approved, MediaPlanStatus.ToAir, last })
+                    {
+                        var button = (Button)MediaPlannerWindow.Field<Dictionary<MediaPlanStatus, IProgressButton>>(form, "statusButtons")[status];
+                        MediaPlannerWindow.AnswerMessageBox(DialogResult.Yes);
+                        if (status == MediaPlanStatus.Reserved) MediaPlannerWindow.WhenShown<Reservation>(r => r.DialogResult = DialogResult.OK);
+                        w.Ui(() => button.PerformClick());
+                        Press(w, form, "okButton");
+                        Assert.Equal((short)status, Convert.ToInt16(w.Db.ExecuteQuery("SELECT status FROM mp_mediaplans").Rows[0][0]));
+                        form = Open(w);
+                        if (status == MediaPlanStatus.ToAir) Press(w, form, "SetEditModeButton");
+                    }
+                });
         }
     }
 }
