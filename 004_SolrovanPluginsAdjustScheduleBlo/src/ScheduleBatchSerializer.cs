@@ -43,7 +43,7 @@ namespace Solrovan.Plugins.AdjustScheduleBlockSizes
             vc_batch.SetValue("Name", batch.Name);
 
             // If the node cannot be created, the schedules are silently not written.
-            IValueContainer vc = vc_batch.CreateNode("Schedules", null);
+            IValueContainer vc = batch.Schedules != null ? vc_batch.CreateNode("Schedules", null) : null;
             if (vc != null)
             {
                 int count = 0;
@@ -53,7 +53,7 @@ namespace Solrovan.Plugins.AdjustScheduleBlockSizes
                     vc.SetValue("sch" + count++, val);
                 }
             }
-            IValueContainer vc_proc = vc_batch.CreateNode("Processing", null);
+            IValueContainer vc_proc = batch.ProcSetup != null ? vc_batch.CreateNode("Processing", null) : null;
             if (vc_proc != null)
             {
                 // Always the fixed static UID, identical for every batch.
