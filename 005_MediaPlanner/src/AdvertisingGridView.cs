@@ -210,7 +210,8 @@ namespace MediaPlanner
 					// This walks the day's blocks and the sorted row keys together, like a merge.
 					// It assumes the day's blocks come in DayOffset order. A block lands only in
 					// the row whose time and type both match. If the times match but the types
-					// differ, the walk moves to the next key, not the next block.
+					// differ, the block is placed in the row found by its own key and the walk
+					// moves to the next block.
 					int listIndex = 0, keyIndex = 0;
 					while (listIndex < blocks.Count && keyIndex < rows.Count)
 					{
@@ -225,7 +226,12 @@ namespace MediaPlanner
 								if (blocks[listIndex].Type == rows.Keys[keyIndex].BlockType)
 									cells[colIndex, keyIndex++] = blocks[listIndex++];
 								else
-									++keyIndex;
+								{
+									int rowIndex = rows.IndexOfKey(new RowInfo(timeFromList, blocks[listIndex].Type));
+									if (rowIndex >= 0)
+										cells[colIndex, rowIndex] = blocks[listIndex];
+									++listIndex;
+								}
 					}
 					// The column index advances once per day, including days with no blocks, so
 					// column x always means Begin plus x days.
@@ -538,8 +544,9 @@ namespace MediaPlanner
 				return false;
 
 			// Multi-local spots are skipped silently. The first spot that cannot be removed stops
-			// the loop with false, and the block is then neither re-sorted nor marked changed,
-			// even if earlier spots were already taken out.
+			// the loop with false, and the block is then re-sorted and marked changed only if
+			// earlier spots were already taken out.
+			bool removed = false;
 			foreach (ReferenceSet<Phonogram>.ReferenceItem spotRef in spotsRefs)
 			{
 				MediaPlan mediaPlan = spotRef.Value.MediaPlan;
@@ -547,7 +554,15 @@ namespace MediaPlanner
 					continue;
 
 				if (!block.Phonograms.Remove(spotRef))
+				{
+					if (removed)
+					{
+						SortSpots(block);
+						SetChangedBlock(block);
+					}
 					return false;
+				}
+				removed = true;
 
 				StringBuilder str = new StringBuilder();
 				str.AppendFormat(@"@ Delete spot from grid @ Mediaplan={0}({1}), ", mediaPlan.Id, mediaPlan.Name);
