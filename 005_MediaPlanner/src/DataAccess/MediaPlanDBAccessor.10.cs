@@ -60,6 +60,7 @@ namespace MediaPlanner.DataAccess
 		                    mp_position_replacement.placementMethod = XmlData.placementMethod,
 		                    mp_position_replacement.released = XmlData.released,
 		                    mp_position_replacement.is_bonus = XmlData.is_bonus 
+                    OUTPUT inserted.id, inserted.position_id, inserted.schedules_id INTO @tmpTable
                     FROM	mp_position_replacement INNER JOIN XmlData ON mp_position_replacement.id = XmlData.id;
                     
                     SELECT tmp.*, pos.version as version FROM @tmpTable tmp inner join mp_positions pos on pos.id = tmp.position_id;
@@ -89,7 +90,7 @@ namespace MediaPlanner.DataAccess
                         FROM 
                             @sXML.nodes('/positions/position') AS List(Id)
                     )
-                    delete mp_position_replacement FROM mp_position_replacement JOIN XmlData ON 
+                    delete mp_position_replacement OUTPUT deleted.id, deleted.position_id, deleted.schedules_id INTO @tmpTable FROM mp_position_replacement JOIN XmlData ON 
                     mp_position_replacement.position_id = XmlData.position_id AND 
                     mp_position_replacement.schedules_id not in (select x.schedules_id from XmlData x where mp_position_replacement.position_id = x.position_id);
                     
