@@ -27,7 +27,7 @@ namespace MediaPlanner.DataAccess
 		                    network_id, preset_data, description, settings, organization_id from mp_mediaplans where id = @oldMpId
 
                     declare @mpId int
-                    set @mpId = IDENT_CURRENT('mp_mediaplans')
+                    set @mpId = SCOPE_IDENTITY()
 
                     -- 2. копирование расписаний из старого мультилокального медиаплана
                     if @mpType = 1
@@ -52,7 +52,7 @@ namespace MediaPlanner.DataAccess
 	                    select ph_id, @mpId, covenantee_id, plan_number, type, text, duration, plan_number_pos, parent_id, placement_method, use_planned_duration 
 	                    from mp_phonograms where id = @id
 
-	                    set @newPositionId = IDENT_CURRENT('mp_phonograms')
+	                    set @newPositionId = SCOPE_IDENTITY()
 
                         --для спонсорских прокатов как обычно есть нюанс
 
@@ -120,7 +120,7 @@ namespace MediaPlanner.DataAccess
 			                    0, type, position, placementMethod, released_old, released, is_bonus
 	                    from @Positions where id = @id and version=@Version
                     	
-	                    set @newPositionId = IDENT_CURRENT('mp_positions')
+	                    set @newPositionId = SCOPE_IDENTITY()
                     	
 	                    --копируем замену в новый медиаплан
 	                    insert into mp_position_replacement (position_id, schedules_id, release_date, placementMethod, released, is_bonus) 
@@ -389,7 +389,7 @@ namespace MediaPlanner.DataAccess
 		                    network_id, preset_data, description, settings, organization_id from mp_mediaplans where id = @oldMpId
 
                     declare @mpId int
-                    set @mpId = IDENT_CURRENT('mp_mediaplans')
+                    set @mpId = SCOPE_IDENTITY()
 
                     -- 2. изменить идентификаторы медиаплана в извлекаемых расписаниях на идентификатор нового медиаплана mp_mediaplan_scheds
                     if @mpType = 1
@@ -416,7 +416,7 @@ namespace MediaPlanner.DataAccess
 	                    select ph_id, @mpId, covenantee_id, plan_number, type, text, duration, plan_number_pos, parent_id, placement_method, use_planned_duration 
 	                    from mp_phonograms where id = @id
 
-	                    set @newPositionId = IDENT_CURRENT('mp_phonograms')
+	                    set @newPositionId = SCOPE_IDENTITY()
 
                         --для спонсорских прокатов как обычно есть нюанс
 
@@ -523,7 +523,7 @@ namespace MediaPlanner.DataAccess
 			                    version, type, position, placementMethod, released_old, released, is_bonus
 	                    from @Positions where id = @id
                     	
-	                    set @newPositionId = IDENT_CURRENT('mp_positions')
+	                    set @newPositionId = SCOPE_IDENTITY()
                     	
 	                    --копируем замену в новый медиаплан
                         if @mpType = 0
