@@ -161,9 +161,9 @@ namespace MediaPlanner.DataAccess
         public string GetNextMediaplanName()
         {
             const int MinName = 1;
-            // Only names that ISNUMERIC accepts are counted. For names "5", "12" and "Plan A" the
+            // Only names made of digits are counted. For names "5", "12" and "Plan A" the
             // result is "13". With no numeric name, MAX is NULL and ISNULL makes the result 1.
-            DataTable tab = Select("SELECT ISNULL(MAX(CAST(name AS INT)), 0) + 1 as gen_name FROM mp_mediaplans WHERE ISNUMERIC(name)=1");
+            DataTable tab = Select("SELECT ISNULL(MAX(CASE WHEN LTRIM(RTRIM(name)) NOT LIKE '%[^0-9]%' THEN CAST(name AS INT) END), 0) + 1 as gen_name FROM mp_mediaplans WHERE ISNUMERIC(name)=1");
 
             if (tab.Rows.Count == 0)
                 return MinName.ToString();
@@ -180,7 +180,7 @@ namespace MediaPlanner.DataAccess
             const int MinNumber = 1;
             // This uses the same rule as GetNextMediaplanName, applied to bill numbers in
             // mp_accounts. For example, numbers "4" and "9" give "10".
-            DataTable tab = Select("SELECT ISNULL(MAX(CAST(number AS INT)), 0) + 1 as gen_name FROM mp_accounts WHERE ISNUMERIC(number)=1");
+            DataTable tab = Select("SELECT ISNULL(MAX(CASE WHEN LTRIM(RTRIM(number)) NOT LIKE '%[^0-9]%' THEN CAST(number AS INT) END), 0) + 1 as gen_name FROM mp_accounts WHERE ISNUMERIC(number)=1");
 
             if (tab.Rows.Count == 0)
                 return MinNumber.ToString();
