@@ -24,15 +24,18 @@ namespace MediaPlanner.DataAccess {
 
         /// <summary>
         /// Replaces all owners of the plan in one batch: it deletes the links, then inserts one row
-        /// per owner and trims the last comma. With an empty list the insert has no values, so the
-        /// batch is not valid SQL.
+        /// per owner and trims the last comma. With an empty list only the delete runs.
         /// </summary>
         internal void OwnersSave(int id_mediaplan, IEnumerable<ObjectModel.User> _ownersOfMediaplan) {
             var insert = new StringBuilder();
             insert.AppendLine(string.Format("delete from {0} where id_mediaplan = {1};", OwnersMediaplansTable, id_mediaplan));
-            insert.AppendLine(string.Format("INSERT INTO {0} (id_mediaplan, id_user) VALUES", OwnersMediaplansTable));
+            var values = new StringBuilder();
             foreach (var owner in _ownersOfMediaplan) {
-                insert.AppendFormat("({0}, {1}),", id_mediaplan, owner.Id);
+                values.AppendFormat("({0}, {1}),", id_mediaplan, owner.Id);
+            }
+            if (values.Length > 0) {
+                insert.AppendLine(string.Format("INSERT INTO {0} (id_mediaplan, id_user) VALUES", OwnersMediaplansTable));
+                insert.Append(values.ToString());
             }
 
             var query = insert.ToString().Trim(',');
