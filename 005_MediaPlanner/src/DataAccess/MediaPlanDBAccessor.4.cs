@@ -30,6 +30,8 @@ namespace MediaPlanner.DataAccess {
             // Ids that do not parse as integers are dropped before they go into the IN list. If
             // none are left, the list is empty.
             string ids = string.Join(", ", discountsId.Where(id => { int parsed; return int.TryParse(id, out parsed); }).ToArray());
+            if (ids.Length == 0)
+                return new List<DiscountType>();
             return GetAllRows(DiscountTypesTable, RowToDiscountType, string.Format("id in ({0})", ids));
         }
 
