@@ -763,8 +763,8 @@ namespace MediaPlanner.DataAccess
 
         /// <summary>
         /// Deletes removed positions first, then updates saved positions or inserts new ones, and
-        /// refreshes the attributes of each. For new positions the attributes use the id returned
-        /// by the insert, which may be 0.
+        /// refreshes the attributes of each. For new positions the id returned by the insert is
+        /// kept, and attributes are written only when the insert gave an id.
         /// </summary>
         public void UpdateMediaPlanBlock(MediaPlanBlock block)
         {
@@ -784,7 +784,13 @@ namespace MediaPlanner.DataAccess
 				else
 				{
                     var position_id = ExecuteInsertQuery(PositionsTable, par);
-                    UpdatePositionAttribute(position_id, p);
+                    if (position_id > 0)
+                    {
+                        var oldId = p.Id;
+                        p.Id = position_id;
+                        block.Phonograms.Update(oldId, p);
+                        UpdatePositionAttribute(position_id, p);
+                    }
 				}
 			}
         }
