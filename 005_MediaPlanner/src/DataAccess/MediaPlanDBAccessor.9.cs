@@ -156,15 +156,14 @@ namespace MediaPlanner.DataAccess
                 dt.ImportRow(newRow);
                 return;
             }
-            // Values below are copied by index, so both tables must have the same column count and
-            // order. When the counts differ, the existing row is left unchanged.
-            if (dataRow.Table.Columns.Count != newRow.Table.Columns.Count)
+            // Values below are copied by column name, so columns missing from newRow keep their
+            // current values in the existing row.
+            foreach (DataColumn column in newRow.Table.Columns)
             {
-                return;
-            }
-            for (var i = 0; i < dataRow.Table.Columns.Count; i++)
-            {
-                dataRow[i] = newRow[i];
+                if (dataRow.Table.Columns.Contains(column.ColumnName))
+                {
+                    dataRow[column.ColumnName] = newRow[column];
+                }
             }
         }
 
