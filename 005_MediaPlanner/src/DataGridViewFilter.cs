@@ -310,9 +310,9 @@ namespace MediaPlanner
                 {
                     foreach (DataGridViewRow row in grid.Rows)
                     {
-                        // FormattedValue is used, so the list shows values as they appear in the
-                        // grid.
-                        string value = Convert.ToString(row.Cells[col.Name].FormattedValue);
+                        // Value is used, so the list text matches what the filter expression
+                        // compares against the typed column.
+                        string value = Convert.ToString(row.Cells[col.Name].Value);
 
                         values[value] = true;
                     }
