@@ -560,15 +560,15 @@ namespace MediaPlanner.Forms
 			int vertColumnsCount = VerticalGrid.ColumnsCount - StaticVerticalGridAdditionCols;
 			
 			// The grid is rebuilt only when the widest block changed. In that case only the newly
-			// added tail columns are loaded for every row, because beginColumn is maxSpotsCount.
-			// The listed rows are then reloaded in full.
+			// added tail columns are loaded for every row, starting from the smaller of the old and
+			// new spot column counts. The listed rows are then reloaded in full.
 			if( maxSpotsCount != vertColumnsCount)
 			{
 				RemidVerticalGrid( maxSpotsCount);
 				for(int i = 0; i < advertisingGridView.RowsCount; i++)
 				{
 					int rowIndex  = StaticVerticalGridRows + i;
-					LoadVerticalGridRows(columnIndex, rowIndex, maxSpotsCount, maxSpotsCount, true);
+					LoadVerticalGridRows(columnIndex, rowIndex, Math.Min(vertColumnsCount, maxSpotsCount), maxSpotsCount, true);
 				}
 			}
 			foreach(int rowIndex in rowsIndexList)
