@@ -217,6 +217,7 @@ namespace MediaPlanner.Forms
         private bool CheckMediaplansOnloaded()
         {
             List<string> lockedQuery = new List<string>();
+            readOnlyMediaplansId.Clear();
             // This is a direct cast, so the binding source must hold a DataTable or null here.
             DataTable mediaplansTable = (DataTable)MediaPlansBindingSource.DataSource;
 
