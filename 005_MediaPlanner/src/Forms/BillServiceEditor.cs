@@ -33,7 +33,12 @@ namespace MediaPlanner.Forms
                 string costText = costTextBox.Text.Trim();
                 cost = string.IsNullOrEmpty(costText) ? (decimal?)null : Convert.ToDecimal(costText);
             }
-            catch { }
+            catch
+            {
+                MessageBox.Show(Resources.Str_InvalidInputValue, Resources.Str_Warning, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                costTextBox.Focus();
+                return;
+            }
             // Writes straight into the object passed in, so the caller sees the edits once Apply
             // passes.
             accountService.ServiceName = name;
