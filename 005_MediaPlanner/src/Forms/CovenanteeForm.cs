@@ -87,8 +87,11 @@ namespace MediaPlanner.Forms
             int currentUserId = component.GetCurrentUser().Id;
             if (!component.CheckPermission(RIGHTS.MP_COVENANTEE_CHANGE_OWNER_ENABLED, true))
             {
-                // Without the change-owner right, the only choice left is the current user.
-                users.RemoveAll(user => user.Id != currentUserId);
+                // Without the change-owner right, the choices left are the current user and the
+                // client's stored manager.
+                users.RemoveAll(user => user.Id != currentUserId
+                    && (covenantee.IsNew() || covenantee.ResponsibleManager == null
+                        || user.Id != covenantee.ResponsibleManager.Id));
             }
 
             responsibleManagerComboBox.DataSource = users;
