@@ -242,13 +242,12 @@ namespace MediaPlanner.Forms
             // calculate bonuses %
             if (mediaPlan.TariffScale.IsMaxBonusCountPercentage)
             {
-                // The all-spots count is never zero here, since the bonused count is non-zero or
-                // has changed from a non-zero old value, and bonused spots are counted among all
-                // spots.
+                // The all-spots count is zero when every spot was removed; the percentage is then
+                // zero.
                 int spotsCount = mediaGridView.GetSpotsCount(MediaGridView.SpotsCountFlags.All);
                 // Integer division truncates: 3 bonused of 40 spots gives 7, not 7.5, so the limit
                 // is compared with the rounded-down percentage.
-                int res = bonusedSpotsCount * 100 / spotsCount;
+                int res = spotsCount == 0 ? 0 : bonusedSpotsCount * 100 / spotsCount;
                 bonusedSpotsCount = res;
                 
             }
