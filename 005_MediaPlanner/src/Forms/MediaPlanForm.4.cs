@@ -61,8 +61,8 @@ namespace MediaPlanner.Forms
             clickBindings.AddRange(GetBindings(SpecialClickActions.SetNotReleasedPhonograms, component.Settings.SetPhonogramNotReleasedClick));
 
             planningGrid.TrailerStyles[PlanningGridStyleSettings.DefaultStyle] = component.Settings.DefaultTrailerStyle;
-            planningGrid.TrailerStyles[PlanningGridStyleSettings.NotReleased] = component.Settings.ReleasedTrailerStyle;
-            planningGrid.TrailerStyles[PlanningGridStyleSettings.ReleasedNotOnAir] = component.Settings.NotReleasedTrailerStyle;
+            planningGrid.TrailerStyles[PlanningGridStyleSettings.NotReleased] = component.Settings.NotReleasedTrailerStyle;
+            planningGrid.TrailerStyles[PlanningGridStyleSettings.ReleasedNotOnAir] = component.Settings.ReleasedTrailerStyle;
             planningGrid.TrailerStyles[PlanningGridStyleSettings.BonusRelease] = component.Settings.BonusReleaseStyle;
             planningGrid.TrailerStyles[PlanningGridStyleSettings.MediaPlanSpotsInTimeState] =
                 component.Settings.MediaPlanSpotsInTimeStateStyle;
