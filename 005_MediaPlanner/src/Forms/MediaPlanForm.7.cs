@@ -265,7 +265,7 @@ namespace MediaPlanner.Forms
                 channelsComboBox.SelectedItem = network;
             }
 
-            if (!containsItem)
+            if (!mediaPlan.ScheduleItems.ContainsKey(network.Id))
             {
                 mediaPlan.ScheduleItems.Add(
                     network.Id,
