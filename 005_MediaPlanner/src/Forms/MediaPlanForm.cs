@@ -130,12 +130,12 @@ namespace MediaPlanner.Forms
 				throw new ArgumentNullException("mediaPlan");
 
 			this.tariffication = new Tariffication(component);
-			this.tariffication.MediaPlan = this.MediaPlan;
+			this.tariffication.MediaPlan = mediaPlan;
 			this.tariffication.UseDiscounts = true;
 
 			this.pureTariffication = new Tariffication(component);
 			this.pureTariffication.UseDiscounts = false;
-			this.pureTariffication.MediaPlan = this.MediaPlan;
+			this.pureTariffication.MediaPlan = mediaPlan;
 
 			if (mediaPlan.UserCreator==null)
 				mediaPlan.UserCreator=component.GetCurrentUser();
