@@ -145,8 +145,7 @@ namespace MediaPlanner.Forms
 			settings.DefaultDirectInclusionDuration = int.Parse(defaultDirectInclusionDurationTextBox.Text) * 1000;
 			// Validated above as a positive integer; same seconds-to-milliseconds step.
 			settings.DefaultInnerPhonogramDuration = int.Parse(defaultDurationInnerPhonogramTextBox.Text) * 1000;
-			// Stored as entered, with no scaling, and not checked by ValidateForm, so non-numeric
-			// text throws here.
+			// Stored as entered, with no scaling; ValidateForm has already checked that it parses.
 			settings.DefaultPeridDelayForBill = int.Parse(defaultPeridDelayForBillTextBox.Text);
 
 			settings.FullCellColor = tempSettings.FullCellColor;
@@ -243,7 +242,7 @@ namespace MediaPlanner.Forms
 
 		/// <summary>
 		/// Checks only the fields whose later parsing would throw: currency name, default phonogram
-		/// duration, the grouped integer settings, and the two positive durations. On the first
+		/// duration, bill delay, the grouped integer settings, and the two positive durations. On the first
 		/// failure it marks that control, shows its tab and returns false.
 		/// </summary>
 		private bool ValidateForm()
@@ -263,6 +262,15 @@ namespace MediaPlanner.Forms
 			if (int.TryParse(defaultPhonogramDuration.Text, out result) == false)
 			{
 				SetErrorProvider(defaultPhonogramDuration,
+					-20,
+					Resources.Str_InvalidInputValue);
+				optionsTabControl.SelectTab(generalOptionsTabPage);
+				return false;
+			}
+
+			if (int.TryParse(defaultPeridDelayForBillTextBox.Text, out result) == false)
+			{
+				SetErrorProvider(defaultPeridDelayForBillTextBox,
 					-20,
 					Resources.Str_InvalidInputValue);
 				optionsTabControl.SelectTab(generalOptionsTabPage);
