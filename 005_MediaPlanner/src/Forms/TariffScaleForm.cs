@@ -182,18 +182,19 @@ namespace MediaPlanner.Forms
             if (!this.Validate()) return;
             if (!ValidatedPercentRate()) return;
             string bonusSpots = maxBonusSpotsTextBox.Text.Trim();
-            // Removals queued by deleteDiscountBtn_Click go to the store here. This happens before
-            // the used or unused check, so it runs in both branches.
-            foreach (DiscountValue discount in deletedDiscountValues)
-            {
-                component.DataAccessor.DeleteDiscountValue(discount);
-            }
             // A scale that is already in use is never changed in place. Only an unused scale gets
             // its fields overwritten and saved. A used one is saved as a new scale under a name
             // the user enters, and it gets copies of the discount values and of the per-show-type
             // prices.
             if (!component.DataAccessor.IsTariffScaleUsed(tariffScale))
             {
+                // Removals queued by deleteDiscountBtn_Click go to the store here, only for a
+                // scale that is not in use.
+                foreach (DiscountValue discount in deletedDiscountValues)
+                {
+                    component.DataAccessor.DeleteDiscountValue(discount);
+                }
+                deletedDiscountValues.Clear();
                 tariffScale.BeginDate = beginDatePicker.Value.Date;
                 tariffScale.ExchangeRate = decimal.Parse(exchangeRateTextBox.Text);
                 tariffScale.MaxDiscountPercent = decimal.Parse(maxDiscountRateTextBox.Text);
