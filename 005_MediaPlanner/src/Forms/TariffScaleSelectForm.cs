@@ -217,6 +217,7 @@ namespace MediaPlanner.Forms
 
         private void defaultScaleToolStripButton_Click(object sender, EventArgs e)
         {
+            if (!this.component.CheckPermission(RIGHTS.mp_rate_sheduling_owner_write, false)) { return; }
             TariffScale tariffScale = GetSelectedTariffScale();
             if (tariffScale == null) { return; }
             // Already the default, so nothing is saved and nothing is logged.
