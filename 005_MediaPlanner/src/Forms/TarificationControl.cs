@@ -635,7 +635,7 @@ namespace MediaPlanner.Forms
         {
             // Edited step items are kept in memory until Update or Save, and the stored list is
             // loaded only when nothing has been edited yet.
-            List<StepTariffingItem> items = this.StepTariffingList.Count == 0 ? 
+            List<StepTariffingItem> items = this.StepTariffingList == null ? 
                 this.tariffScaleIntreface.Component.DataAccessor.GetStepTariffingList(this.tariffScaleIntreface.TariffScale.Id) : 
                 this.StepTariffingList;
             StepTariffScaleForm form = new StepTariffScaleForm(this.tariffScaleIntreface.TariffScale.Id, items);
@@ -644,7 +644,7 @@ namespace MediaPlanner.Forms
             this.StepTariffingList = form.GetStepTariffingItems();
         }
 
-        private List<StepTariffingItem> StepTariffingList = new List<StepTariffingItem>();
+        private List<StepTariffingItem> StepTariffingList = null;
 
         /// <summary>
         /// When nothing was edited, the stored list is read before the delete, so existing items
@@ -653,7 +653,7 @@ namespace MediaPlanner.Forms
         /// </summary>
         private void UpdateStepTariffingItems(int tariffScaleId, bool isNewScale)
         {
-            List<StepTariffingItem> items = this.StepTariffingList.Count == 0 ?
+            List<StepTariffingItem> items = this.StepTariffingList == null ?
                 this.tariffScaleIntreface.Component.DataAccessor.GetStepTariffingList(tariffScaleId) :
                 this.StepTariffingList;
             if (!isNewScale)
