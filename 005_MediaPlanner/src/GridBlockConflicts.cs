@@ -185,9 +185,9 @@ namespace MediaPlanner
 				if (ph.RemovedFlag && IsConflictVisible(visibleConflicts, Conflicts.RemoveSpot))
 				{
 					AddConflict(new ConflictBlock(ph.GetHashCode(), Conflicts.RemoveSpot));
-					// One removed spot is enough to mark the block, so the scan of the remaining
-					// spots stops here.
-					break;
+					// A removed spot is marked and its insert checks are skipped; the scan goes on
+					// with the remaining spots.
+					continue;
 				}
 				foreach (IPhonogramItem innerPh in ph.InnerPhonograms.Items)
 				{
