@@ -71,7 +71,7 @@ namespace MediaPlanner
                 {
                     foreach (string hashParameter in param)
                     {
-                        hashString += parameters[hashParameter].ToString();
+                        hashString += parameters[hashParameter].ToString() + "|";
                     }
                     return hashString.GetHashCode();
                 }
@@ -79,11 +79,11 @@ namespace MediaPlanner
                 {
                     if (hashParameter.Value == null)
                     {
-                        hashString += "null";
+                        hashString += "null|";
                     }
                     else
                     {
-                        hashString += hashParameter.Value.ToString();
+                        hashString += hashParameter.Value.ToString() + "|";
                     }
                 }
                 return hashString.GetHashCode();
@@ -720,7 +720,7 @@ namespace MediaPlanner
             int pos = 0;
             int offset = 0;
 
-            if (!SpotSimpleLoad && AttrsMap.Count == 0)
+            if (!SpotSimpleLoad)
                 AttrsMap = component.DataAccessor.GetPositionsAttribute(
                     network.Id, date, date.AddDays(1));
 
@@ -746,7 +746,10 @@ namespace MediaPlanner
                     phRef.BlockId = (int?)dr["grid_block_id"];
                 }
                 MediaPlan mp = component.DataAccessor.GetMediaPlan((int)dr["mediaplans_id"]);
-                phRef.Value = mp.NumberPhonogramsMap[(Int16)dr["plan_number"]];
+                Int16 plan_number = (Int16)dr["plan_number"];
+                if (!mp.NumberPhonogramsMap.ContainsKey(plan_number))
+                    continue;
+                phRef.Value = mp.NumberPhonogramsMap[plan_number];
                 // #5223 items in column "plan_number" are meaningless, therefore null value can be got.
                 if (phRef.Value != null)
                 {
@@ -1317,7 +1320,7 @@ namespace MediaPlanner
                     int position = Convert.ToInt32(dr["position"]);
                     int gridBlockId = Convert.ToInt32(dr["grid_block_id"]);
                         
-                    string hashString = date.ToString() + blockNumber.ToString() + planNumber.ToString() + version.ToString() + type.ToString() + position.ToString() + gridBlockId.ToString();
+                    string hashString = date.ToString() + "|" + blockNumber.ToString() + "|" + planNumber.ToString() + "|" + version.ToString() + "|" + type.ToString() + "|" + position.ToString() + "|" + gridBlockId.ToString() + "|";
 
                     BindItem item = insertedList.FindItem(hashString.GetHashCode());
                     if (item == null)
@@ -1397,7 +1400,7 @@ namespace MediaPlanner
                         int positionId = Convert.ToInt32(dr["position_id"]);
                         int scheduleId = Convert.ToInt32(dr["schedules_id"]);
                         int version = Convert.ToInt32(dr["version"]);
-                        string hashString = positionId.ToString() + scheduleId.ToString() + version.ToString();
+                        string hashString = positionId.ToString() + "|" + scheduleId.ToString() + "|" + version.ToString() + "|";
 
                         BindItem item = positionReplace_insertList.FindItem(hashString.GetHashCode());
                         if (item == null)
