@@ -1523,9 +1523,11 @@ namespace MediaPlanner {
             if (block1 == block2 && num1 < num2)
                 --num2;
             MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem phRef = block1.Phonograms[num1];
-            // RemoveTrailer lowers the spot's SpotsCount, and the insert below does not raise it
-            // again, so a move changes the count.
-            this.RemoveTrailer(sourceRow, sourceColumn, phRef.Value, this.toVersion);
+            // RemoveTrailer lowers the spot's SpotsCount, so it is raised again for the inserted
+            // copy and a move keeps the count.
+            if (!this.RemoveTrailer(sourceRow, sourceColumn, phRef.Value, this.toVersion))
+                return false;
+            ++phRef.Value.SpotsCount;
             block2.Phonograms.Insert(num2, this.CloneSpot(phRef));
             MediaPlanner.ObjectModel.MediaPlan mediaPlan = phRef.Value.MediaPlan;
             StringBuilder stringBuilder = new StringBuilder();
@@ -2427,6 +2429,7 @@ namespace MediaPlanner {
             foreach (MediaPlanner.ObjectModel.GridBlock block in (Wintellect.PowerCollections.CollectionBase<MediaPlanner.ObjectModel.GridBlock>)this.modifiedBlocks)
                 this.mediaGrid.RestoreBlock(block);
             ((Wintellect.PowerCollections.CollectionBase<int>)this.invalidBlocksRemoved).Clear();
+            this.RecycleList.Clear();
             if (this.Changed != null && ((Wintellect.PowerCollections.CollectionBase<MediaPlanner.ObjectModel.GridBlock>)this.modifiedBlocks).Count > 0)
                 this.Changed((object)this, EventArgs.Empty);
             ((Wintellect.PowerCollections.CollectionBase<MediaPlanner.ObjectModel.GridBlock>)this.modifiedBlocks).Clear();
