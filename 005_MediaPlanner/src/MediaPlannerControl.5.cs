@@ -857,13 +857,14 @@ namespace MediaPlanner
             if (!settings.LogbookEnableCheck)
                 return;
 
-            // A missing log folder is reported and then replaced with the application folder. The
+            // A missing log folder is replaced with the application folder and then reported. The
             // replacement is kept in settings for later calls.
             if (!System.IO.Directory.Exists(settings.LogbookPath))
             {
-                SendMessage((int) ReportType.Error,
-                    string.Format(Properties.Resources.Str_PathIsNotExist, settings.LogbookPath));
+                var missingPath = settings.LogbookPath;
                 settings.LogbookPath = AppDomain.CurrentDomain.BaseDirectory;
+                SendMessage((int) ReportType.Error,
+                    string.Format(Properties.Resources.Str_PathIsNotExist, missingPath));
             }
 
             var actionsList = new List<LogbookAction>(settings.LogbookActions.ToArray());
