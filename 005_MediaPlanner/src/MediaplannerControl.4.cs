@@ -518,8 +518,8 @@ namespace MediaPlanner
 					return false;
 				}
 
-				LockEditor locker = new LockEditor(this, string.Format("{0}_{1}", mp.Name, mp.Id));
-				if (!locker.Lock() && locker.Error == LockEditor.ErrorType.UserLocked)
+				LockEditor locker = (mp != null) ? new LockEditor(this, string.Format("{0}_{1}", mp.Name, mp.Id)) : null;
+				if (locker != null && !locker.Lock() && locker.Error == LockEditor.ErrorType.UserLocked)
 				{
 					MessageBox.Show(string.Format("{0}\n{1}", locker.ErrorText, Properties.Resources.Str_MpOnlyForReading), Properties.Resources.Str_Alert, MessageBoxButtons.OK, MessageBoxIcon.Error);
 					return false;
@@ -542,7 +542,8 @@ namespace MediaPlanner
 				if (mp != null)
 					mp = component.DataAccessor.ReloadMediaPlan(mp.Id);
 				UpdateTrailersGrid();
-				locker.Unlock();
+				if (locker != null)
+					locker.Unlock();
 				return true;
 			}
 			else
