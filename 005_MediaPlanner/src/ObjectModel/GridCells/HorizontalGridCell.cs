@@ -291,7 +291,7 @@ namespace MediaPlanner.ObjectModel.GridCells
 					continue;
 				PositionAttribute att = spotRef[scheduleId];
 				// Only placements at or above Unbound in the enum order are collected.
-				if(att.Placement >= TrailerPlacementMethod.Unbound)
+				if(att.Placement >= TrailerPlacementMethod.Unbound && !methods.Contains(att.Placement))
 					methods.Add(att.Placement);
 			}
 
