@@ -53,6 +53,10 @@ namespace MediaPlanner.ObjectModel
             {
                 case SortType.byPlanNumber:
                     // The sort orders spots by ascending plan number.
+                    if ((object1.PlanNumber) == (object2.PlanNumber))
+                    {
+                        return 0;
+                    }
                     if ((object1.PlanNumber) >= (object2.PlanNumber))
                     {
                         return 1;
@@ -752,12 +756,10 @@ namespace MediaPlanner.ObjectModel
 
         public override int GetHashCode()
         {
-            // The plan number is shifted left by 6 bits before the XOR, so number 3 contributes
-            // 192. This keeps small plan numbers away from small plan ids.
-            return this.planNumber << 6 ^
-                (this.mediaPlan == null ? 0 : mediaPlan.Id) ^
-                (string.IsNullOrEmpty(this.Text) ? 0 : this.Text.GetHashCode()) ^
-                this.id;
+            // The plan number is shifted left by 16 bits before the XOR, so number 3 contributes
+            // 196608. This keeps plan numbers away from plan ids below 65536.
+            return this.planNumber << 16 ^
+                (this.mediaPlan == null ? 0 : mediaPlan.Id);
         }
 
         /// <summary>
@@ -785,9 +787,9 @@ namespace MediaPlanner.ObjectModel
             phonogram.Type = this.Type;
             phonogram.Text = this.spotNameText;
             phonogram.CovenanteeID = this.CovenanteeID;
-            phonogram.attributes = this.attributes;
-            phonogram.attributeValues = this.attributeValues;
-            phonogram.attributeMap = this.attributeMap;
+            phonogram.attributes = new Dictionary<int, PhonogramAttribute>(this.attributes);
+            phonogram.attributeValues = new Dictionary<int, PhonogramAttributeValue>(this.attributeValues);
+            phonogram.attributeMap = new AttributeMap(phonogram);
             
             foreach (ReferenceSet<IPhonogramItem>.ReferenceItem refItem in this.InnerPhonograms)
             {
