@@ -444,13 +444,16 @@ namespace MediaPlanner.ObjectModel
         }
 
         /// <summary>
-        /// Leaves idMapping and removedItems untouched, so the new id has no mapping and the old
-        /// one still points here.
+        /// Replaces the item at the position; the old item goes to removedItems and idMapping is
+        /// re-keyed to the new id.
         /// </summary>
         public void Change(int index, int? block_id, T item)
         {
             var referenceItem = new ReferenceItem(item, --newObjID, block_id, GetNewNumber());
+            removedItems.Add(items[index]);
+            idMapping.Remove(items[index].Id);
             items[index] = referenceItem;
+            idMapping[referenceItem.Id] = index;
         }
 
         /// <summary>
