@@ -20,8 +20,8 @@ namespace MediaPlanner.ObjectModel
         }
 
         /// <summary>
-        /// A null on either side compares as equal. Otherwise only "less than" on the chosen key
-        /// gives -1, and any other outcome gives 1.
+        /// A null on either side compares as equal. Otherwise "less than" on the chosen key
+        /// gives -1, "greater than" gives 1, and equal keys give 0.
         /// </summary>
         public int Compare(StepTariffingItem object1, StepTariffingItem object2) {
             if (object1 == null || object2 == null)  {
@@ -31,15 +31,15 @@ namespace MediaPlanner.ObjectModel
             switch (CurrentSortType)
             {
                 case SortType.byId:
-                    return (object1.Id < object2.Id)? -1:1;
+                    return (object1.Id < object2.Id)? -1:((object1.Id > object2.Id)? 1:0);
                 case SortType.byScaleId:
-                    return (object1.TariffScaleId < object2.TariffScaleId)? -1:1;
+                    return (object1.TariffScaleId < object2.TariffScaleId)? -1:((object1.TariffScaleId > object2.TariffScaleId)? 1:0);
                 case SortType.byMinDuration:
-                    return (object1.MinDuration < object2.MinDuration)? -1:1;
+                    return (object1.MinDuration < object2.MinDuration)? -1:((object1.MinDuration > object2.MinDuration)? 1:0);
                 case SortType.byMaxDuration:
-                    return (object1.MaxDuration < object2.MaxDuration)? -1:1;
+                    return (object1.MaxDuration < object2.MaxDuration)? -1:((object1.MaxDuration > object2.MaxDuration)? 1:0);
                 case SortType.byRatio:
-                    return (object1.Ratio < object2.Ratio)? -1:1;
+                    return (object1.Ratio < object2.Ratio)? -1:((object1.Ratio > object2.Ratio)? 1:0);
             }
             return 0;
         }
