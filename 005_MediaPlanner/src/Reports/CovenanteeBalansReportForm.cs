@@ -86,7 +86,7 @@ namespace MediaPlanner.Reports
                 List<Account> accounts = component.DataAccessor.GetAccounts(cov, null);
                 // Accounts without an organization are moved toward the end.
                 accounts.Sort(delegate(Account a1, Account a2) {
-                    return a1.Organization == null ? 1 : a2.Organization == null ? 0 : a1.Organization.Name.CompareTo(a2.Organization.Name);
+                    return a1.Organization == null ? (a2.Organization == null ? 0 : 1) : a2.Organization == null ? -1 : a1.Organization.Name.CompareTo(a2.Organization.Name);
                 });
 
                 XmlNode listDataNode = resultXml.CreateNode(XmlNodeType.Element, "tractt:report-data", string.Empty);
