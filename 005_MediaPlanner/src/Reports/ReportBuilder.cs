@@ -53,15 +53,14 @@ namespace MediaPlanner.Reports
             var resultDoc = new XmlDocument();
             var resultRoot = resultDoc.CreateElement(tracctPrefix, "tract-data", tracctNamespace);
 
-            // The element is created without a namespace and only gets the prefix. Its namespace
-            // URI therefore stays empty, unlike the root.
-            var rd = resultDoc.CreateElement("report-data");
+            // The element is created in the tractt namespace with its prefix, like the root.
+            var rd = resultDoc.CreateElement(tracctPrefix, "report-data", tracctNamespace);
             rd.Prefix = tracctPrefix;
 
-            var hd = resultDoc.CreateElement("header");
+            var hd = resultDoc.CreateElement(tracctPrefix, "header", tracctNamespace);
             hd.Prefix = tracctPrefix;
 
-            var td = resultDoc.CreateElement("templates");
+            var td = resultDoc.CreateElement(tracctPrefix, "templates", tracctNamespace);
             td.Prefix = tracctPrefix;
 
             foreach (var dataItem in data)
