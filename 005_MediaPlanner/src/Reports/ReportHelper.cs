@@ -97,14 +97,15 @@ namespace MediaPlanner.Reports
             var nodes = new List<XmlNode>();
             foreach (XmlNode child in itemNode.ChildNodes)
             {
-                // The children are stored in reverse order. Each one is inserted after FirstChild
-                // in turn, so the copy keeps the original order.
+                // The children are stored in reverse order. Each one is put first in turn, so the
+                // copy keeps the original order.
                 nodes.Insert(0, child.Clone());
             }
 
-            foreach (var rowVal in tableValues)
+            // The rows are filled from the last one, as each fresh copy goes before them.
+            for (var i = tableValues.Count - 1; i >= 0; i--)
             {
-                foreach (var val in rowVal)
+                foreach (var val in tableValues[i])
                 {
                     // Only the first matching element gets each value. That is why a fresh copy of
                     // the template is put in before the next row.
@@ -113,7 +114,7 @@ namespace MediaPlanner.Reports
 
                 foreach (var clone in nodes)
                 {
-                    itemNode.InsertAfter(clone, itemNode.FirstChild);
+                    itemNode.PrependChild(clone.Clone());
                 }
             }
         }
