@@ -87,6 +87,7 @@ namespace MediaPlanner
 		{
 			// Pairs that are not both in this schedule compare as equal.
 			phonograms.Sort((itemLeft, itemRight) =>
+				itemLeft.Value.CurrentSchedule != null && itemRight.Value.CurrentSchedule != null &&
 				itemLeft.Value.CurrentSchedule.Id == schedule.Id && itemRight.Value.CurrentSchedule.Id == schedule.Id ?
 				SortStaticCompare(itemLeft, itemRight) : 0);
 			return true;
