@@ -55,14 +55,14 @@ namespace MediaPlanner
 		public bool UseDiscounts
 		{
 			get { return useDiscounts; }
-			// Changing this only marks the totals stale. Discounts are applied when costs are
-			// read, not stored in the totals.
+			// Changing this drops the cached totals, because placement surcharges that depend on
+			// it are stored in them.
 			set
 			{
 				if (useDiscounts == value)
 					return;
 				useDiscounts = value;
-				actual = false;
+				DiscardGrid();
 			}
 		}
 
@@ -171,6 +171,7 @@ namespace MediaPlanner
 				if (Object.ReferenceEquals(discounts, value))
 					return;
 				discounts = value;
+				specialUsedDiscounts = null;
 				DiscardGrid();
 			}
 		}
@@ -214,7 +215,7 @@ namespace MediaPlanner
 
 		private decimal ApplyDiscounts(decimal sum)
 		{
-			if (mediaGridView == null || discounts == null)
+			if (mediaGridView == null || discounts == null || this.MediaPlan.TariffScale == null)
 				return sum;
 
 			List<DiscountValue> discountValues = UsedDiscountToDiscountValue(this.discounts);
@@ -319,8 +320,8 @@ namespace MediaPlanner
 		}
 
         /// <summary>
-        /// Built once from Discounts at first use and keyed by discount type id. Later changes to
-        /// Discounts do not rebuild it.
+        /// Built from Discounts at first use and keyed by discount type id. Assigning new
+        /// Discounts clears it so that it is rebuilt on next use.
         /// </summary>
         private Dictionary<MediaPlanner.ObjectModel.SpecialDiscounts, MediaPlanner.ObjectModel.UsedDiscount> SpecialUsedDiscounts
         {
@@ -550,11 +551,11 @@ namespace MediaPlanner
 		public int GetCount(bool includeBonuses)
 		{
 			Ensure();
-			return (includeBonuses) ? bonusCount + phonogramsCount : phonogramsCount;
+			return (includeBonuses) ? phonogramsCount : phonogramsCount - bonusCount;
 		}
 
 		/// <summary>
-		/// Equals bonusCount, because GetCount(true) adds it to phonogramsCount.
+		/// Equals bonusCount, because GetCount(false) subtracts it from phonogramsCount.
 		/// </summary>
 		public int GetBonusCount()
 		{

@@ -451,7 +451,7 @@ namespace MediaPlanner.Forms
 				mediaPlan.TariffScale.ExchangeRate * pureTariffication.GetCost(false) :
 				pureTariffication.GetCost(false))).ToString("N2");
 
-			string phonCount = tariffication.GetCount(false).ToString();
+			string phonCount = tariffication.GetCount(true).ToString();
 
 			if (phonCount != totalPhonogramsTextBox.Text)
 			{
