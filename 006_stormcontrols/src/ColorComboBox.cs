@@ -41,7 +41,7 @@ namespace storm.controls {
 				if (defaultColor == value) return;
 
 				defaultColor = value;
-				RefreshColorList();
+				RefreshKeepingSelection();
 			}
 		}
 
@@ -51,7 +51,7 @@ namespace storm.controls {
 				if (defaultColorRepr == value) return;
 
 				defaultColorRepr = value;
-				RefreshColorList();
+				RefreshKeepingSelection();
 			}
 		}
 
@@ -129,6 +129,16 @@ namespace storm.controls {
 				if (info.Color == color) return info;
 			}
 			return null;
+		}
+
+		private void RefreshKeepingSelection() {
+			bool wasDefault = comboBox.SelectedItem != null && comboBox.SelectedItem == defaultColorInfo;
+			Color selected = Color;
+			RefreshColorList();
+			if (wasDefault && defaultColor != Color.Empty)
+				comboBox.SelectedItem = defaultColorInfo;
+			else if (selected != Color.Empty)
+				comboBox.SelectedItem = Find(selected);
 		}
 		
 		#region comboBox Events
