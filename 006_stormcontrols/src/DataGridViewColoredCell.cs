@@ -45,7 +45,8 @@ namespace storm.controls {
 			DataGridViewColoredColumn scolumn = 
 					(DataGridViewColoredColumn)this.OwningColumn;
 			// If the column name is unknown, the lookup throws and the error is swallowed. The
-			// colour then stays at its last value, which starts as White.
+			// colour is then White, as for an empty or non-colour value.
+			color = Color.White;
 			try {
 				DataGridViewCell cell = this.DataGridView.Rows[rowIndex].Cells[scolumn.ColorColumnName];
 				if(cell != null) {
