@@ -131,6 +131,12 @@ namespace Scheduler {
         }
         //-----------------------------------------------------------------------
         public void Do () {
+            if (Settings.Steps.Count == 0) {
+                OnBeginExecution ();
+                if (ResultException == null)  ResultException = new ActionResultException (true, "");
+                OnEndExecution ();
+                return;
+            }
             while (!Ended) {
                 DoStep ();
             }
