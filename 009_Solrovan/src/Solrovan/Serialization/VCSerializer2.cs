@@ -163,6 +163,8 @@ namespace Solrovan.Serialization
                 {
                     if (!IsSerializableProperty (fi))
                         continue;
+                    if (!fi.CanWrite)
+                        continue;
                     var name = GetNodeName (fi);
                     switch (GetPropertyType (fi.PropertyType))
                     {
@@ -196,10 +198,10 @@ namespace Solrovan.Serialization
                                 fi.SetValue (obj, null, null);
                                 break;
                             }
-                            // Created through Activator, so an array-typed property gets no
-                            // parameterless constructor and this throws; List<T> works.
-                            var o2 = Activator.CreateInstance (fi.PropertyType) as IList;
+                            // Created through Activator; an array-typed property is filled
+                            // through a List<T> and copied into an array at the end.
                             Type item_type = GetCollectionItemType (fi.PropertyType);
+                            var o2 = Activator.CreateInstance (fi.PropertyType.IsArray ? typeof(List<>).MakeGenericType (item_type) : fi.PropertyType) as IList;
                             GetItemNodeName (fi, item_type);
                             // Each child node is read as one item, recursing with Deserialize, so
                             // items must be [Serializable] classes.
@@ -209,7 +211,14 @@ namespace Solrovan.Serialization
                                 Deserialize (o3, c3);
                                 o2.Add (o3);
                             }
-                            fi.SetValue (obj, o2, null);
+                            if (fi.PropertyType.IsArray)
+                            {
+                                var arr = Array.CreateInstance (item_type, o2.Count);
+                                o2.CopyTo (arr, 0);
+                                fi.SetValue (obj, arr, null);
+                            }
+                            else
+                                fi.SetValue (obj, o2, null);
                             break;
                         }
                     }
