@@ -259,6 +259,8 @@ namespace Solrovan.ManCamSystem.Objects
                 {                    
                     lock (locker)
                     {                        
+                        if (switchMonitorThread != Thread.CurrentThread)
+                            break;
                         ccm.CheckState(cfg);
                         double deltaTime = (DateTime.Now - switchDt).TotalMilliseconds;
 
@@ -287,9 +289,14 @@ namespace Solrovan.ManCamSystem.Objects
                                 activeDevice.Id != viewCamera.Id)
                             {
                                 IDevice cmnView = ccm.FindMinCmnView();
-                                SwitchView(activeDevice, cmnView);
-                                cmnView.SwitchCount++;
-                                Thread.Sleep(cfg.MinHoldCmnView);                               
+                                if (cmnView != null)
+                                {
+                                    SwitchView(activeDevice, cmnView);
+                                    cmnView.SwitchCount++;
+                                    Thread.Sleep(cfg.MinHoldCmnView);
+                                    if (switchMonitorThread != Thread.CurrentThread)
+                                        break;
+                                }
                             }
                         }
                                                 
