@@ -103,6 +103,20 @@ namespace Tests.Plugins
         }
 
         [Fact]
+        public void SaveBatch_WritesABatchLoadedWithoutScheduleOrProcessingNodes()
+        {
+            var stored = new SettingsNode("Bare");
+            stored.SetValue("Name", "Bare");
+            ScheduleBatch batch = ScheduleBatchSerializer.LoadBatch(stored);
+            var saved = new SettingsNode("Bare");
+            ScheduleBatchSerializer.SaveBatch(batch, saved);
+            ScheduleBatch back = ScheduleBatchSerializer.LoadBatch(saved);
+            Assert.Equal("Bare", back.Name);
+            Assert.Null(back.Schedules);
+            Assert.Null(back.ProcSetup);
+        }
+
+        [Fact]
         public void Batches_SurviveTheListsSaveAndAReload()
         {
             string name = "Batch " + Guid.NewGuid().ToString("N").Substring(0, 8);
