@@ -391,6 +391,7 @@ namespace SqlServerStandIn
                     type = SqlType.Of("decimal(38,0)");
                     // The last identity given out; the seed 1 while none was, NULL for a table without identity.
                     return "(SELECT CASE WHEN s.seq IS NOT NULL THEN s.seq WHEN m.sql LIKE '%AUTOINCREMENT%' THEN 1 END FROM sqlite_master AS m LEFT JOIN sqlite_sequence AS s ON s.name = m.name WHERE m.type = 'table' AND m.name = " + Expr(ps[0]) + " COLLATE NOCASE)";
+                case "SCOPE_IDENTITY": type = SqlType.Of("decimal(38,0)"); return "last_insert_rowid()";
                 case "COUNT": type = SqlType.Of("int"); return "count(" + distinct + Expr(ps[0]) + ")";
                 case "COUNT_BIG": type = SqlType.Of("bigint"); return "count(" + distinct + Expr(ps[0]) + ")";
                 case "MAX": case "MIN": case "SUM": case "AVG":
