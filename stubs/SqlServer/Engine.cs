@@ -125,8 +125,8 @@ namespace SqlServerStandIn
             {
                 case SelectStatement sel: RunSelect(sel); break;
                 case InsertStatement ins: RunInsert(ins); break;
-                case UpdateStatement upd: Modify(RenderUpdate(upd.UpdateSpecification, upd.WithCtesAndXmlNamespaces), 0xC5); break;
-                case DeleteStatement del: Modify(RenderDelete(del.DeleteSpecification, del.WithCtesAndXmlNamespaces), 0xC4); break;
+                case UpdateStatement upd: Output(RenderUpdate(upd.UpdateSpecification, upd.WithCtesAndXmlNamespaces), upd.UpdateSpecification, "INSERTED", 0xC5); break;
+                case DeleteStatement del: Output(RenderDelete(del.DeleteSpecification, del.WithCtesAndXmlNamespaces), del.DeleteSpecification, "DELETED", 0xC4); break;
                 case DeclareVariableStatement dv:
                     foreach (var d in dv.Declarations)
                     {
@@ -278,14 +278,22 @@ namespace SqlServerStandIn
 
         void RunInsert(InsertStatement ins)
         {
-            var spec = ins.InsertSpecification;
+            Output(RenderInsert(ins.InsertSpecification, ins.WithCtesAndXmlNamespaces), ins.InsertSpecification, "INSERTED", 0xC3);
+        }
+
+        /// <summary>Runs a data statement; its OUTPUT columns (of the rows as SQLite's RETURNING gives them) go to the client or INTO a table.</summary>
+        void Output(string sql, DataModificationSpecification spec, string rows, int curCmd)
+        {
             var output = spec.OutputIntoClause != null ? spec.OutputIntoClause.SelectColumns : spec.OutputClause?.SelectColumns;
-            string sql = RenderInsert(spec, ins.WithCtesAndXmlNamespaces, output);
             if (output == null)
             {
-                Modify(sql, 0xC3);
+                Modify(sql, curCmd);
                 return;
             }
+            var columns = output.Select(e => (ColumnReferenceExpression)((SelectScalarExpression)e).Expression).ToList();
+            if (columns.Any(c => c.MultiPartIdentifier.Identifiers.Count != 2 || !c.MultiPartIdentifier.Identifiers[0].Value.Equals(rows, StringComparison.OrdinalIgnoreCase)))
+                throw new SqlError(40000, "The SQL Server stand-in outputs only " + rows + " columns here.");
+            sql += " RETURNING " + string.Join(", ", columns.Select(c => Q(LastName(c))));
             var res = Read(sql, null, output.Select(e => ((SelectScalarExpression)e).ColumnName?.Value ?? LastName(((SelectScalarExpression)e).Expression)).ToList());
             rowCount = res.Rows.Count;
             if (spec.OutputIntoClause != null)
@@ -301,7 +309,7 @@ namespace SqlServerStandIn
                 }
             }
             else sink.ResultSet(res.Names, res.Types, res.Rows);
-            sink.RowCount(0xC3, res.Rows.Count);
+            sink.RowCount(curCmd, res.Rows.Count);
         }
 
         void Modify(string sql, int curCmd)

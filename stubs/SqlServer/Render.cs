@@ -1,6 +1,6 @@
 // SQL Server stand-in: renders the T-SQL of a parsed statement as SQLite SQL. Variables become bound
 // parameters; T-SQL functions map to SQLite's or to the tsql() function of Types.cs; UPDATE/DELETE
-// ... FROM ... JOIN are rewritten over the target's rowid; OUTPUT INSERTED becomes RETURNING.
+// ... FROM ... JOIN are rewritten over the target's rowid; OUTPUT INSERTED/DELETED becomes RETURNING.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -457,7 +457,7 @@ namespace SqlServerStandIn
             return "'" + Conv.ParseDate(s).ToString(Conv.DateFormat, CultureInfo.InvariantCulture) + "'";
         }
 
-        string RenderInsert(InsertSpecification spec, WithCtesAndXmlNamespaces with, IList<SelectElement> output)
+        string RenderInsert(InsertSpecification spec, WithCtesAndXmlNamespaces with)
         {
             string sql = Ctes(with) + "INSERT INTO " + Q(TableName(spec.Target));
             if (spec.Columns.Count > 0) sql += " (" + string.Join(", ", spec.Columns.Select(c => Q(LastName(c)))) + ")";
@@ -470,8 +470,6 @@ namespace SqlServerStandIn
                 case SelectInsertSource s: sql += " " + Query(s.Select); break;
                 default: throw new SqlError(40000, "The SQL Server stand-in does not run INSERT ... EXEC.");
             }
-            if (output != null)
-                sql += " RETURNING " + string.Join(", ", output.Select(e => Q(LastName(((SelectScalarExpression)e).Expression))));
             return sql;
         }
 
