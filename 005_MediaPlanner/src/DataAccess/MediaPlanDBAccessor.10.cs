@@ -486,6 +486,8 @@ namespace MediaPlanner.DataAccess
                 if (int.TryParse(part.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out value))
                     safeIds.Add(value.ToString(CultureInfo.InvariantCulture));
             }
+            if (safeIds.Count == 0)
+                return new List<Position>();
             return GetAllRows(PositionsTable, RowToPosition, string.Format("id in ({0})", string.Join(",", safeIds)));
         }
 
