@@ -193,12 +193,11 @@ namespace MediaPlanner.DataAccess
 
         private int GetLastIdentity(string tableName, SqlTransaction transaction, SqlConnection dbConnection)
         {
-            // IDENT_CURRENT gives the last identity issued for the table in any session, not just
-            // this transaction. A null name yields NULL, and int.Parse of its empty text throws.
-            const string query = "select IDENT_CURRENT(@tableName)";
+            // @@IDENTITY gives the last identity issued in this session, not another session's. An
+            // insert into a table without identity yields NULL, and int.Parse of its empty text throws.
+            const string query = "select @@IDENTITY";
             using (var cmd = new SqlCommand(query, dbConnection))
             {
-                cmd.Parameters.AddWithValue("@tableName", (object)tableName ?? DBNull.Value);
                 cmd.Transaction = transaction;
                 int id = int.Parse(cmd.ExecuteScalar().ToString());
                 return id;
