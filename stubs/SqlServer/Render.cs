@@ -441,6 +441,9 @@ namespace SqlServerStandIn
                     return Expr(inp.Expression) + (inp.NotDefined ? " NOT IN (" : " IN (") +
                         (inp.Subquery != null ? Query(inp.Subquery.QueryExpression) : string.Join(", ", inp.Values.Select(Expr))) + ")";
                 case ExistsPredicate ex: return "EXISTS (" + Query(ex.Subquery.QueryExpression) + ")";
+                case LikePredicate lk when lk.EscapeExpression == null && lk.SecondExpression is StringLiteral sl && sl.Value.Contains("["):
+                    // SQLite's LIKE has no [ ] character sets.
+                    return "tsql('like', " + Expr(lk.FirstExpression) + ", " + Expr(lk.SecondExpression) + ") = " + (lk.NotDefined ? "0" : "1");
                 case LikePredicate lk:
                     return Expr(lk.FirstExpression) + (lk.NotDefined ? " NOT LIKE " : " LIKE ") + Expr(lk.SecondExpression) +
                         (lk.EscapeExpression != null ? " ESCAPE " + Expr(lk.EscapeExpression) : "");

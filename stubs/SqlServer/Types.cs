@@ -140,6 +140,24 @@ namespace SqlServerStandIn
             return s.Trim() != "" && decimal.TryParse(s, NumberStyles.Float | NumberStyles.AllowCurrencySymbol, Inv, out d);
         }
 
+        /// <summary>T-SQL's LIKE, case aside: % and _ and the character sets [abc], [a-z] and [^0-9].</summary>
+        public static bool Like(string s, string pattern)
+        {
+            var re = new StringBuilder("^");
+            for (int i = 0; i < pattern.Length; i++)
+            {
+                int end = pattern[i] == '[' && i + 2 < pattern.Length ? pattern.IndexOf(']', i + 2) : -1;
+                if (end > 0)
+                {
+                    string set = pattern.Substring(i + 1, end - i - 1);
+                    re.Append(set[0] == '^' ? "[^" + set.Substring(1).Replace("\\", "\\\\") + "]" : "[" + set.Replace("\\", "\\\\") + "]");
+                    i = end;
+                }
+                else re.Append(pattern[i] == '%' ? ".*" : pattern[i] == '_' ? "." : Regex.Escape(pattern[i].ToString()));
+            }
+            return Regex.IsMatch(s, re.Append("$").ToString(), RegexOptions.IgnoreCase | RegexOptions.Singleline);
+        }
+
         static bool registered;
 
         public static void RegisterFunctions()
@@ -184,6 +202,7 @@ namespace SqlServerStandIn
             {
                 case "cast": return Conv.Store(Conv.To(args[1], SqlType.Of((string)args[2])));
                 case "isnumeric": return Conv.IsNumeric(args[1]) ? 1L : 0L;
+                case "like": return args[1] == null || args[2] == null ? null : (object)(Conv.Like(Convert.ToString(args[1], Inv), (string)args[2]) ? 1L : 0L);
                 case "dateadd": return args[2] == null || args[3] == null ? null : DateAdd((string)args[1], Convert.ToDouble(args[2], Inv), Conv.ParseDate(Convert.ToString(args[3], Inv)));
                 case "datesub":
                     if (args[1] == null || args[2] == null) return null;
