@@ -83,6 +83,16 @@ namespace Tests.MediaPlanner
             Assert.Equal(plan.Id, db.GetAccounts(read).Single().Id);
         }
 
+        [Fact]
+        public void OwnersSavedAsAnEmptyListLeaveThePlanWithoutOwners()
+        {
+            MediaPlan plan = AddPlan();
+            db.OwnersSave(plan.Id, new[] { db.GetUser(1) });
+            Assert.Single(db.OwnersGet(plan.Id));
+            db.OwnersSave(plan.Id, new User[0]);
+            Assert.Empty(db.OwnersGet(plan.Id));
+        }
+
         // Position elements as MediaGrid's BindList writes them: one element per column.
         static string Positions(params string[] positions)
         {
