@@ -93,6 +93,16 @@ namespace Tests.MediaPlanner
             Assert.Empty(db.OwnersGet(plan.Id));
         }
 
+        [Fact]
+        public void APlanRowOfTheContractorsPlanTableIsRefreshed()
+        {
+            MediaPlan plan = AddPlan();
+            DataTable plans = db.CreateMediaPlanTableView(plan.Covenantee.Id, null);
+            db.ExecuteQuery("UPDATE mp_mediaplans SET name = 'МП-2' WHERE id = " + plan.Id);
+            db.RefreshMediaPlanRow(plans, plan.Id);
+            Assert.Equal("МП-2", plans.Rows.Find(plan.Id)["name"]);
+        }
+
         // Position elements as MediaGrid's BindList writes them: one element per column.
         static string Positions(params string[] positions)
         {
