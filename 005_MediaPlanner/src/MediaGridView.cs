@@ -355,8 +355,8 @@ namespace MediaPlanner {
                         int index3 = 0;
                         // This is a two-pointer merge of the day's blocks against the sorted row
                         // keys. It only works if the day's blocks are ordered by DayOffset. When
-                        // the times match but the types differ, only the row pointer moves, so a
-                        // block whose type sorts before the row's type is never placed.
+                        // the times match but the types differ, the block is placed in the row of
+                        // its own key and the block pointer moves.
                         while (index2 < gridBlockList.Count && index3 < this.rows.Count) {
                             TimeSpan dayOffset = gridBlockList[index2].DayOffset;
                             TimeSpan time = this.rows.Keys[index3].Time;
@@ -366,8 +366,12 @@ namespace MediaPlanner {
                                 ++index3;
                             else if (gridBlockList[index2].Type == this.rows.Keys[index3].BlockType)
                                 this.cells[index1, index3++] = gridBlockList[index2++];
-                            else
-                                ++index3;
+                            else {
+                                int rowIndex = this.rows.IndexOfKey(new MediaGridView.RowInfo(dayOffset, gridBlockList[index2].Type));
+                                if (rowIndex >= 0)
+                                    this.cells[index1, rowIndex] = gridBlockList[index2];
+                                ++index2;
+                            }
                         }
                         // The column index moves on once per day, even for a day with no blocks,
                         // so columns stay aligned with dates.
