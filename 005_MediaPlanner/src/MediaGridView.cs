@@ -868,12 +868,12 @@ namespace MediaPlanner {
 
             foreach (MediaPlanner.ObjectModel.PhonogramRelease phonogramRelease in allPhonogramsReleases)
             {
-                // One removed spot is enough to flag the block. The loop stops there, and the
-                // spots after it are not checked for file problems.
+                // A removed spot is flagged and its file checks are skipped; the spots after it
+                // are still checked.
                 if (phonogramRelease.Phonogram.RemovedFlag)
                 {
                     list.Add(new ConflictBlock(phonogramRelease.Phonogram.GetHashCode(), MediaPlanner.ObjectModel.Conflicts.CreatePhonogramConflict));
-                    break;
+                    continue;
                 }
                 foreach (MediaPlanner.ObjectModel.IPhonogramItem phonogramItem in phonogramRelease.InnerPhonograms.Items)
                 {
