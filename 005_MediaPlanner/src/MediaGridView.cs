@@ -1582,6 +1582,7 @@ namespace MediaPlanner {
                         MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem reference = this.CloneSpot(refItem);
                         reference.BlockId = new int?(block2.Id);
                         block2.Phonograms.Add(reference);
+                        ++refItem.Value.SpotsCount;
                     }
                 }
             }
