@@ -69,6 +69,26 @@ namespace Tests.MediaPlanner
         }
 
         [Fact]
+        public void BlocksStartingAtTheSameTimeEachLandInTheirRow()
+        {
+            using (var fixture = new MediaPlanDBAccessorTests())
+            {
+                MediaPlannerControl control = Wired(fixture);
+                // At :15 of the day clock a news block comes first, then a commercial one.
+                fixture.db.ExecuteQuery("UPDATE play_blocks SET type = 2, name = 'News :15' WHERE id = 1");
+                fixture.db.ExecuteQuery("INSERT INTO play_blocks (dur, b_time, type, name, runtime_ms) VALUES (120000, 900000, 1, 'Commercial :15', NULL)");
+                fixture.db.ExecuteQuery("INSERT INTO grid_blocks (play_block_id, clock_id) VALUES (4, 1)");
+                DateTime day = new DateTime(2026, 12, 14);
+                var editor = new MediaPlanDBAccessorTests.Editor { Control = control, Schedule = new Schedule(77) };
+                editor.View = new AdvertisingGridView(editor, new MediaGrid(control, fixture.db.GetNetworks().First()), day, day, 1);
+
+                var at1015 = Enumerable.Range(0, editor.View.RowsCount).Select(y => editor.View.GetBlock(0, y))
+                    .Where(block => block != null && block.DayOffset == new TimeSpan(10, 15, 0)).Select(block => block.Type);
+                Assert.Equal(new[] { GridBlockType.Advertisement, GridBlockType.News }, at1015.OrderBy(type => type).ToArray());
+            }
+        }
+
+        [Fact]
         public void SpotsArePlacedFirstSecondThenFreeThenLast()
         {
             var plan = new MediaPlan(null, false) { PlanType = MediaPlanType.Local, Schedule = new Schedule(5) };
