@@ -42,6 +42,12 @@ namespace MediaPlanner.Forms
 
 		private void ApplyBtn_Click(object sender, System.EventArgs e)
 		{
+			int width;
+			if (!int.TryParse(VerticalGridWidthTextEdit.Text, out width))
+			{
+				MessageBox.Show(MediaPlanner.Properties.Resources.Str_InvalidInputValue, MediaPlanner.Properties.Resources.Str_Warning, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				return;
+			}
 			SaveSettings();
 			// The log entry is written only if SaveSettings returned without an exception.
 			CurrentComponent.WriteLog(@"@ Commercial schedule common settings was changed", MediaPlanner.Utilities.Actions.ChangeSettings);
@@ -165,9 +171,8 @@ namespace MediaPlanner.Forms
 			CurrentComponent.Settings.GetVerticalGridColumnByType(VerticalGridColumn.OccupationTimeColumn).Visible = VerticalOccupationTimeColumnCheck.Checked;
 			CurrentComponent.Settings.CascadeMediaplanSelection = CascadeMediaplanSelectionCheck.Checked;
 			
-			// The text box is not restricted to digits. Non-numeric or empty text makes
-			// Convert.ToInt32 throw, after the assignments above have already been made, and
-			// ApplyBtn_Click then skips the log and DialogResult.
+			// The text box is not restricted to digits; ApplyBtn_Click has already checked that it
+			// parses.
 			CurrentComponent.Settings.AdvertisingVerticalGridCellWidth = Convert.ToInt32(VerticalGridWidthTextEdit.Text);
 			
 			//цвета
