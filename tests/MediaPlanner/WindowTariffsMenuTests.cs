@@ -187,6 +187,52 @@ namespace Tests.MediaPlanner
         }
 
         [Fact]
+        public void RemovingADiscountFromAUsedScaleLeavesItOnTheUsedScale()
+        {
+            using (var w = new W())
+            {
+                InScaleList(w, select =>
+                {
+                    W.WhenShown<TariffScaleCreateForm>(create => { W.Field<TextBox>(create, "nameTextBox").Text = "Базовая"; W.Field<Button>(create, "okButton").PerformClick(); });
+                    W.WhenShown<TariffScaleForm>(form =>
+                    {
+                        W.WhenShown<DiscountEditForm>(discount =>
+                        {
+                            W.Field<TextBox>(discount, "nameTextBox").Text = "Сезонная";
+                            W.Field<NumericUpDown>(discount, "maxUpDown").Value = 20;
+                            W.Field<NumericUpDown>(discount, "defaultUpDown").Value = 10;
+                            W.Field<Button>(discount, "okButton").PerformClick();
+                        });
+                        W.Field<TextBox>(form, "maxDiscountRateTextBox").Text = "25";
+                        W.Field<ToolStripButton>(form, "addDiscountButton").PerformClick();
+                        W.Field<Button>(form, "saveButton").PerformClick();
+                    });
+                    W.Field<ToolStripButton>(select, "newScaleToolStripButton").PerformClick();
+                });
+                TariffScale used = w.Db.GetTariffScales().Single();
+                SeedPlan(w, used);
+
+                InScaleList(w, select =>
+                {
+                    SelectScale(select, "Базовая");
+                    W.AnswerMessageBox(DialogResult.OK);
+                    W.WhenShown<TariffScaleForm>(form =>
+                    {
+                        W.Field<DataGridView>(form, "discountsGrid").Rows.Cast<DataGridViewRow>().Single(r => r.Cells.Cast<DataGridViewCell>().Any(c => "Сезонная".Equals(c.Value))).Selected = true;
+                        W.Field<ToolStripButton>(form, "deleteDiscountBtn").PerformClick();
+                        W.WhenShown<EditStringItemForm>(copy => { copy.StringName = "Базовая-2"; W.Field<Button>(copy, "okButton").PerformClick(); });
+                        W.Field<Button>(form, "saveButton").PerformClick();
+                    });
+                    W.Field<ToolStripButton>(select, "editScaleToolStripButton").PerformClick();
+                });
+
+                Assert.Empty(w.Errors);
+                Assert.Contains(w.Db.GetDiscountValues(used), d => d.Name == "Сезонная");
+                Assert.DoesNotContain(w.Db.GetDiscountValues(w.Db.GetTariffScales().Single(s => s.Name == "Базовая-2")), d => d.Name == "Сезонная");
+            }
+        }
+
+        [Fact]
         public void FrequenciesListTheSchedulesOfTheChosenNetwork()
         {
             using (var w = new W())
