@@ -231,6 +231,35 @@ namespace Tests.MediaPlanner
             });
         }
 
+        // Under a percentage bonus limit, the plan's only spot, a bonus one, is removed and saved.
+        [Fact]
+        public void BonusSpotIsRemovedUnderAPercentageBonusLimit()
+        {
+            using (var w = new MediaPlannerWindow())
+            {
+                MediaPlan plan = Seed(w);
+                plan.TariffScale.MaxBonusSpots = "100%";
+                w.Db.UpdateTariffScale(plan.TariffScale);
+                MediaPlanForm form = Open(w);
+                try
+                {
+                    var grid = MediaPlannerWindow.Field<PlanningGrid>(form, "planningGrid");
+                    CellLocation cell = Cell(w, grid, 14);
+                    Command(w, grid, cell, "MP_ADD");
+                    Command(w, grid, cell, "MP_ADD_BONUS");
+                    Apply(w, form);
+                    w.Ui(() => form.Close());
+                    form = Open(w);
+                    grid = MediaPlannerWindow.Field<PlanningGrid>(form, "planningGrid");
+                    Command(w, grid, new CellLocation(cell.Row, 0), "MP_REMOVE");
+                    Apply(w, form);
+                    Assert.Equal("", Positions(w));
+                }
+                finally { w.Ui(() => { foreach (IEditForm f in Application.OpenForms.OfType<MediaPlanForm>().ToList()) f.Close(false); }); }
+                Assert.Empty(w.Errors);
+            }
+        }
+
         // The status strip's buttons take a plan with a placed spot through reservation to "Закрыт",
         // another from "В эфире" to "Заблокирован"; each step is confirmed, saved by OK and reopened
         // (an on-air plan opens read-only until "Редактировать").
