@@ -107,7 +107,7 @@ namespace Tests.SqlServer
                 var tran = conn.BeginTransaction();
                 var added = Select(conn, tran, @"SET NUMERIC_ROUNDABORT OFF
                           SET ANSI_NULLS, ANSI_PADDING, ANSI_WARNINGS, ARITHABORT, CONCAT_NULL_YIELDS_NULL, QUOTED_IDENTIFIER ON 
-                          SET DATEFORMAT ymd " + Batch("MediaPlanDBAccessor.9.cs", "GetMpPositionsInsertQuery"), "@_sXML", xml);
+                          SET DATEFORMAT ymd " + Batch("MediaPlanDBAccessor.TableViewsAndQueryBuilding.cs", "GetMpPositionsInsertQuery"), "@_sXML", xml);
                 tran.Commit();
 
                 Assert.Equal(new[] { 1, 2 }, new[] { (int)added.Rows[0]["id"], (int)added.Rows[1]["id"] });
@@ -131,7 +131,7 @@ namespace Tests.SqlServer
                     "INSERT INTO mp_positions(mediaplans_id, users_id, date, block_number, plan_number, version) VALUES (" + plan + ", 1, '2024-03-04 06:15:00.000', 1, 1, 0), (" + plan + ", 1, '2024-03-04 07:15:00.000', 1, 2, 1);" +
                     "INSERT INTO mp_position_replacement(position_id, schedules_id, placementMethod) VALUES (1, 1, 2), (2, 1, 2)", conn, tran).ExecuteNonQuery();
 
-                var copy = new SqlCommand(string.Format(Batch("MediaPlanDBAccessor.11.cs", "CopyMediaPlan("), "1"), conn, tran);
+                var copy = new SqlCommand(string.Format(Batch("MediaPlanDBAccessor.CopyAndExtract.cs", "CopyMediaPlan("), "1"), conn, tran);
                 copy.Parameters.AddWithValue("oldMpId", plan);
                 copy.Parameters.AddWithValue("mpType", 0);
                 copy.Parameters.AddWithValue("newMpName", "Summer copy");
