@@ -750,7 +750,7 @@ namespace MediaPlanner
                 if (!mp.NumberPhonogramsMap.ContainsKey(plan_number))
                     continue;
                 phRef.Value = mp.NumberPhonogramsMap[plan_number];
-                // #5223 items in column "plan_number" are meaningless, therefore null value can be got.
+                // Items in column "plan_number" are meaningless, therefore null value can be got.
                 if (phRef.Value != null)
                 {
                     phRef.Version = (int)dr["version"];
