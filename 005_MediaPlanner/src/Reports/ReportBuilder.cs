@@ -55,13 +55,10 @@ namespace MediaPlanner.Reports
 
             // The element is created in the tractt namespace with its prefix, like the root.
             var rd = resultDoc.CreateElement(tracctPrefix, "report-data", tracctNamespace);
-            rd.Prefix = tracctPrefix;
 
             var hd = resultDoc.CreateElement(tracctPrefix, "header", tracctNamespace);
-            hd.Prefix = tracctPrefix;
 
             var td = resultDoc.CreateElement(tracctPrefix, "templates", tracctNamespace);
-            td.Prefix = tracctPrefix;
 
             foreach (var dataItem in data)
             {
