@@ -61,7 +61,7 @@ namespace Tests.SqlServer
                 cmd.Parameters.AddWithValue("@settings", new byte[] { 1, 2, 3 });
                 Assert.Equal(1, cmd.ExecuteNonQuery());
             }
-            // MediaPlanDBAccessor.GetLastIdentity
+            // the table's last identity
             using (var cmd = new SqlCommand("select IDENT_CURRENT(@tableName)", conn, tran))
             {
                 cmd.Parameters.AddWithValue("@tableName", "mp_mediaplans");
