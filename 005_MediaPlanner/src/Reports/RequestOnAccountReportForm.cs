@@ -40,7 +40,7 @@ namespace MediaPlanner.Reports
 			this.organizationComboBox.ValueMember = "Id";
 			this.accountsComboBox.DisplayMember = "Number";
 			this.accountsComboBox.ValueMember = "Id";
-			this.account = (Account)null;
+			this.account = null;
 			this.id = -1;
 		}
 
@@ -68,9 +68,9 @@ namespace MediaPlanner.Reports
 
 		private void covenanteeComboBox_SelectedIndexChanged(object sender, EventArgs e)
 		{
-			Covenantee selectedItem = (Covenantee)this.covenanteeComboBox.SelectedItem;
-			List<Organization> organizations = this.component.DataAccessor.GetOrganizations(selectedItem);
-			this.organizationComboBox.DataSource = (object)organizations;
+			Covenantee covenantee = (Covenantee)this.covenanteeComboBox.SelectedItem;
+			List<Organization> organizations = this.component.DataAccessor.GetOrganizations(covenantee);
+			this.organizationComboBox.DataSource = organizations;
 			this.RefreshAccounts();
 		}
 
@@ -98,7 +98,7 @@ namespace MediaPlanner.Reports
 			// An account passed to the constructor overrides the combo boxes. Once the user picks
 			// an account, OnAccountSelectionChanged replaces this field, so the selection then
 			// takes effect here too.
-			if (this.account != (Account)null)
+			if (this.account != null)
 			{
 				organization = this.account.Organization;
 				account = this.account;
@@ -106,49 +106,38 @@ namespace MediaPlanner.Reports
 			switch (key)
 			{
 				case "juridicalDetails":
-					if (organization != (Organization)null)
+					if (organization != null)
 					{
 						List<OrganizationAttribute> organizationAttributes = this.component.DataAccessor.GetOrganizationAttributes(organization);
-						string str1 = "";
+						string details = "";
 						foreach (OrganizationAttribute organizationAttribute in organizationAttributes)
 						{
-							string str2 = str1;
 							// Attributes are concatenated as "Name Value;" pairs with no separator
 							// between entries, for example "INN 123;KPP 456;".
-							str1 = str2 + organizationAttribute.Name + " " + organizationAttribute.Value + ";";
+							details = details + organizationAttribute.Name + " " + organizationAttribute.Value + ";";
 						}
-						return str1;
+						return details;
 					}
 					else
 						break;
 				case "rollCount":
-					int? amount1 = account.Amount;
-					int num1 = amount1.HasValue ? amount1.GetValueOrDefault() : 0;
-					return num1.ToString();
+					return (account.Amount ?? 0).ToString();
 				case "rollPrice":
-					if (account == (Account)null)
+					if (account == null)
 						return "0";
 					if (!account.Price.HasValue)
 						return "0";
-					int? amount2 = account.Amount;
-					if (!amount2.HasValue)
+					if (!account.Amount.HasValue)
 						return "0";
-					int? amount3 = account.Amount;
-					int num2 = 0;
 					// A zero amount returns "0" instead of dividing. For example, price 1500 with
 					// amount 3 gives "500.00".
-					if (amount3.GetValueOrDefault() == num2 && amount3.HasValue)
+					if (account.Amount == 0)
 						return "0";
-					decimal? price1 = account.Price;
-					decimal num3 = price1.Value;
-					int? amount4 = account.Amount;
-					decimal num4 = (decimal)amount4.Value;
-					decimal num5 = num3 / num4;
-					return num5.ToString("N2");
+					return (account.Price.Value / (decimal)account.Amount.Value).ToString("N2");
 				case "manager":
 					return account.Covenantee.ResponsibleManager.FullName;
 				case "contractor":
-					if (organization != (Organization)null)
+					if (organization != null)
 						return organization.Name;
 					else
 						return string.Empty;
@@ -156,21 +145,17 @@ namespace MediaPlanner.Reports
 					DateTime? date = account.Date;
 					return !date.HasValue ? string.Empty : date.Value.ToShortDateString();
 				case "TotalPrice":
-					decimal? price2 = account.Price;
-					decimal num6 = price2.HasValue ? price2.GetValueOrDefault() : 0.0M;
-					return num6.ToString("N2");
+					return (account.Price ?? 0.0M).ToString("N2");
 				case "TotalPriceWithVat":
-					decimal? price3 = account.Price;
 					// VatCoeff is a fraction added on top of the net price. For example, price
 					// 1000 with VatCoeff 0.2 gives "1,200.00" (group separators depend on the
 					// current culture).
-					decimal num7 = (price3.HasValue ? price3.GetValueOrDefault() : 0.0M) * (1.0M + this.component.VatCoeff);
-					return num7.ToString("N2");
+					return ((account.Price ?? 0.0M) * (1.0M + this.component.VatCoeff)).ToString("N2");
 				case "billNumber":
 					return account.Number;
 			}
 			// Keys not listed above return null.
-			return (string)null;
+			return null;
 		}
 
 		public string ReportName
@@ -179,53 +164,51 @@ namespace MediaPlanner.Reports
 			{
 				// The report name is the account's id and number joined by an underscore, for
 				// example "42_A-17".
-				return string.Format("{0}_{1}", (object)this.account.Id, (object)this.account.Number);
+				return string.Format("{0}_{1}", this.account.Id, this.account.Number);
 			}
 		}
 
 		public Dictionary<string, XmlDocument> GetTable()
 		{
 			Organization organization = (Organization)this.organizationComboBox.SelectedItem;
-			if (this.account != (Account)null)
+			if (this.account != null)
 				organization = this.account.Organization;
-			XmlDocument doc = (XmlDocument)null;
-			doc = new XmlDocument();
+			XmlDocument doc = new XmlDocument();
 			// The root holds an unnamed report-data element first, then the "attrInfo" table. The
 			// spotsInfo and additionServiceInfo tables follow in that order.
-			XmlNode node1 = doc.CreateNode(XmlNodeType.Element, "tractt:tract-data", "urn:www.tract.ru:solrovan2:report-template");
-			doc.AppendChild(node1);
-			XmlNode node2 = doc.CreateNode(XmlNodeType.Element, "tractt:report-data", string.Empty);
-			node1.AppendChild(node2);
-			XmlNode node3 = doc.CreateNode(XmlNodeType.Element, "tractt:report-data", string.Empty);
-			XmlAttribute attribute1 = doc.CreateAttribute("tableName");
-			attribute1.Value = "attrInfo";
-			node3.Attributes.Append(attribute1);
-			node1.AppendChild(node3);
-			if (organization != (Organization)null)
+			XmlNode rootNode = doc.CreateNode(XmlNodeType.Element, "tractt:tract-data", "urn:www.tract.ru:solrovan2:report-template");
+			doc.AppendChild(rootNode);
+			rootNode.AppendChild(doc.CreateNode(XmlNodeType.Element, "tractt:report-data", string.Empty));
+			XmlNode tableNode = doc.CreateNode(XmlNodeType.Element, "tractt:report-data", string.Empty);
+			XmlAttribute attrInfoTableName = doc.CreateAttribute("tableName");
+			attrInfoTableName.Value = "attrInfo";
+			tableNode.Attributes.Append(attrInfoTableName);
+			rootNode.AppendChild(tableNode);
+			if (organization != null)
 			{
 				List<OrganizationAttribute> organizationAttributes = this.component.DataAccessor.GetOrganizationAttributes(organization);
 				using (List<OrganizationAttribute>.Enumerator enumerator = organizationAttributes.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
-						OrganizationAttribute current = enumerator.Current;
+						OrganizationAttribute organizationAttribute = enumerator.Current;
 						XmlNode element = doc.CreateNode(XmlNodeType.Element, "item", "urn:www.tract.ru:solrovan2:report-template");
-						element.AppendChild((XmlNode)ReportHelper.CreateColumn(doc, "attrName", current.Name));
-						element.AppendChild((XmlNode)ReportHelper.CreateColumn(doc, "attrValue", current.Value));
-						node3.AppendChild(element);
+						element.AppendChild(ReportHelper.CreateColumn(doc, "attrName", organizationAttribute.Name));
+						element.AppendChild(ReportHelper.CreateColumn(doc, "attrValue", organizationAttribute.Value));
+						tableNode.AppendChild(element);
 					}
 				}
 			}
-			if (this.account != (Account)null)
+			if (this.account != null)
 			{
 				List<AccountMediaPlan> accountMediaplans = this.account.AccountMediaplans;
-				using (List<AccountMediaPlan>.Enumerator enumerator1 = accountMediaplans.GetEnumerator())
+				using (List<AccountMediaPlan>.Enumerator enumerator = accountMediaplans.GetEnumerator())
 				{
-					while (enumerator1.MoveNext())
+					while (enumerator.MoveNext())
 					{
-						AccountMediaPlan current1 = enumerator1.Current;
-						MediaPlan mediaPlan = current1.MediaPlan;
-						if (mediaPlan != (MediaPlan)null)
+						AccountMediaPlan accountMediaPlan = enumerator.Current;
+						MediaPlan mediaPlan = accountMediaPlan.MediaPlan;
+						if (mediaPlan != null)
 						{
 							MediaGrid mediaGrid = this.component.GetMediaGrid(mediaPlan.Network);
 							MediaGridView mediaGridView = new MediaGridView(mediaGrid, mediaPlan, null, mediaPlan.BeginDate, mediaPlan.EndDate, false);
@@ -234,75 +217,75 @@ namespace MediaPlanner.Reports
 							// others from version 0. The range and CurrentVersion are pinned to
 							// the same value so GetSpotCost, which filters on CurrentVersion,
 							// counts only that version.
-							int num = (short)mediaPlan.Status > 3 ? 1 : 0;
-							mediaGridView.SetVersionRange(num, num);
-							mediaGridView.CurrentVersion = num;
+							int version = (short)mediaPlan.Status > 3 ? 1 : 0;
+							mediaGridView.SetVersionRange(version, version);
+							mediaGridView.CurrentVersion = version;
 							Tariffication tariffication = new Tariffication(this.component);
 							tariffication.UseDiscounts = true;
 							tariffication.MediaPlan = mediaPlan;
 							tariffication.MediaGridView = mediaGridView;
 							tariffication.Discounts = mediaPlan.UsedDiscounts;
 							tariffication.SetupTariffScale(mediaPlan.TariffScale);
-							Dictionary<Phonogram, int> forPhonograms = mediaGridView.GetAllBonusCountForPhonograms();
+							Dictionary<Phonogram, int> bonusCounts = mediaGridView.GetAllBonusCountForPhonograms();
 							// Each media plan gets its own "spotsInfo" table element, so an
 							// account with several plans yields several spotsInfo tables in plan
-							// order. node3 is reused so the service table below starts fresh.
-							node3 = doc.CreateNode(XmlNodeType.Element, "tractt:report-data", string.Empty);
-							XmlAttribute attribute2 = doc.CreateAttribute("tableName");
-							attribute2.Value = "spotsInfo";
-							node3.Attributes.Append(attribute2);
-							node1.AppendChild(node3);
-							XmlNode element1 = doc.CreateNode(XmlNodeType.Element, "MediaPlan", "urn:www.tract.ru:solrovan2:report-template");
-							element1.AppendChild((XmlNode)ReportHelper.CreateColumn(doc, "Id", mediaPlan.Id.ToString()));
-							element1.AppendChild((XmlNode)ReportHelper.CreateColumn(doc, "BeginDate", mediaPlan.BeginDate.ToShortDateString()));
-							element1.AppendChild((XmlNode)ReportHelper.CreateColumn(doc, "EndDate", mediaPlan.EndDate.ToShortDateString()));
-							element1.AppendChild((XmlNode)ReportHelper.CreateColumn(doc, "Name", mediaPlan.Name));
-							element1.AppendChild((XmlNode)ReportHelper.CreateColumn(doc, "Network", mediaPlan.Network.Name));
-							element1.AppendChild((XmlNode)ReportHelper.CreateColumn(doc, "Schedule", mediaPlan.Schedule.Name));
-							node3.AppendChild(element1);
+							// order. tableNode is reused so the service table below starts fresh.
+							tableNode = doc.CreateNode(XmlNodeType.Element, "tractt:report-data", string.Empty);
+							XmlAttribute spotsInfoTableName = doc.CreateAttribute("tableName");
+							spotsInfoTableName.Value = "spotsInfo";
+							tableNode.Attributes.Append(spotsInfoTableName);
+							rootNode.AppendChild(tableNode);
+							XmlNode mediaPlanElement = doc.CreateNode(XmlNodeType.Element, "MediaPlan", "urn:www.tract.ru:solrovan2:report-template");
+							mediaPlanElement.AppendChild(ReportHelper.CreateColumn(doc, "Id", mediaPlan.Id.ToString()));
+							mediaPlanElement.AppendChild(ReportHelper.CreateColumn(doc, "BeginDate", mediaPlan.BeginDate.ToShortDateString()));
+							mediaPlanElement.AppendChild(ReportHelper.CreateColumn(doc, "EndDate", mediaPlan.EndDate.ToShortDateString()));
+							mediaPlanElement.AppendChild(ReportHelper.CreateColumn(doc, "Name", mediaPlan.Name));
+							mediaPlanElement.AppendChild(ReportHelper.CreateColumn(doc, "Network", mediaPlan.Network.Name));
+							mediaPlanElement.AppendChild(ReportHelper.CreateColumn(doc, "Schedule", mediaPlan.Schedule.Name));
+							tableNode.AppendChild(mediaPlanElement);
 							decimal discount = this.GetDiscount(tariffication);
 							foreach (Phonogram phonogram in mediaPlan.Phonograms)
 							{
-								XmlNode element2 = doc.CreateNode(XmlNodeType.Element, "Spot", "urn:www.tract.ru:solrovan2:report-template");
-								element2.AppendChild((XmlNode)ReportHelper.CreateColumn(doc, "Id", phonogram.Id.ToString()));
-								element2.AppendChild((XmlNode)ReportHelper.CreateColumn(doc, "DbId", phonogram.DDB_ID.ToString()));
-								element2.AppendChild((XmlNode)ReportHelper.CreateColumn(doc, "PlanNumber", phonogram.PlanNumber.ToString()));
+								XmlNode spotElement = doc.CreateNode(XmlNodeType.Element, "Spot", "urn:www.tract.ru:solrovan2:report-template");
+								spotElement.AppendChild(ReportHelper.CreateColumn(doc, "Id", phonogram.Id.ToString()));
+								spotElement.AppendChild(ReportHelper.CreateColumn(doc, "DbId", phonogram.DDB_ID.ToString()));
+								spotElement.AppendChild(ReportHelper.CreateColumn(doc, "PlanNumber", phonogram.PlanNumber.ToString()));
 								// Phonogram text is XML-escaped before it is stored in the column.
-								element2.AppendChild((XmlNode)ReportHelper.CreateColumn(doc, "Text", System.Security.SecurityElement.Escape(phonogram.Text)));
-								element2.AppendChild((XmlNode)ReportHelper.CreateColumn(doc, "Count", phonogram.SpotsCount.ToString()));
-								int num2;
+								spotElement.AppendChild(ReportHelper.CreateColumn(doc, "Text", System.Security.SecurityElement.Escape(phonogram.Text)));
+								spotElement.AppendChild(ReportHelper.CreateColumn(doc, "Count", phonogram.SpotsCount.ToString()));
+								int bonusCount;
 								// Phonograms with no entry in the bonus map are reported with a
 								// bonus count of 0.
-								if (!forPhonograms.TryGetValue(phonogram, out num2))
-									num2 = 0;
-								element2.AppendChild((XmlNode)ReportHelper.CreateColumn(doc, "BonusCount", num2.ToString()));
+								if (!bonusCounts.TryGetValue(phonogram, out bonusCount))
+									bonusCount = 0;
+								spotElement.AppendChild(ReportHelper.CreateColumn(doc, "BonusCount", bonusCount.ToString()));
 								decimal spotCost = this.GetSpotCost(mediaGridView, tariffication, phonogram.Id);
 								// The discount is a percentage taken off the undiscounted cost.
 								// For example, cost 1000.00 with discounts summing to 15 gives
 								// 850.00; with VatCoeff 0.2 that becomes 1020.00, and the
 								// undiscounted cost with VAT is 1200.00.
-								decimal num3 = spotCost - spotCost * discount / 100M;
-								decimal num4 = spotCost * (1.0M + this.component.VatCoeff);
-								decimal num5 = num3 * (1.0M + this.component.VatCoeff);
-								element2.AppendChild((XmlNode)ReportHelper.CreateColumn(doc, "Cost", spotCost.ToString("N2")));
-								element2.AppendChild((XmlNode)ReportHelper.CreateColumn(doc, "CostWithVat", num4.ToString("N2")));
-								element2.AppendChild((XmlNode)ReportHelper.CreateColumn(doc, "DiscountCost", num3.ToString("N2")));
-								element2.AppendChild((XmlNode)ReportHelper.CreateColumn(doc, "DiscountCostWithVat", num5.ToString("N2")));
+								decimal discountCost = spotCost - spotCost * discount / 100M;
+								decimal costWithVat = spotCost * (1.0M + this.component.VatCoeff);
+								decimal discountCostWithVat = discountCost * (1.0M + this.component.VatCoeff);
+								spotElement.AppendChild(ReportHelper.CreateColumn(doc, "Cost", spotCost.ToString("N2")));
+								spotElement.AppendChild(ReportHelper.CreateColumn(doc, "CostWithVat", costWithVat.ToString("N2")));
+								spotElement.AppendChild(ReportHelper.CreateColumn(doc, "DiscountCost", discountCost.ToString("N2")));
+								spotElement.AppendChild(ReportHelper.CreateColumn(doc, "DiscountCostWithVat", discountCostWithVat.ToString("N2")));
 								// The per-spot average falls back to "0" when there are no spots,
 								// which avoids dividing by zero.
-								element2.AppendChild((XmlNode)ReportHelper.CreateColumn(doc, "MiddleOneSpotCost", phonogram.SpotsCount > 0 ? (spotCost / (decimal)phonogram.SpotsCount).ToString("N2") : "0"));
-								element2.AppendChild((XmlNode)ReportHelper.CreateColumn(doc, "MiddleOneSpotDiscountCost", phonogram.SpotsCount > 0 ? (num3 / (decimal)phonogram.SpotsCount).ToString("N2") : "0"));
-								node3.AppendChild(element2);
+								spotElement.AppendChild(ReportHelper.CreateColumn(doc, "MiddleOneSpotCost", phonogram.SpotsCount > 0 ? (spotCost / (decimal)phonogram.SpotsCount).ToString("N2") : "0"));
+								spotElement.AppendChild(ReportHelper.CreateColumn(doc, "MiddleOneSpotDiscountCost", phonogram.SpotsCount > 0 ? (discountCost / (decimal)phonogram.SpotsCount).ToString("N2") : "0"));
+								tableNode.AppendChild(spotElement);
 							}
 						}
 					}
 				}
 			}
-			node3 = doc.CreateNode(XmlNodeType.Element, "tractt:report-data", string.Empty);
-			XmlAttribute attribute3 = doc.CreateAttribute("tableName");
-			attribute3.Value = "additionServiceInfo";
-			node3.Attributes.Append(attribute3);
-			node1.AppendChild(node3);
+			tableNode = doc.CreateNode(XmlNodeType.Element, "tractt:report-data", string.Empty);
+			XmlAttribute serviceInfoTableName = doc.CreateAttribute("tableName");
+			serviceInfoTableName.Value = "additionServiceInfo";
+			tableNode.Attributes.Append(serviceInfoTableName);
+			rootNode.AppendChild(tableNode);
 			// Services come from the selected or supplied account, or are loaded by id when
 			// neither is set.
 			Account account = this.account ?? this.component.DataAccessor.GetAccount(this.id);
@@ -311,12 +294,12 @@ namespace MediaPlanner.Reports
 			{
 				while (enumerator.MoveNext())
 				{
-					AccountService current = enumerator.Current;
+					AccountService accountService = enumerator.Current;
 					XmlNode element = doc.CreateNode(XmlNodeType.Element, "AccountService", "urn:www.tract.ru:solrovan2:report-template");
-					element.AppendChild((XmlNode)ReportHelper.CreateColumn(doc, "ServiceName", current.ServiceName));
+					element.AppendChild(ReportHelper.CreateColumn(doc, "ServiceName", accountService.ServiceName));
 					// A service with no cost gets an empty string rather than "0".
-					element.AppendChild((XmlNode)ReportHelper.CreateColumn(doc, "ServiceCost", current.ServiceCost.HasValue ? current.ServiceCost.Value.ToString("N2") : ""));
-					node3.AppendChild(element);
+					element.AppendChild(ReportHelper.CreateColumn(doc, "ServiceCost", accountService.ServiceCost.HasValue ? accountService.ServiceCost.Value.ToString("N2") : ""));
+					tableNode.AppendChild(element);
 				}
 			}
 			// The whole report is returned as a single document under the empty-string key.
@@ -331,7 +314,7 @@ namespace MediaPlanner.Reports
 
 		private decimal GetSpotCost(MediaGridView gridView, Tariffication tariffication, int phId)
 		{
-			decimal num1 = 0.0M;
+			decimal cost = 0.0M;
 			for (int columnIndex = 0; columnIndex != gridView.ColumnsCount; ++columnIndex)
 			{
 				for (int rowIndex = 0; rowIndex != gridView.RowsCount; ++rowIndex)
@@ -339,55 +322,55 @@ namespace MediaPlanner.Reports
 					if (gridView.HasBlock(columnIndex, rowIndex))
 					{
 						GridBlock block = gridView.GetBlock(columnIndex, rowIndex);
-						if (!(block == (GridBlock)null))
+						if (!(block == null))
 						{
 							ReferenceSet<Phonogram> phonograms = block.Phonograms;
 							// Only references to this phonogram in the grid's current version
 							// count. The cost is summed over every block that holds it.
-							Predicate<ReferenceSet<Phonogram>.ReferenceItem> match = (Predicate<ReferenceSet<Phonogram>.ReferenceItem>)(phRef => phRef.Value.Id == phId && phRef.Version == gridView.CurrentVersion);
+							Predicate<ReferenceSet<Phonogram>.ReferenceItem> match = phRef => phRef.Value.Id == phId && phRef.Version == gridView.CurrentVersion;
 							ReferenceSet<Phonogram>.ReferenceItem referenceItem = phonograms.FindReference(match);
 							if (referenceItem != null)
-								num1 += tariffication.GetSpotCost(block, referenceItem);
+								cost += tariffication.GetSpotCost(block, referenceItem);
 						}
 					}
 				}
 			}
-			return num1;
+			return cost;
 		}
 
 		private decimal GetDiscount(Tariffication tariffication)
 		{
-			decimal num = 0M;
+			decimal discount = 0M;
 			foreach (UsedDiscount usedDiscount in tariffication.Discounts)
 			{
 				// Discounts with no type, or whose type is marked ShowInReport, are added together
 				// as plain percentages. Other discounts are left out of the reported figure.
-				if ((BusinessEntity)usedDiscount.Discount.Type == (BusinessEntity)null || usedDiscount.Discount.Type.ShowInReport)
-					num += (decimal)(double)usedDiscount.Value;
+				if (usedDiscount.Discount.Type == null || usedDiscount.Discount.Type.ShowInReport)
+					discount += (decimal)usedDiscount.Value;
 			}
-			return num;
+			return discount;
 		}
 
 		private void RequestOnAccountReportForm_Load(object sender, EventArgs e)
 		{
 			List<Covenantee> covenantees = this.component.DataAccessor.GetCovenantees();
-			this.covenanteeComboBox.DataSource = (object)covenantees;
+			this.covenanteeComboBox.DataSource = covenantees;
 			// An id of -1 means nothing is preselected. Otherwise the order matters: selecting the
 			// covenantee reloads the organization list, and selecting the organization reloads the
 			// account list. The account can only be selected after both lists have been refreshed.
 			if (this.id == -1)
 				return;
 			Account account = this.component.DataAccessor.GetAccount(this.id);
-			this.covenanteeComboBox.SelectedItem = (object)account.Covenantee;
-			this.organizationComboBox.SelectedItem = (object)account.Organization;
-			this.accountsComboBox.SelectedItem = (object)account;
+			this.covenanteeComboBox.SelectedItem = account.Covenantee;
+			this.organizationComboBox.SelectedItem = account.Organization;
+			this.accountsComboBox.SelectedItem = account;
 		}
 
 		private void RefreshAccounts()
 		{
-			Covenantee selectedItem1 = (Covenantee)this.covenanteeComboBox.SelectedItem;
-			Organization selectedItem2 = (Organization)this.organizationComboBox.SelectedItem;
-			this.accountsComboBox.DataSource = (object)this.component.DataAccessor.GetAccounts(selectedItem1, selectedItem2);
+			Covenantee covenantee = (Covenantee)this.covenanteeComboBox.SelectedItem;
+			Organization organization = (Organization)this.organizationComboBox.SelectedItem;
+			this.accountsComboBox.DataSource = this.component.DataAccessor.GetAccounts(covenantee, organization);
 			// Accept stays disabled while the current covenantee and organization have no
 			// accounts.
 			this.acceptButton.Enabled = this.accountsComboBox.Items.Count != 0;
@@ -396,15 +379,15 @@ namespace MediaPlanner.Reports
 		private void OnAccountSelectionChanged(object sender, EventArgs e)
 		{
 			this.account = (Account)this.accountsComboBox.SelectedItem;
-			if (this.account == (Account)null)
+			if (this.account == null)
 				return;
-			string str = string.Empty;
+			string mediaPlanNames = string.Empty;
 			foreach (AccountMediaPlan accountMediaplan in this.account.AccountMediaplans)
 			{
-				if (accountMediaplan.MediaPlan != (MediaPlan)null)
-					str += string.Format("{0}; ", (object)accountMediaplan.MediaPlan.Name);
+				if (accountMediaplan.MediaPlan != null)
+					mediaPlanNames += string.Format("{0}; ", accountMediaplan.MediaPlan.Name);
 			}
-			this.mediaplansLabel.Text = str;
+			this.mediaplansLabel.Text = mediaPlanNames;
 		}
 
 		protected override void Dispose(bool disposing)
@@ -433,62 +416,62 @@ namespace MediaPlanner.Reports
 			this.mediaPlanGroupBox.SuspendLayout();
 			this.groupBox1.SuspendLayout();
 			this.SuspendLayout();
-			resources.ApplyResources((object)this.covenanteeGroupBox, "covenanteeGroupBox");
-			this.covenanteeGroupBox.Controls.Add((Control)this.organizationComboBox);
-			this.covenanteeGroupBox.Controls.Add((Control)this.organizationLabel);
-			this.covenanteeGroupBox.Controls.Add((Control)this.covenanteeComboBox);
-			this.covenanteeGroupBox.Controls.Add((Control)this.covenanteeNameLabel);
+			resources.ApplyResources(this.covenanteeGroupBox, "covenanteeGroupBox");
+			this.covenanteeGroupBox.Controls.Add(this.organizationComboBox);
+			this.covenanteeGroupBox.Controls.Add(this.organizationLabel);
+			this.covenanteeGroupBox.Controls.Add(this.covenanteeComboBox);
+			this.covenanteeGroupBox.Controls.Add(this.covenanteeNameLabel);
 			this.covenanteeGroupBox.Name = "covenanteeGroupBox";
 			this.covenanteeGroupBox.TabStop = false;
-			resources.ApplyResources((object)this.organizationComboBox, "organizationComboBox");
+			resources.ApplyResources(this.organizationComboBox, "organizationComboBox");
 			this.organizationComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
 			this.organizationComboBox.FormattingEnabled = true;
 			this.organizationComboBox.Name = "organizationComboBox";
 			this.organizationComboBox.SelectedIndexChanged += new EventHandler(this.organizationComboBox_SelectedIndexChanged);
-			resources.ApplyResources((object)this.organizationLabel, "organizationLabel");
+			resources.ApplyResources(this.organizationLabel, "organizationLabel");
 			this.organizationLabel.Name = "organizationLabel";
-			resources.ApplyResources((object)this.covenanteeComboBox, "covenanteeComboBox");
+			resources.ApplyResources(this.covenanteeComboBox, "covenanteeComboBox");
 			this.covenanteeComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
 			this.covenanteeComboBox.FormattingEnabled = true;
 			this.covenanteeComboBox.Name = "covenanteeComboBox";
 			this.covenanteeComboBox.SelectedIndexChanged += new EventHandler(this.covenanteeComboBox_SelectedIndexChanged);
-			resources.ApplyResources((object)this.covenanteeNameLabel, "covenanteeNameLabel");
+			resources.ApplyResources(this.covenanteeNameLabel, "covenanteeNameLabel");
 			this.covenanteeNameLabel.Name = "covenanteeNameLabel";
-			resources.ApplyResources((object)this.mediaPlanGroupBox, "mediaPlanGroupBox");
-			this.mediaPlanGroupBox.Controls.Add((Control)this.mediaplansLabel);
+			resources.ApplyResources(this.mediaPlanGroupBox, "mediaPlanGroupBox");
+			this.mediaPlanGroupBox.Controls.Add(this.mediaplansLabel);
 			this.mediaPlanGroupBox.Name = "mediaPlanGroupBox";
 			this.mediaPlanGroupBox.TabStop = false;
-			resources.ApplyResources((object)this.mediaplansLabel, "mediaplansLabel");
+			resources.ApplyResources(this.mediaplansLabel, "mediaplansLabel");
 			this.mediaplansLabel.Name = "mediaplansLabel";
-			resources.ApplyResources((object)this.groupBox1, "groupBox1");
-			this.groupBox1.Controls.Add((Control)this.accountsComboBox);
-			this.groupBox1.Controls.Add((Control)this.label1);
+			resources.ApplyResources(this.groupBox1, "groupBox1");
+			this.groupBox1.Controls.Add(this.accountsComboBox);
+			this.groupBox1.Controls.Add(this.label1);
 			this.groupBox1.Name = "groupBox1";
 			this.groupBox1.TabStop = false;
-			resources.ApplyResources((object)this.accountsComboBox, "accountsComboBox");
+			resources.ApplyResources(this.accountsComboBox, "accountsComboBox");
 			this.accountsComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
 			this.accountsComboBox.FormattingEnabled = true;
 			this.accountsComboBox.Name = "accountsComboBox";
 			this.accountsComboBox.SelectedIndexChanged += new EventHandler(this.OnAccountSelectionChanged);
-			resources.ApplyResources((object)this.label1, "label1");
+			resources.ApplyResources(this.label1, "label1");
 			this.label1.Name = "label1";
-			resources.ApplyResources((object)this.acceptButton, "acceptButton");
+			resources.ApplyResources(this.acceptButton, "acceptButton");
 			this.acceptButton.Name = "acceptButton";
 			this.acceptButton.UseVisualStyleBackColor = true;
 			this.acceptButton.Click += new EventHandler(this.acceptButton_Click);
-			resources.ApplyResources((object)this.cancelBtn, "cancelBtn");
+			resources.ApplyResources(this.cancelBtn, "cancelBtn");
 			this.cancelBtn.DialogResult = DialogResult.Cancel;
 			this.cancelBtn.Name = "cancelBtn";
 			this.cancelBtn.UseVisualStyleBackColor = true;
-			this.AcceptButton = (IButtonControl)this.acceptButton;
-			resources.ApplyResources((object)this, "$this");
+			this.AcceptButton = this.acceptButton;
+			resources.ApplyResources(this, "$this");
 			this.AutoScaleMode = AutoScaleMode.Font;
-			this.CancelButton = (IButtonControl)this.cancelBtn;
-			this.Controls.Add((Control)this.cancelBtn);
-			this.Controls.Add((Control)this.acceptButton);
-			this.Controls.Add((Control)this.groupBox1);
-			this.Controls.Add((Control)this.mediaPlanGroupBox);
-			this.Controls.Add((Control)this.covenanteeGroupBox);
+			this.CancelButton = this.cancelBtn;
+			this.Controls.Add(this.cancelBtn);
+			this.Controls.Add(this.acceptButton);
+			this.Controls.Add(this.groupBox1);
+			this.Controls.Add(this.mediaPlanGroupBox);
+			this.Controls.Add(this.covenanteeGroupBox);
 			this.Name = "RequestOnAccountReportForm";
 			this.ShowInTaskbar = false;
 			this.Load += new EventHandler(this.RequestOnAccountReportForm_Load);
