@@ -34,18 +34,18 @@ namespace MediaPlanner {
             }
 
             public override int GetHashCode() {
-                return ((object)this.Time).GetHashCode() ^ ((object)this.BlockType).GetHashCode();
+                return this.Time.GetHashCode() ^ this.BlockType.GetHashCode();
             }
 
             public override bool Equals(object obj) {
                 MediaGridView.RowInfo rowInfo = (MediaGridView.RowInfo)obj;
-                return ((object)this.Time).Equals((object)rowInfo.Time) && object.Equals((object)this.BlockType, (object)rowInfo.BlockType);
+                return ((object)this.Time).Equals((object)rowInfo.Time) && object.Equals(this.BlockType, rowInfo.BlockType);
             }
 
             public int CompareTo(MediaGridView.RowInfo other) {
-                int num = ((TimeSpan)this.Time).CompareTo((object)other.Time);
-                if (num != 0)
-                    return num;
+                int timeOrder = this.Time.CompareTo((object)other.Time);
+                if (timeOrder != 0)
+                    return timeOrder;
 
                 return ((Enum)this.BlockType).CompareTo((object)other.BlockType);
             }
@@ -184,7 +184,7 @@ namespace MediaPlanner {
                 if (this.Changed == null)
                     return;
 
-                this.Changed((object)this, EventArgs.Empty);
+                this.Changed(this, EventArgs.Empty);
             }
         }
 
@@ -197,7 +197,7 @@ namespace MediaPlanner {
                 if (this.Changed == null)
                     return;
 
-                this.Changed((object)this, EventArgs.Empty);
+                this.Changed(this, EventArgs.Empty);
             }
         }
 
@@ -252,7 +252,7 @@ namespace MediaPlanner {
         public void SetVersionRange(int fromVersion, int toVersion) {
             this.fromVersion = fromVersion;
             this.toVersion = toVersion;
-            this.OnMetadataChanged((EventArgs)new UpdateVersionEventArgs(fromVersion, toVersion));
+            this.OnMetadataChanged(new UpdateVersionEventArgs(fromVersion, toVersion));
             this.OnChanged(EventArgs.Empty);
         }
 
@@ -318,7 +318,7 @@ namespace MediaPlanner {
             this.mediaGrid.LoadBlocks(this.beginDate, this.endDate, -1, showProgress);
             IEnumerator<DateTime> enumerator = Utils.EachDay(this.beginDate, this.endDate).GetEnumerator();
             try {
-                while (((IEnumerator)enumerator).MoveNext()) {
+                while (enumerator.MoveNext()) {
                     GridBlockList gridBlockList = this.mediaGrid[enumerator.Current];
                     // The day lists are kept alive so that blocks edited later stay reachable.
                     // UnlockUnusedDays and Dispose release them.
@@ -339,53 +339,53 @@ namespace MediaPlanner {
             }
             finally {
                 if (enumerator != null)
-                    ((IDisposable)enumerator).Dispose();
+                    enumerator.Dispose();
             }
             // Columns come first, so the array is indexed [day, row]. GetBlock takes (x = column,
             // y = row) for the same reason.
             this.cells = new MediaPlanner.ObjectModel.GridBlock[this.ColumnsCount, this.RowsCount];
-            int index1 = 0;
-            IEnumerator<DateTime> blocksermerator2 = Utils.EachDay(this.beginDate, this.endDate).GetEnumerator();
+            int column = 0;
+            IEnumerator<DateTime> dayEnumerator = Utils.EachDay(this.beginDate, this.endDate).GetEnumerator();
             try {
-                while (((IEnumerator)blocksermerator2).MoveNext()) {
-                    DateTime current = blocksermerator2.Current;
+                while (dayEnumerator.MoveNext()) {
+                    DateTime current = dayEnumerator.Current;
                     GridBlockList gridBlockList = this.mediaGrid[current];
                     try {
-                        int index2 = 0;
-                        int index3 = 0;
+                        int blockIndex = 0;
+                        int row = 0;
                         // This is a two-pointer merge of the day's blocks against the sorted row
                         // keys. It only works if the day's blocks are ordered by DayOffset. When
                         // the times match but the types differ, the block is placed in the row of
                         // its own key and the block pointer moves.
-                        while (index2 < gridBlockList.Count && index3 < this.rows.Count) {
-                            TimeSpan dayOffset = gridBlockList[index2].DayOffset;
-                            TimeSpan time = this.rows.Keys[index3].Time;
+                        while (blockIndex < gridBlockList.Count && row < this.rows.Count) {
+                            TimeSpan dayOffset = gridBlockList[blockIndex].DayOffset;
+                            TimeSpan time = this.rows.Keys[row].Time;
                             if (dayOffset < time)
-                                ++index2;
+                                ++blockIndex;
                             else if (dayOffset > time)
-                                ++index3;
-                            else if (gridBlockList[index2].Type == this.rows.Keys[index3].BlockType)
-                                this.cells[index1, index3++] = gridBlockList[index2++];
+                                ++row;
+                            else if (gridBlockList[blockIndex].Type == this.rows.Keys[row].BlockType)
+                                this.cells[column, row++] = gridBlockList[blockIndex++];
                             else {
-                                int rowIndex = this.rows.IndexOfKey(new MediaGridView.RowInfo(dayOffset, gridBlockList[index2].Type));
+                                int rowIndex = this.rows.IndexOfKey(new MediaGridView.RowInfo(dayOffset, gridBlockList[blockIndex].Type));
                                 if (rowIndex >= 0)
-                                    this.cells[index1, rowIndex] = gridBlockList[index2];
-                                ++index2;
+                                    this.cells[column, rowIndex] = gridBlockList[blockIndex];
+                                ++blockIndex;
                             }
                         }
                         // The column index moves on once per day, even for a day with no blocks,
                         // so columns stay aligned with dates.
-                        ++index1;
+                        ++column;
                     }
                     finally {
                         if (gridBlockList != null)
-                            ((IDisposable)gridBlockList).Dispose();
+                            gridBlockList.Dispose();
                     }
                 }
             }
             finally {
-                if (blocksermerator2 != null)
-                    ((IDisposable)blocksermerator2).Dispose();
+                if (dayEnumerator != null)
+                    dayEnumerator.Dispose();
             }
             // The summary caches start empty (null). They are filled lazily by GetColumnSummary,
             // GetRowCost and GetRowCount.
@@ -399,7 +399,7 @@ namespace MediaPlanner {
             // covers. The reverse search runs only when the forward search found something.
             this.firstBlock = this.FindFirstBlock(this.beginDate, this.endDate);
             if (this.firstBlock == null) {
-                this.lastBlock = (MediaPlanner.ObjectModel.GridBlock)null;
+                this.lastBlock = null;
             }
             else {
                 this.lastBlock = this.FindLastBlock(this.beginDate, this.endDate);
@@ -413,7 +413,7 @@ namespace MediaPlanner {
         /// </summary>
         private void SetStatusFilters() {
             IDictionary<MediaPlanner.ObjectModel.MediaPlanStatus, bool> mediaPlanStatuses = this.mediaGrid.Component.Settings.MediaPlanStatuses;
-            foreach (KeyValuePair<MediaPlanner.ObjectModel.MediaPlanStatus, bool> keyValuePair in (IEnumerable<KeyValuePair<MediaPlanner.ObjectModel.MediaPlanStatus, bool>>)mediaPlanStatuses)
+            foreach (KeyValuePair<MediaPlanner.ObjectModel.MediaPlanStatus, bool> keyValuePair in mediaPlanStatuses)
                 this.statusFilters[(int)keyValuePair.Key] = keyValuePair.Value;
         }
 
@@ -427,17 +427,17 @@ namespace MediaPlanner {
                 try {
                     foreach (MediaPlanner.ObjectModel.GridBlock block in gridBlockList) {
                         foreach (MediaPlanner.ObjectModel.Phonogram phonogram in block.Phonograms.Items) {
-                            if (phonogram.MediaPlan == (MediaPlanner.ObjectModel.BusinessEntity)this.MediaPlan)
+                            if (phonogram.MediaPlan == this.MediaPlan)
                                 return block;
                         }
                     }
                 }
                 finally {
                     if (gridBlockList != null)
-                        ((IDisposable)gridBlockList).Dispose();
+                        gridBlockList.Dispose();
                 }
             }
-            return (MediaPlanner.ObjectModel.GridBlock)null;
+            return null;
         }
 
         /// <summary>
@@ -450,17 +450,17 @@ namespace MediaPlanner {
                 try {
                     foreach (MediaPlanner.ObjectModel.GridBlock block in gridBlockList.Reverse) {
                         foreach (MediaPlanner.ObjectModel.Phonogram phonogram in block.Phonograms.Items) {
-                            if (phonogram.MediaPlan == (MediaPlanner.ObjectModel.BusinessEntity)this.MediaPlan)
+                            if (phonogram.MediaPlan == this.MediaPlan)
                                 return block;
                         }
                     }
                 }
                 finally {
                     if (gridBlockList != null)
-                        ((IDisposable)gridBlockList).Dispose();
+                        gridBlockList.Dispose();
                 }
             }
-            return (MediaPlanner.ObjectModel.GridBlock)null;
+            return null;
         }
 
         /// <summary>
@@ -520,24 +520,24 @@ namespace MediaPlanner {
         public DateTime? FirstBlockDateTime {
             get {
                 MediaPlanner.ObjectModel.GridBlock gridBlock = this.firstBlock;
-                DateTime? nullable;
-                if (gridBlock == (MediaPlanner.ObjectModel.GridBlock)null)
-                    nullable = new DateTime?();
+                DateTime? blockDateTime;
+                if (gridBlock == null)
+                    blockDateTime = new DateTime?();
                 else
-                    nullable = new DateTime?(gridBlock.DateTime);
-                return nullable;
+                    blockDateTime = new DateTime?(gridBlock.DateTime);
+                return blockDateTime;
             }
         }
 
         public DateTime? LastBlockDateTime {
             get {
                 MediaPlanner.ObjectModel.GridBlock gridBlock = this.lastBlock;
-                DateTime? nullable;
-                if (gridBlock == (MediaPlanner.ObjectModel.GridBlock)null)
-                    nullable = new DateTime?();
+                DateTime? blockDateTime;
+                if (gridBlock == null)
+                    blockDateTime = new DateTime?();
                 else
-                    nullable = new DateTime?(gridBlock.DateTime);
-                return nullable;
+                    blockDateTime = new DateTime?(gridBlock.DateTime);
+                return blockDateTime;
             }
         }
 
@@ -545,7 +545,7 @@ namespace MediaPlanner {
         /// Checks the bounds of the cell array only. The cell itself may still be null.
         /// </summary>
         public bool HasBlock(int x, int y) {
-            return x >= 0 && x <= ((Array)this.cells).GetUpperBound(0) && y >= 0 && y <= ((Array)this.cells).GetUpperBound(1);
+            return x >= 0 && x <= this.cells.GetUpperBound(0) && y >= 0 && y <= this.cells.GetUpperBound(1);
         }
 
         /// <summary>
@@ -553,12 +553,12 @@ namespace MediaPlanner {
         /// </summary>
         public MediaPlanner.ObjectModel.GridBlock GetBlock(int x, int y) {
             if (y < 0)
-                return (MediaPlanner.ObjectModel.GridBlock)null;
+                return null;
             try {
                 return this.cells[x, y];
             }
             catch {
-                return (MediaPlanner.ObjectModel.GridBlock)null;
+                return null;
             }
         }
 
@@ -568,9 +568,9 @@ namespace MediaPlanner {
         /// </summary>
         public IList<MediaPlanner.ObjectModel.Phonogram> GetPhonograms(MediaPlanner.ObjectModel.GridBlock block, bool allPhonograms) {
             List<MediaPlanner.ObjectModel.Phonogram> list = new List<MediaPlanner.ObjectModel.Phonogram>();
-            foreach (MediaPlanner.ObjectModel.PhonogramRelease phonogramRelease in (IEnumerable < MediaPlanner.ObjectModel.PhonogramRelease >)this.GetPhonogramReleases(block, allPhonograms, (Func<storm.controls.planningGrid.BlockOccupationType, MediaPlanner.ObjectModel.Phonogram, bool>)null))
+            foreach (MediaPlanner.ObjectModel.PhonogramRelease phonogramRelease in this.GetPhonogramReleases(block, allPhonograms, null))
                 list.Add(phonogramRelease.Phonogram);
-            return (IList<MediaPlanner.ObjectModel.Phonogram>)list;
+            return list;
         }
 
         /// <summary>
@@ -578,25 +578,25 @@ namespace MediaPlanner {
         /// version range and status filters.
         /// </summary>
         public IList<int> GetPhonogramIndices(MediaPlanner.ObjectModel.GridBlock block, bool allPhonograms) {
-            if (block == (MediaPlanner.ObjectModel.GridBlock)null)
-                return (IList<int>)new int[0];
-            Dictionary<short, int> dictionary1 = (Dictionary<short, int>)null;
+            if (block == null)
+                return new int[0];
+            Dictionary<short, int> maxVersions = null;
             // When a range of versions is shown, each plan number of this plan shows only its
             // highest version within the range. This dictionary maps a plan number to that
             // version. For example, with versions 1 to 3 and a spot present in versions 1 and 2,
             // only the version 2 reference is shown.
             if (this.fromVersion != this.toVersion) {
-                dictionary1 = new Dictionary<short, int>();
-                foreach (MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem referenceItem in (IEnumerable<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem>)block.Phonograms) {
-                    MediaPlanner.ObjectModel.Phonogram localSpot = referenceItem.Value.GetLocalSpot((MediaPlanner.ObjectModel.MediaPlan)this.mediaPlan);
-                    if (localSpot.MediaPlan == (MediaPlanner.ObjectModel.BusinessEntity)this.mediaPlan && (int)referenceItem.Version >= this.fromVersion && (int)referenceItem.Version <= this.toVersion) {
-                        int num;
-                        if (dictionary1.TryGetValue(localSpot.PlanNumber, out num)) {
-                            if ((int)referenceItem.Version > num)
-                                dictionary1[localSpot.PlanNumber] = (int)referenceItem.Version;
+                maxVersions = new Dictionary<short, int>();
+                foreach (MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem referenceItem in block.Phonograms) {
+                    MediaPlanner.ObjectModel.Phonogram localSpot = referenceItem.Value.GetLocalSpot(this.mediaPlan);
+                    if (localSpot.MediaPlan == this.mediaPlan && referenceItem.Version >= this.fromVersion && referenceItem.Version <= this.toVersion) {
+                        int maxVersion;
+                        if (maxVersions.TryGetValue(localSpot.PlanNumber, out maxVersion)) {
+                            if (referenceItem.Version > maxVersion)
+                                maxVersions[localSpot.PlanNumber] = referenceItem.Version;
                         }
                         else
-                            dictionary1[localSpot.PlanNumber] = (int)referenceItem.Version;
+                            maxVersions[localSpot.PlanNumber] = referenceItem.Version;
                     }
                 }
             }
@@ -606,28 +606,28 @@ namespace MediaPlanner {
                 MediaPlanner.ObjectModel.Phonogram localSpot = referenceItem.Value.GetLocalSpot(this.mediaPlan);
                 // Filter modes: All shows every status. Others always shows other plans' spots.
                 // Otherwise a spot shows only if the status filter for its plan's status is on.
-                if (this.StatusFilterMode == MediaGridStatusFilterMode.All || this.StatusFilterMode == MediaGridStatusFilterMode.Others && localSpot.MediaPlan != (MediaPlanner.ObjectModel.BusinessEntity)this.mediaPlan || this.statusFilters[(int)localSpot.MediaPlan.Status])
+                if (this.StatusFilterMode == MediaGridStatusFilterMode.All || this.StatusFilterMode == MediaGridStatusFilterMode.Others && localSpot.MediaPlan != this.mediaPlan || this.statusFilters[(int)localSpot.MediaPlan.Status])
                 {
                     // Other plans' spots are shown only when allPhonograms is set, and only in the
                     // version GetMaxVersionFormMediaplan gives for that plan's status.
-                    if (localSpot.MediaPlan != (MediaPlanner.ObjectModel.BusinessEntity)this.mediaPlan && allPhonograms && referenceItem.Version == this.GetMaxVersionFormMediaplan(localSpot.MediaPlan))
+                    if (localSpot.MediaPlan != this.mediaPlan && allPhonograms && referenceItem.Version == this.GetMaxVersionFormMediaplan(localSpot.MediaPlan))
                         list.Add(index);
-                    else if (localSpot.MediaPlan == (MediaPlanner.ObjectModel.BusinessEntity)this.mediaPlan)
+                    else if (localSpot.MediaPlan == this.mediaPlan)
                     {
                         // With a single version, only references of exactly that version from this
                         // plan are listed.
-                        if (this.fromVersion == this.toVersion && (int)this.fromVersion == (int)referenceItem.Version)
+                        if (this.fromVersion == this.toVersion && this.fromVersion == referenceItem.Version)
                             list.Add(index);
                         else if (this.fromVersion != this.toVersion)
                         {
-                            int num;
-                            if (dictionary1.TryGetValue(localSpot.PlanNumber, out num) && num == (int)referenceItem.Version)
+                            int maxVersion;
+                            if (maxVersions.TryGetValue(localSpot.PlanNumber, out maxVersion) && maxVersion == referenceItem.Version)
                                 list.Add(index);
                         }
                     }
                 }
             }
-            return (IList<int>)list;
+            return list;
         }
 
         /// <summary>
@@ -637,36 +637,34 @@ namespace MediaPlanner {
         public IList<MediaPlanner.ObjectModel.PhonogramRelease> GetPhonogramReleases(MediaPlanner.ObjectModel.GridBlock block, bool allPhonograms, Func<storm.controls.planningGrid.BlockOccupationType, MediaPlanner.ObjectModel.Phonogram, bool> checkFunc = null) {
             MediaPlannerComponentSettings settings = this.MediaGrid.Component.Settings;
             List<MediaPlanner.ObjectModel.PhonogramRelease> list = new List<MediaPlanner.ObjectModel.PhonogramRelease>();
-            foreach (int phonogramIndex in (IEnumerable<int>)this.GetPhonogramIndices(block, allPhonograms))
+            foreach (int phonogramIndex in this.GetPhonogramIndices(block, allPhonograms))
             {
                 MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem refObj = block.Phonograms[phonogramIndex];
                 MediaPlanner.ObjectModel.Phonogram ph = refObj.Value.GetLocalSpot(this.mediaPlan);
                 // Keeps spots whose plan has no schedule (id -1) or shares this plan's schedule.
-                if (ph.MediaPlan.Schedule.Id == -1 || ph.MediaPlan.Schedule == (MediaPlanner.ObjectModel.BusinessEntity)this.MediaPlan.Schedule)
+                if (ph.MediaPlan.Schedule.Id == -1 || ph.MediaPlan.Schedule == this.MediaPlan.Schedule)
                 {
                     if (checkFunc == null || !checkFunc(this.blockOccupationType, ph))
                     {
                         // Position attributes are stored per schedule. This plan's schedule is
                         // used when it has one, otherwise the spot's current schedule. A missing
                         // attribute falls back to a new default PositionAttribute.
-                        int scheduleId = this.mediaPlan.Schedule != (MediaPlanner.ObjectModel.BusinessEntity)null ? this.mediaPlan.Schedule.Id : ph.CurrentSchedule.Id;
+                        int scheduleId = this.mediaPlan.Schedule != null ? this.mediaPlan.Schedule.Id : ph.CurrentSchedule.Id;
                         MediaPlanner.ObjectModel.PositionAttribute positionAttribute = !refObj.ContainsParam(scheduleId) ? new MediaPlanner.ObjectModel.PositionAttribute() : refObj[scheduleId];
                         MediaPlanner.ObjectModel.PhonogramRelease phonogramRelease = new MediaPlanner.ObjectModel.PhonogramRelease(ph, positionAttribute.Bonus.Value, settings.AlphaIdentifierCheck);
-                        object obj = positionAttribute.Released;
-                        MediaPlanner.ObjectModel.PhonogramRelease target = phonogramRelease;
-                        bool? nullable;
+                        object storedReleased = positionAttribute.Released;
+                        bool? released;
                         // The stored released flag can be DBNull, and that maps to an unknown
                         // (null) state.
-                        if (obj != DBNull.Value)
+                        if (storedReleased != DBNull.Value)
                         {
-                            nullable = (bool?) obj;
+                            released = (bool?) storedReleased;
                         }
                         else
                         {
-                            bool? nullable1 = new bool?();
-                            nullable = nullable1;
+                            released = new bool?();
                         }
-                        target.Released = nullable;
+                        phonogramRelease.Released = released;
                         phonogramRelease.ReleasedDate = positionAttribute.ReleaseDate;
                         phonogramRelease.PlacementMethod = positionAttribute.Placement;
                         phonogramRelease.Version = refObj.Version;
@@ -688,7 +686,7 @@ namespace MediaPlanner {
                     }
                 }
             }
-            return (IList<MediaPlanner.ObjectModel.PhonogramRelease>)list;
+            return list;
         }
 
         /// <summary>
@@ -700,19 +698,17 @@ namespace MediaPlanner {
             MediaPlanner.ObjectModel.Phonogram localSpot = reference.Value.GetLocalSpot(this.mediaPlan);
             MediaPlanner.ObjectModel.PositionAttribute positionAttribute = !reference.ContainsParam(localSpot.CurrentSchedule.Id) ? new MediaPlanner.ObjectModel.PositionAttribute() : reference[localSpot.CurrentSchedule.Id];
             MediaPlanner.ObjectModel.PhonogramRelease phonogramRelease = new MediaPlanner.ObjectModel.PhonogramRelease(localSpot, positionAttribute.Bonus.Value, settings.AlphaIdentifierCheck);
-            object obj = positionAttribute.Released;
-            MediaPlanner.ObjectModel.PhonogramRelease target = phonogramRelease;
-            bool? nullable;
-            if (obj != DBNull.Value)
+            object storedReleased = positionAttribute.Released;
+            bool? released;
+            if (storedReleased != DBNull.Value)
             {
-                nullable = (bool?) obj;
+                released = (bool?) storedReleased;
             }
             else
             {
-                bool? nullable1 = new bool?();
-                nullable = nullable1;
+                released = new bool?();
             }
-            target.Released = nullable;
+            phonogramRelease.Released = released;
             phonogramRelease.ReleasedDate = positionAttribute.ReleaseDate;
             phonogramRelease.PlacementMethod = positionAttribute.Placement;
             phonogramRelease.Version = reference.Version;
@@ -757,7 +753,7 @@ namespace MediaPlanner {
             if (this.suspendEvents != 0 || this.Changed == null)
                 return;
 
-            this.Changed((object)this, EventArgs.Empty);
+            this.Changed(this, EventArgs.Empty);
         }
 
         /// <summary>
@@ -767,21 +763,21 @@ namespace MediaPlanner {
         /// </summary>
         private void OnBlockChanged(storm.controls.planningGrid.MediaBlockEventArgs e) {
             MediaPlanner.ObjectModel.GridBlock block = this.GetBlock(e.Column, e.Row);
-            if (block != (MediaPlanner.ObjectModel.GridBlock)null)
+            if (block != null)
                 this.modifiedBlocks.Add(block);
 
-            this.columnSummary[e.Column] = (string)null;
+            this.columnSummary[e.Column] = null;
             this.rowCost[e.Row] = new Decimal?();
             this.rowCount[e.Row] = new int?();
             this.conflicts.Remove(block);
             this.costs.Remove(block);
             if (this.BlockChanged != null && this.suspendEvents == 0)
-                this.BlockChanged((object)this, e);
+                this.BlockChanged(this, e);
 
             if (this.BlockContentChanged == null || this.suspendEvents != 0)
                 return;
 
-            this.BlockContentChanged((object)this, e);
+            this.BlockContentChanged(this, e);
         }
 
         /// <summary>
@@ -795,27 +791,27 @@ namespace MediaPlanner {
                 this.rowCount[index] = new int?();
             }
             for (int index = 0; index < this.columnSummary.Length; ++index)
-                this.columnSummary[index] = (string)null;
+                this.columnSummary[index] = null;
             this.costs.Clear();
             this.conflicts.Clear();
             if (this.MetadataChanged == null)
                 return;
 
-            this.MetadataChanged((object)this, e);
+            this.MetadataChanged(this, e);
         }
 
         private void OnChanged(EventArgs e) {
             if (this.Changed == null)
                 return;
 
-            this.Changed((object)this, e);
+            this.Changed(this, e);
         }
 
         private void OnCostChanged(EventArgs e) {
             if (this.CostChanged == null)
                 return;
 
-            this.CostChanged((object)this, e);
+            this.CostChanged(this, e);
         }
 
         /// <summary>
@@ -828,7 +824,7 @@ namespace MediaPlanner {
                 return list;
 
             MediaPlanner.ObjectModel.GridBlock block = this.GetBlock(column, row);
-            if (block == (MediaPlanner.ObjectModel.GridBlock)null || this.conflicts.TryGetValue(block, out list))
+            if (block == null || this.conflicts.TryGetValue(block, out list))
                 return list;
 
             list = this.GetConflictSpots(block, row, column);
@@ -837,10 +833,9 @@ namespace MediaPlanner {
         }
 
         private bool SpotContains(MediaPlanner.ObjectModel.GridBlock block, MediaPlanner.ObjectModel.TrailerPlacementMethod placement) {
-            if (block == (MediaPlanner.ObjectModel.GridBlock)null)
+            if (block == null)
                 return false;
-            MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem referenceItem = block.Phonograms.FindReference(new Predicate<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem>((Predicate<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem>)(ph => (int)ph.Version == this.CurrentVersion)));
-            return referenceItem != null;
+            return block.Phonograms.FindReference(ph => ph.Version == this.CurrentVersion) != null;
         }
 
         /// <summary>
@@ -848,11 +843,11 @@ namespace MediaPlanner {
         /// belong to this plan, the others are removed too, so the block has no spots to check.
         /// </summary>
         private List<MediaPlanner.ObjectModel.Phonogram> GetCurrentMpSpots(IList<MediaPlanner.ObjectModel.PhonogramRelease> allPhonogramsReleases) {
-            List<MediaPlanner.ObjectModel.Phonogram> list1 = new List<MediaPlanner.ObjectModel.Phonogram>((IEnumerable<MediaPlanner.ObjectModel.Phonogram>)Wintellect.PowerCollections.Algorithms.Convert<MediaPlanner.ObjectModel.PhonogramRelease, MediaPlanner.ObjectModel.Phonogram>((IEnumerable<MediaPlanner.ObjectModel.PhonogramRelease>)allPhonogramsReleases, (Converter<MediaPlanner.ObjectModel.PhonogramRelease, MediaPlanner.ObjectModel.Phonogram>)(r => r.Phonogram.GetLocalSpot(this.mediaPlan))));
-            if (this.MediaGridViewType == MediaGridView.MediaGridType.MediaplanGrid && !list1.Exists((Predicate<MediaPlanner.ObjectModel.Phonogram>)(ph => this.mediaPlan.Id == ph.MediaPlan.Id))) {
-                list1.RemoveAll((Predicate<MediaPlanner.ObjectModel.Phonogram>)(ph => this.mediaPlan.Id != ph.MediaPlan.Id));
+            List<MediaPlanner.ObjectModel.Phonogram> spots = new List<MediaPlanner.ObjectModel.Phonogram>(Wintellect.PowerCollections.Algorithms.Convert<MediaPlanner.ObjectModel.PhonogramRelease, MediaPlanner.ObjectModel.Phonogram>(allPhonogramsReleases, (Converter<MediaPlanner.ObjectModel.PhonogramRelease, MediaPlanner.ObjectModel.Phonogram>)(r => r.Phonogram.GetLocalSpot(this.mediaPlan))));
+            if (this.MediaGridViewType == MediaGridView.MediaGridType.MediaplanGrid && !spots.Exists(ph => this.mediaPlan.Id == ph.MediaPlan.Id)) {
+                spots.RemoveAll(ph => this.mediaPlan.Id != ph.MediaPlan.Id);
             }
-            return list1;
+            return spots;
         }
 
         /// <summary>
@@ -862,9 +857,9 @@ namespace MediaPlanner {
         /// </summary>
         public List<ConflictBlock> GetConflictSpots(MediaPlanner.ObjectModel.GridBlock block, int row, int column) {
             MediaPlannerComponentSettings settings = this.MediaGrid.Component.Settings;
-            List<ConflictBlock> list = new List<ConflictBlock>();
-            List<MediaPlanner.ObjectModel.PhonogramRelease> allPhonogramsReleases = this.GetActiveSpots(this.GetPhonogramReleases(block, true, (Func<storm.controls.planningGrid.BlockOccupationType, MediaPlanner.ObjectModel.Phonogram, bool>)null));
-            List<MediaPlanner.ObjectModel.Phonogram> currentMpSpots = this.GetCurrentMpSpots((IList<MediaPlanner.ObjectModel.PhonogramRelease>)allPhonogramsReleases);
+            List<ConflictBlock> conflictBlocks = new List<ConflictBlock>();
+            List<MediaPlanner.ObjectModel.PhonogramRelease> allPhonogramsReleases = this.GetActiveSpots(this.GetPhonogramReleases(block, true, null));
+            List<MediaPlanner.ObjectModel.Phonogram> currentMpSpots = this.GetCurrentMpSpots(allPhonogramsReleases);
 
             foreach (MediaPlanner.ObjectModel.PhonogramRelease phonogramRelease in allPhonogramsReleases)
             {
@@ -872,7 +867,7 @@ namespace MediaPlanner {
                 // are still checked.
                 if (phonogramRelease.Phonogram.RemovedFlag)
                 {
-                    list.Add(new ConflictBlock(phonogramRelease.Phonogram.GetHashCode(), MediaPlanner.ObjectModel.Conflicts.CreatePhonogramConflict));
+                    conflictBlocks.Add(new ConflictBlock(phonogramRelease.Phonogram.GetHashCode(), MediaPlanner.ObjectModel.Conflicts.CreatePhonogramConflict));
                     continue;
                 }
                 foreach (MediaPlanner.ObjectModel.IPhonogramItem phonogramItem in phonogramRelease.InnerPhonograms.Items)
@@ -880,36 +875,36 @@ namespace MediaPlanner {
                     if (phonogramItem is MediaPlanner.ObjectModel.ExternalPhonogram)
                     {
                         MediaPlanner.ObjectModel.ExternalPhonogram external = (MediaPlanner.ObjectModel.ExternalPhonogram)phonogramItem;
-                        if (!(external == (MediaPlanner.ObjectModel.ExternalPhonogram)null) && string.IsNullOrEmpty(external.Text) && !(external is MediaPlanner.ObjectModel.TextPhonogram))
+                        if (!(external == null) && string.IsNullOrEmpty(external.Text) && !(external is MediaPlanner.ObjectModel.TextPhonogram))
                         {
                             // All four markers being zero means the spot has no label positions
                             // set.
-                            bool flag = external.PhStart == 0 && external.PhStartThis == 0 && external.PhStartNext == 0 && external.PhStop == 0;
-                            string str = external.FileName != null ? external.FileName.Trim() : string.Empty;
+                            bool noLabels = external.PhStart == 0 && external.PhStartThis == 0 && external.PhStartNext == 0 && external.PhStop == 0;
+                            string fileName = external.FileName != null ? external.FileName.Trim() : string.Empty;
                             // Normally only the stored file name is checked. When a closed day is
                             // being processed, the file's presence on disk is checked instead.
                             if (!this.DoClosedDay)
                             {
-                                if (settings.PhLabelsExists && !string.IsNullOrEmpty(str) && flag)
-                                    list.Add(new ConflictBlock(phonogramRelease.Phonogram.GetHashCode(), MediaPlanner.ObjectModel.Conflicts.CreatePhLabelNotExist));
-                                if (!string.IsNullOrEmpty(str) && external.Duration == 0)
-                                    list.Add(new ConflictBlock(phonogramRelease.Phonogram.GetHashCode(), MediaPlanner.ObjectModel.Conflicts.DurationNotExist));
-                                if (string.IsNullOrEmpty(str))
+                                if (settings.PhLabelsExists && !string.IsNullOrEmpty(fileName) && noLabels)
+                                    conflictBlocks.Add(new ConflictBlock(phonogramRelease.Phonogram.GetHashCode(), MediaPlanner.ObjectModel.Conflicts.CreatePhLabelNotExist));
+                                if (!string.IsNullOrEmpty(fileName) && external.Duration == 0)
+                                    conflictBlocks.Add(new ConflictBlock(phonogramRelease.Phonogram.GetHashCode(), MediaPlanner.ObjectModel.Conflicts.DurationNotExist));
+                                if (string.IsNullOrEmpty(fileName))
                                 {
-                                    list.Add(new ConflictBlock(phonogramRelease.Phonogram.GetHashCode(), MediaPlanner.ObjectModel.Conflicts.CreateFileNonExist));
+                                    conflictBlocks.Add(new ConflictBlock(phonogramRelease.Phonogram.GetHashCode(), MediaPlanner.ObjectModel.Conflicts.CreateFileNonExist));
                                     break;
                                 }
                             }
                             else
                             {
-                                bool flag1 = File.Exists(str);
-                                if (flag1 && flag)
-                                    list.Add(new ConflictBlock(phonogramRelease.Phonogram.GetHashCode(), MediaPlanner.ObjectModel.Conflicts.CreatePhLabelNotExist));
-                                if (flag1 && external.Duration == 0)
-                                    list.Add(new ConflictBlock(phonogramRelease.Phonogram.GetHashCode(), MediaPlanner.ObjectModel.Conflicts.DurationNotExist));
-                                if (!flag1)
+                                bool fileExists = File.Exists(fileName);
+                                if (fileExists && noLabels)
+                                    conflictBlocks.Add(new ConflictBlock(phonogramRelease.Phonogram.GetHashCode(), MediaPlanner.ObjectModel.Conflicts.CreatePhLabelNotExist));
+                                if (fileExists && external.Duration == 0)
+                                    conflictBlocks.Add(new ConflictBlock(phonogramRelease.Phonogram.GetHashCode(), MediaPlanner.ObjectModel.Conflicts.DurationNotExist));
+                                if (!fileExists)
                                 {
-                                    list.Add(new ConflictBlock(phonogramRelease.Phonogram.GetHashCode(), MediaPlanner.ObjectModel.Conflicts.CreateFileNonExist));
+                                    conflictBlocks.Add(new ConflictBlock(phonogramRelease.Phonogram.GetHashCode(), MediaPlanner.ObjectModel.Conflicts.CreateFileNonExist));
                                     break;
                                 }
                             }
@@ -923,13 +918,12 @@ namespace MediaPlanner {
                 // plus static content and, if enabled, the block's run time. For example, 70 s of
                 // spots in a 60 s block gives 10000 ms. With a 5 s limit that exceeds 5000, so the
                 // block is flagged.
-                int num1 = this.GetPhonogramsDuration((IEnumerable<MediaPlanner.ObjectModel.Phonogram>)currentMpSpots) - block.Duration;
-                int staticBlockValue = MediaPlanner.ObjectModel.MediaPlanUtils.GetStaticBlockValue(this.MediaPlan.Network.Id, new List<MediaPlanner.ObjectModel.StaticBlock>((IEnumerable<MediaPlanner.ObjectModel.StaticBlock>)settings.StaticSpotsInBlock.ToArray()));
+                int overflow = this.GetPhonogramsDuration(currentMpSpots) - block.Duration;
+                int staticBlockValue = MediaPlanner.ObjectModel.MediaPlanUtils.GetStaticBlockValue(this.MediaPlan.Network.Id, new List<MediaPlanner.ObjectModel.StaticBlock>(settings.StaticSpotsInBlock.ToArray()));
                 if (settings.UseStaticSpotsInBlockCheck)
-                    num1 += block.RunTime;
-                int num2 = num1 + staticBlockValue;
-                if (num2 > settings.LengthOverflowCheck.Value * 1000)
-                    list.Add(new ConflictBlock(-2, MediaPlanner.ObjectModel.Conflicts.CreateRunOverflow));
+                    overflow += block.RunTime;
+                if (overflow + staticBlockValue > settings.LengthOverflowCheck.Value * 1000)
+                    conflictBlocks.Add(new ConflictBlock(-2, MediaPlanner.ObjectModel.Conflicts.CreateRunOverflow));
             }
             // A spot is flagged when another release in the block has the same plan number from
             // the same plan. Each release is added at most once.
@@ -948,9 +942,9 @@ namespace MediaPlanner {
                                 if (phonogramRelease2 != null)
                                 {
                                     ConflictBlock conflictBlock = new ConflictBlock(phonogramRelease1.Phonogram.GetHashCode(), MediaPlanner.ObjectModel.Conflicts.CreateSeveralSpotInBlock);
-                                    if (phonogramRelease1.PlanNumber == phonogramRelease2.PlanNumber && phonogramRelease1.MediaPlan == (MediaPlanner.ObjectModel.BusinessEntity)phonogramRelease2.MediaPlan && !list.Contains(conflictBlock))
+                                    if (phonogramRelease1.PlanNumber == phonogramRelease2.PlanNumber && phonogramRelease1.MediaPlan == phonogramRelease2.MediaPlan && !conflictBlocks.Contains(conflictBlock))
                                     {
-                                        list.Add(conflictBlock);
+                                        conflictBlocks.Add(conflictBlock);
                                         break;
                                     }
                                 }
@@ -961,20 +955,20 @@ namespace MediaPlanner {
             }
             // Groups spots by the fixed placement they ask for. Only placement values of 2 and up
             // (first, second, third, last) are grouped.
-            Dictionary<MediaPlanner.ObjectModel.TrailerPlacementMethod, ArrayList> dictionary1 = new Dictionary<MediaPlanner.ObjectModel.TrailerPlacementMethod, ArrayList>();
+            Dictionary<MediaPlanner.ObjectModel.TrailerPlacementMethod, ArrayList> placementSpots = new Dictionary<MediaPlanner.ObjectModel.TrailerPlacementMethod, ArrayList>();
             foreach (MediaPlanner.ObjectModel.PhonogramRelease phonogramRelease in allPhonogramsReleases)
             {
-                if (!dictionary1.ContainsKey(phonogramRelease.PlacementMethod) && (int)phonogramRelease.PlacementMethod >= 2)
+                if (!placementSpots.ContainsKey(phonogramRelease.PlacementMethod) && (int)phonogramRelease.PlacementMethod >= 2)
                 {
                     ArrayList arrayList = new ArrayList();
-                    arrayList.Add((object)phonogramRelease.Phonogram.GetHashCode());
-                    dictionary1.Add(phonogramRelease.PlacementMethod, arrayList);
+                    arrayList.Add(phonogramRelease.Phonogram.GetHashCode());
+                    placementSpots.Add(phonogramRelease.PlacementMethod, arrayList);
                 }
                 else if ((int)phonogramRelease.PlacementMethod >= 2)
-                    dictionary1[phonogramRelease.PlacementMethod].Add((object)phonogramRelease.Phonogram.GetHashCode());
+                    placementSpots[phonogramRelease.PlacementMethod].Add(phonogramRelease.Phonogram.GetHashCode());
             }
-            List<MediaPlanner.ObjectModel.Conflicts> list1 = new List<MediaPlanner.ObjectModel.Conflicts>();
-            foreach (KeyValuePair<MediaPlanner.ObjectModel.TrailerPlacementMethod, ArrayList> keyValuePair in dictionary1)
+            List<MediaPlanner.ObjectModel.Conflicts> reportedPlacements = new List<MediaPlanner.ObjectModel.Conflicts>();
+            foreach (KeyValuePair<MediaPlanner.ObjectModel.TrailerPlacementMethod, ArrayList> keyValuePair in placementSpots)
             {
                 // When two or more spots claim the same slot, only the first spot of each
                 // placement gets the real conflict. The rest are added as NoConflict, so the
@@ -986,28 +980,28 @@ namespace MediaPlanner {
                         switch (keyValuePair.Key)
                         {
                             case MediaPlanner.ObjectModel.TrailerPlacementMethod.FirstInBlock:
-                                bool flag1 = list1.Contains(MediaPlanner.ObjectModel.Conflicts.CreateFirstAndFirstConflict);
-                                list.Add(new ConflictBlock(spotHash, !flag1 ? MediaPlanner.ObjectModel.Conflicts.CreateFirstAndFirstConflict : MediaPlanner.ObjectModel.Conflicts.NoConflict));
-                                if (!flag1)
-                                    list1.Add(MediaPlanner.ObjectModel.Conflicts.CreateFirstAndFirstConflict);
+                                bool firstReported = reportedPlacements.Contains(MediaPlanner.ObjectModel.Conflicts.CreateFirstAndFirstConflict);
+                                conflictBlocks.Add(new ConflictBlock(spotHash, !firstReported ? MediaPlanner.ObjectModel.Conflicts.CreateFirstAndFirstConflict : MediaPlanner.ObjectModel.Conflicts.NoConflict));
+                                if (!firstReported)
+                                    reportedPlacements.Add(MediaPlanner.ObjectModel.Conflicts.CreateFirstAndFirstConflict);
                                 break;
                             case MediaPlanner.ObjectModel.TrailerPlacementMethod.SecondInBlock:
-                                bool flag2 = list1.Contains(MediaPlanner.ObjectModel.Conflicts.CreateSecondAndSecondConflict);
-                                list.Add(new ConflictBlock(spotHash, !flag2 ? MediaPlanner.ObjectModel.Conflicts.CreateSecondAndSecondConflict : MediaPlanner.ObjectModel.Conflicts.NoConflict));
-                                if (!flag2)
-                                    list1.Add(MediaPlanner.ObjectModel.Conflicts.CreateSecondAndSecondConflict);
+                                bool secondReported = reportedPlacements.Contains(MediaPlanner.ObjectModel.Conflicts.CreateSecondAndSecondConflict);
+                                conflictBlocks.Add(new ConflictBlock(spotHash, !secondReported ? MediaPlanner.ObjectModel.Conflicts.CreateSecondAndSecondConflict : MediaPlanner.ObjectModel.Conflicts.NoConflict));
+                                if (!secondReported)
+                                    reportedPlacements.Add(MediaPlanner.ObjectModel.Conflicts.CreateSecondAndSecondConflict);
                                 break;
                             case MediaPlanner.ObjectModel.TrailerPlacementMethod.ThirdInBlock:
-                                bool flag3 = list1.Contains(MediaPlanner.ObjectModel.Conflicts.CreateThirdAndThirdConflict);
-                                list.Add(new ConflictBlock(spotHash, !flag3 ? MediaPlanner.ObjectModel.Conflicts.CreateThirdAndThirdConflict : MediaPlanner.ObjectModel.Conflicts.NoConflict));
-                                if (!flag3)
-                                    list1.Add(MediaPlanner.ObjectModel.Conflicts.CreateThirdAndThirdConflict);
+                                bool thirdReported = reportedPlacements.Contains(MediaPlanner.ObjectModel.Conflicts.CreateThirdAndThirdConflict);
+                                conflictBlocks.Add(new ConflictBlock(spotHash, !thirdReported ? MediaPlanner.ObjectModel.Conflicts.CreateThirdAndThirdConflict : MediaPlanner.ObjectModel.Conflicts.NoConflict));
+                                if (!thirdReported)
+                                    reportedPlacements.Add(MediaPlanner.ObjectModel.Conflicts.CreateThirdAndThirdConflict);
                                 break;
                             case MediaPlanner.ObjectModel.TrailerPlacementMethod.LastInBlock:
-                                bool flag4 = list1.Contains(MediaPlanner.ObjectModel.Conflicts.CreateLastAndLastConflict);
-                                list.Add(new ConflictBlock(spotHash, !flag4 ? MediaPlanner.ObjectModel.Conflicts.CreateLastAndLastConflict : MediaPlanner.ObjectModel.Conflicts.NoConflict));
-                                if (!flag4)
-                                    list1.Add(MediaPlanner.ObjectModel.Conflicts.CreateLastAndLastConflict);
+                                bool lastReported = reportedPlacements.Contains(MediaPlanner.ObjectModel.Conflicts.CreateLastAndLastConflict);
+                                conflictBlocks.Add(new ConflictBlock(spotHash, !lastReported ? MediaPlanner.ObjectModel.Conflicts.CreateLastAndLastConflict : MediaPlanner.ObjectModel.Conflicts.NoConflict));
+                                if (!lastReported)
+                                    reportedPlacements.Add(MediaPlanner.ObjectModel.Conflicts.CreateLastAndLastConflict);
                                 break;
                         }
                     }
@@ -1015,7 +1009,7 @@ namespace MediaPlanner {
             }
             // For each checked attribute, collects the spots that share one of its values with
             // another spot of the block. The attribute value id is the key.
-            Dictionary<int, KeyValuePair<MediaPlanner.ObjectModel.PhonogramAttributeValue, List<MediaPlanner.ObjectModel.Phonogram>>> dictionary2 = new Dictionary<int, KeyValuePair<MediaPlanner.ObjectModel.PhonogramAttributeValue, List<MediaPlanner.ObjectModel.Phonogram>>>();
+            Dictionary<int, KeyValuePair<MediaPlanner.ObjectModel.PhonogramAttributeValue, List<MediaPlanner.ObjectModel.Phonogram>>> sharedValues = new Dictionary<int, KeyValuePair<MediaPlanner.ObjectModel.PhonogramAttributeValue, List<MediaPlanner.ObjectModel.Phonogram>>>();
             for (int index1 = 0; index1 < currentMpSpots.Count; ++index1)
             {
                 MediaPlanner.ObjectModel.Phonogram phonogram1 = currentMpSpots[index1];
@@ -1023,29 +1017,29 @@ namespace MediaPlanner {
                 {
                     for (int index2 = 0; index2 < currentMpSpots.Count; ++index2)
                     {
-                        Predicate<MediaPlanner.ObjectModel.Phonogram> predicate = (Predicate<MediaPlanner.ObjectModel.Phonogram>)null;
+                        Predicate<MediaPlanner.ObjectModel.Phonogram> predicate = null;
                         if (index1 != index2)
                         {
                             MediaPlanner.ObjectModel.Phonogram phonogram2 = currentMpSpots[index2];
                             if (phonogram2 != null)
                             {
-                                foreach (MediaPlanner.ObjectModel.PhonogramAttribute key in (IEnumerable<MediaPlanner.ObjectModel.PhonogramAttribute>)phonogram1.Attributes.Keys)
+                                foreach (MediaPlanner.ObjectModel.PhonogramAttribute key in phonogram1.Attributes.Keys)
                                 {
                                     if (this.CheckedAttributesIds.Contains(key.Id) && phonogram2.Attributes.ContainsKey(key))
                                     {
-                                        foreach (MediaPlanner.ObjectModel.PhonogramAttributeValue attributeValue in (IEnumerable<MediaPlanner.ObjectModel.PhonogramAttributeValue>)key.Values)
+                                        foreach (MediaPlanner.ObjectModel.PhonogramAttributeValue attributeValue in key.Values)
                                         {
                                             if (phonogram2.Attributes.ContainsValue(attributeValue))
                                             {
-                                                if (!dictionary2.ContainsKey(attributeValue.Id))
-                                                    dictionary2.Add(attributeValue.Id, new KeyValuePair<MediaPlanner.ObjectModel.PhonogramAttributeValue, List<MediaPlanner.ObjectModel.Phonogram>>(attributeValue, new List<MediaPlanner.ObjectModel.Phonogram>()));
-                                                KeyValuePair<MediaPlanner.ObjectModel.PhonogramAttributeValue, List<MediaPlanner.ObjectModel.Phonogram>> keyValuePair = dictionary2[attributeValue.Id];
+                                                if (!sharedValues.ContainsKey(attributeValue.Id))
+                                                    sharedValues.Add(attributeValue.Id, new KeyValuePair<MediaPlanner.ObjectModel.PhonogramAttributeValue, List<MediaPlanner.ObjectModel.Phonogram>>(attributeValue, new List<MediaPlanner.ObjectModel.Phonogram>()));
+                                                KeyValuePair<MediaPlanner.ObjectModel.PhonogramAttributeValue, List<MediaPlanner.ObjectModel.Phonogram>> keyValuePair = sharedValues[attributeValue.Id];
                                                 List<MediaPlanner.ObjectModel.Phonogram> phonogramList = keyValuePair.Value;
                                                 if (predicate == null)
-                                                    predicate = (Predicate<MediaPlanner.ObjectModel.Phonogram>)(conflictPh => conflictPh.GetHashCode() == phonogram2.GetHashCode());
+                                                    predicate = conflictPh => conflictPh.GetHashCode() == phonogram2.GetHashCode();
                                                 if (!phonogramList.Exists(predicate))
                                                 {
-                                                    KeyValuePair<MediaPlanner.ObjectModel.PhonogramAttributeValue, List<MediaPlanner.ObjectModel.Phonogram>> entry = dictionary2[attributeValue.Id];
+                                                    KeyValuePair<MediaPlanner.ObjectModel.PhonogramAttributeValue, List<MediaPlanner.ObjectModel.Phonogram>> entry = sharedValues[attributeValue.Id];
                                                     entry.Value.Add(phonogram2);
                                                 }
                                             }
@@ -1057,24 +1051,24 @@ namespace MediaPlanner {
                     }
                 }
             }
-            foreach (KeyValuePair<int, KeyValuePair<MediaPlanner.ObjectModel.PhonogramAttributeValue, List<MediaPlanner.ObjectModel.Phonogram>>> keyValuePair in dictionary2)
+            foreach (KeyValuePair<int, KeyValuePair<MediaPlanner.ObjectModel.PhonogramAttributeValue, List<MediaPlanner.ObjectModel.Phonogram>>> keyValuePair in sharedValues)
             {
-                KeyValuePair<MediaPlanner.ObjectModel.PhonogramAttributeValue, List<MediaPlanner.ObjectModel.Phonogram>> keyValuePair1 = keyValuePair.Value;
-                if (keyValuePair1.Value.Count != 0)
+                KeyValuePair<MediaPlanner.ObjectModel.PhonogramAttributeValue, List<MediaPlanner.ObjectModel.Phonogram>> valueEntry = keyValuePair.Value;
+                if (valueEntry.Value.Count != 0)
                 {
-                    List<string> list2 = new List<string>();
-                    keyValuePair1 = keyValuePair.Value;
-                    foreach (MediaPlanner.ObjectModel.Phonogram phonogram in keyValuePair1.Value)
-                        list2.Add(phonogram.Text);
-                    keyValuePair1 = keyValuePair.Value;
-                    MediaPlanner.ObjectModel.PhonogramAttributeValue key = keyValuePair1.Key;
+                    List<string> spotNames = new List<string>();
+                    valueEntry = keyValuePair.Value;
+                    foreach (MediaPlanner.ObjectModel.Phonogram phonogram in valueEntry.Value)
+                        spotNames.Add(phonogram.Text);
+                    valueEntry = keyValuePair.Value;
+                    MediaPlanner.ObjectModel.PhonogramAttributeValue key = valueEntry.Key;
                     // All spots sharing a value are joined into one conflict with a fixed id of
                     // -7. The message names the spots, the attribute and the value.
-                    ConflictBlock conflictBlock = new ConflictBlock(-7, MediaPlanner.ObjectModel.Conflicts.CreateAttributeValueConflict, string.Format(MediaPlanner.Properties.Resources.Str_AttributeConflict, (object)string.Join(", ", list2.ToArray()), (object)key.Attribute.Name, (object)key.Text));
-                    keyValuePair1 = keyValuePair.Value;
-                    foreach (MediaPlanner.ObjectModel.Phonogram phonogram in keyValuePair1.Value)
+                    ConflictBlock conflictBlock = new ConflictBlock(-7, MediaPlanner.ObjectModel.Conflicts.CreateAttributeValueConflict, string.Format(MediaPlanner.Properties.Resources.Str_AttributeConflict, string.Join(", ", spotNames.ToArray()), key.Attribute.Name, key.Text));
+                    valueEntry = keyValuePair.Value;
+                    foreach (MediaPlanner.ObjectModel.Phonogram phonogram in valueEntry.Value)
                         conflictBlock.AddToGroup(phonogram.GetHashCode());
-                    list.Add(conflictBlock);
+                    conflictBlocks.Add(conflictBlock);
                 }
             }
             // Every spot that shares a contractor with another spot goes into one grouped conflict
@@ -1092,7 +1086,7 @@ namespace MediaPlanner {
                             if (index1 != index2)
                             {
                                 MediaPlanner.ObjectModel.Phonogram phonogram2 = currentMpSpots[index2];
-                                if (phonogram2 != null && phonogram1.Covenantee == (MediaPlanner.ObjectModel.BusinessEntity)phonogram2.Covenantee)
+                                if (phonogram2 != null && phonogram1.Covenantee == phonogram2.Covenantee)
                                     phonogramList.Add(phonogram2);
                             }
                         }
@@ -1103,14 +1097,14 @@ namespace MediaPlanner {
                     ConflictBlock conflictBlock = new ConflictBlock(-8, MediaPlanner.ObjectModel.Conflicts.CreateCovenantSpots);
                     foreach (MediaPlanner.ObjectModel.Phonogram phonogram in phonogramList)
                         conflictBlock.AddToGroup(phonogram.GetHashCode());
-                    list.Add(conflictBlock);
+                    conflictBlocks.Add(conflictBlock);
                 }
             }
             // The voice repeat check starts with a maximum duration of 0, type 0 (cast) and a
             // forward direction.
-            if (settings.VoiceRepeatCheck.Enabled && this.TimeRepeatableConflictsCrossBlocks((List<MediaPlanner.ObjectModel.Phonogram>)currentMpSpots, block, row, column, 0, 0, 1))
-                list.Add(new ConflictBlock(-5, MediaPlanner.ObjectModel.Conflicts.CreateVoiceRepeat));
-            return list;
+            if (settings.VoiceRepeatCheck.Enabled && this.TimeRepeatableConflictsCrossBlocks(currentMpSpots, block, row, column, 0, 0, 1))
+                conflictBlocks.Add(new ConflictBlock(-5, MediaPlanner.ObjectModel.Conflicts.CreateVoiceRepeat));
+            return conflictBlocks;
         }
 
         /// <summary>
@@ -1121,14 +1115,14 @@ namespace MediaPlanner {
         /// </summary>
         private bool TimeRepeatableConflictsCrossBlocks(List<MediaPlanner.ObjectModel.Phonogram> checkedSpots, MediaPlanner.ObjectModel.GridBlock checkedBlock, int row, int column, int maxDuration, int type, int cursor) {
             MediaPlannerComponentSettings settings = this.MediaGrid.Component.Settings;
-            bool flag1 = maxDuration <= checkedBlock.Duration;
+            bool fitsInBlock = maxDuration <= checkedBlock.Duration;
             int period = 0;
             using (List<MediaPlanner.ObjectModel.Phonogram>.Enumerator enumerator = checkedSpots.GetEnumerator())
             {
                 while (enumerator.MoveNext())
                 {
                     MediaPlanner.ObjectModel.Phonogram ph = enumerator.Current;
-                    if (checkedSpots.Exists((Predicate<MediaPlanner.ObjectModel.Phonogram>)(phItem =>
+                    if (checkedSpots.Exists(phItem =>
                     {
                         if (maxDuration <= 0 && (object)ph != (object)phItem)
                         {
@@ -1136,8 +1130,8 @@ namespace MediaPlanner {
                                 return !string.IsNullOrEmpty(ph.Cast) && !string.IsNullOrEmpty(phItem.Cast) && ph.Cast == phItem.Cast;
 
                             int? ddbId = ph.DDB_ID;
-                            int? nullable = phItem.DDB_ID;
-                            return ddbId.GetValueOrDefault() == nullable.GetValueOrDefault() && ddbId.HasValue == nullable.HasValue;
+                            int? itemDdbId = phItem.DDB_ID;
+                            return ddbId.GetValueOrDefault() == itemDdbId.GetValueOrDefault() && ddbId.HasValue == itemDdbId.HasValue;
                         }
                         if ((object)ph != (object)phItem)
                             period += ph.Duration;
@@ -1145,12 +1139,12 @@ namespace MediaPlanner {
                             return (object)ph != (object)phItem && period <= maxDuration && ph.Cast == phItem.Cast;
                         else
                             return (object)ph != (object)phItem && period <= maxDuration && ph.DDB_ID == phItem.DDB_ID;
-                    })))
+                    }))
                         return true;
                 }
             }
             // The neighbouring blocks are searched only when the window is longer than this block.
-            if (settings.VoiceRepeatCheck.Value > 0 && !flag1)
+            if (settings.VoiceRepeatCheck.Value > 0 && !fitsInBlock)
                 return this.CheckNextBlockForConflicts(checkedSpots, row, column, checkedBlock.Duration, maxDuration, type, cursor);
             else
                 return false;
@@ -1161,7 +1155,7 @@ namespace MediaPlanner {
         /// the remaining window. curDurationPos is the length already covered before this block.
         /// </summary>
         private bool ContainsVoiceRepeatConflict(List<MediaPlanner.ObjectModel.Phonogram> checkedSpots, MediaPlanner.ObjectModel.GridBlock checkedBlock, int curDurationPos, int maxDuration, int type) {
-            IList<MediaPlanner.ObjectModel.PhonogramRelease> allPhonogramsReleases = this.GetPhonogramReleases(checkedBlock, true, (Func<storm.controls.planningGrid.BlockOccupationType, MediaPlanner.ObjectModel.Phonogram, bool>)null);
+            IList<MediaPlanner.ObjectModel.PhonogramRelease> allPhonogramsReleases = this.GetPhonogramReleases(checkedBlock, true, null);
             List<MediaPlanner.ObjectModel.Phonogram> currentMpSpots = this.GetCurrentMpSpots(allPhonogramsReleases);
             int spotPeriod = curDurationPos;
             using (List<MediaPlanner.ObjectModel.Phonogram>.Enumerator enumerator = checkedSpots.GetEnumerator())
@@ -1169,7 +1163,7 @@ namespace MediaPlanner {
                 while (enumerator.MoveNext())
                 {
                     MediaPlanner.ObjectModel.Phonogram ph = enumerator.Current;
-                    if (currentMpSpots.Exists((Predicate<MediaPlanner.ObjectModel.Phonogram>)(phItem =>
+                    if (currentMpSpots.Exists(phItem =>
                     {
                         if ((object)ph != (object)phItem)
                             spotPeriod += ph.Duration;
@@ -1177,7 +1171,7 @@ namespace MediaPlanner {
                             return spotPeriod <= maxDuration && ph.Cast == phItem.Cast;
                         else
                             return spotPeriod <= maxDuration && ph.DDB_ID == phItem.DDB_ID;
-                    })))
+                    }))
                         return true;
                 }
             }
@@ -1190,15 +1184,14 @@ namespace MediaPlanner {
         /// maxDuration.
         /// </summary>
         private bool CheckNextBlockForConflicts(List<MediaPlanner.ObjectModel.Phonogram> checkedSpots, int row, int column, int curDurationPos, int maxDuration, int type, int cursor) {
-            int column1 = column;
-            int index = row;
-            while (index < this.RowsCount)
+            int currentRow = row;
+            while (currentRow < this.RowsCount)
             {
-                index += cursor > 0 ? 1 : -1;
-                if (!this.HasBlock(column1, index))
+                currentRow += cursor > 0 ? 1 : -1;
+                if (!this.HasBlock(column, currentRow))
                     break;
-                MediaPlanner.ObjectModel.GridBlock block = this.GetBlock(column1, index);
-                if (block == (MediaPlanner.ObjectModel.GridBlock)null)
+                MediaPlanner.ObjectModel.GridBlock block = this.GetBlock(column, currentRow);
+                if (block == null)
                     break;
                 if (this.ContainsVoiceRepeatConflict(checkedSpots, block, curDurationPos, maxDuration, type))
                     return true;
@@ -1241,11 +1234,11 @@ namespace MediaPlanner {
             if (this.BlockChanged == null)
                 return;
 
-            this.BlockChanged((object)this, new storm.controls.planningGrid.MediaBlockEventArgs(row, column));
+            this.BlockChanged(this, new storm.controls.planningGrid.MediaBlockEventArgs(row, column));
         }
 
         public void RefreshMetadata() {
-            this.OnMetadataChanged((EventArgs)new UpdateVersionEventArgs(this.fromVersion, this.toVersion));
+            this.OnMetadataChanged(new UpdateVersionEventArgs(this.fromVersion, this.toVersion));
             this.OnChanged(EventArgs.Empty);
         }
 
@@ -1260,21 +1253,20 @@ namespace MediaPlanner {
         /// either schedule is null, only this plan's spots are kept.
         /// </summary>
         private List<MediaPlanner.ObjectModel.PhonogramRelease> GetActiveSpots(IList<MediaPlanner.ObjectModel.PhonogramRelease> spotReleases) {
-            List<MediaPlanner.ObjectModel.PhonogramRelease> phRels = new List<MediaPlanner.ObjectModel.PhonogramRelease>((IEnumerable<MediaPlanner.ObjectModel.PhonogramRelease>)spotReleases);
-            List<MediaPlanner.ObjectModel.PhonogramRelease> phonogramReleaseList = phRels.FindAll((Predicate<MediaPlanner.ObjectModel.PhonogramRelease>)(phRel => {
-                if (phRel.MediaPlan == (MediaPlanner.ObjectModel.BusinessEntity)this.MediaPlan)
+            List<MediaPlanner.ObjectModel.PhonogramRelease> phRels = new List<MediaPlanner.ObjectModel.PhonogramRelease>(spotReleases);
+            return phRels.FindAll(phRel => {
+                if (phRel.MediaPlan == this.MediaPlan)
                     return true;
-                if (phRel.MediaPlan.Schedule == (MediaPlanner.ObjectModel.BusinessEntity)null || this.MediaPlan.Schedule == (MediaPlanner.ObjectModel.BusinessEntity)null)
+                if (phRel.MediaPlan.Schedule == null || this.MediaPlan.Schedule == null)
                     return false;
                 if (phRel.MediaPlan.PlanType == MediaPlanner.ObjectModel.MediaPlanType.Local && (short)phRel.MediaPlan.Status > 2 && phRel.MediaPlan.Schedule.Id == this.MediaPlan.Schedule.Id)
                     return true;
                 int networkId = phRel.MediaPlan.Network.Id;
                 if (!phRel.MediaPlan.ScheduleItems.ContainsKey(networkId))
                     return false;
-                bool scheduleExists = phRel.MediaPlan.ScheduleItems[networkId].Exists((Predicate<MediaPlanner.ObjectModel.Schedule>)(schedule => schedule.Id == this.MediaPlan.Schedule.Id));
+                bool scheduleExists = phRel.MediaPlan.ScheduleItems[networkId].Exists(schedule => schedule.Id == this.MediaPlan.Schedule.Id);
                 return (short)phRel.MediaPlan.Status > 2 && scheduleExists;
-            }));
-            return phonogramReleaseList;
+            });
         }
 
         /// <summary>
@@ -1285,16 +1277,15 @@ namespace MediaPlanner {
             MediaPlanner.ObjectModel.GridBlock block = this.GetBlock(column, row);
             List<MediaPlanner.ObjectModel.PhonogramRelease> phonogramReleases = this.GetActiveSpots(this.GetPhonogramReleases(block, true, new Func<storm.controls.planningGrid.BlockOccupationType, MediaPlanner.ObjectModel.Phonogram, bool>(this.CheckOnlyCurrentSpotsFunc)));
             List<MediaPlanner.ObjectModel.Phonogram> phonogramsFromRelease = this.GetPhonogramsFromRelease(phonogramReleases);
-            int phonogramsDuration = this.GetPhonogramsDuration((IEnumerable<MediaPlanner.ObjectModel.Phonogram>)phonogramsFromRelease);
+            int phonogramsDuration = this.GetPhonogramsDuration(phonogramsFromRelease);
             storm.controls.planningGrid.MediaBlockFillType mediaBlockFillType = storm.controls.planningGrid.MediaBlockFillType.EmptyCell;
-            if (block != (MediaPlanner.ObjectModel.GridBlock)null)
+            if (block != null)
             {
                 if (phonogramsFromRelease.Count > 0)
                 {
                     // The raw values 8 and 4 stand for the full and partly filled states. Full
                     // means the spots fill or exceed the block.
-                    int num = block.Duration - phonogramsDuration <= 0 ? 8 : 4;
-                    mediaBlockFillType = (storm.controls.planningGrid.MediaBlockFillType)num;
+                    mediaBlockFillType = (storm.controls.planningGrid.MediaBlockFillType)(block.Duration - phonogramsDuration <= 0 ? 8 : 4);
                 }
                 else
                     mediaBlockFillType = storm.controls.planningGrid.MediaBlockFillType.Loaded;
@@ -1307,35 +1298,34 @@ namespace MediaPlanner {
                 if (this.IsDayClosed(block))
                     mediaBlockFillType = storm.controls.planningGrid.MediaBlockFillType.ClosedDay;
             }
-            IList<storm.controls.planningGrid.TrailerInfo> trailerInfoList;
+            IList<storm.controls.planningGrid.TrailerInfo> trailers;
             if (!this.blockOccupation)
-                trailerInfoList = new storm.controls.planningGrid.TrailerInfo[0];
+                trailers = new storm.controls.planningGrid.TrailerInfo[0];
             else
-                trailerInfoList = (IList<storm.controls.planningGrid.TrailerInfo>)new List<storm.controls.planningGrid.TrailerInfo>((IEnumerable < storm.controls.planningGrid.TrailerInfo > ) this.GetCellTrailers((IList < MediaPlanner.ObjectModel.PhonogramRelease >) phonogramReleases));
-            IList<storm.controls.planningGrid.TrailerInfo> trailers = trailerInfoList;
-            bool flag = this.GetConflicts(row, column).Count > 0;
-            bool mpSpotExist = phonogramsFromRelease.Exists((Predicate<MediaPlanner.ObjectModel.Phonogram>)(ph => ph.MediaPlan == (MediaPlanner.ObjectModel.BusinessEntity)this.mediaPlan));
+                trailers = new List<storm.controls.planningGrid.TrailerInfo>(this.GetCellTrailers(phonogramReleases));
+            bool hasConflicts = this.GetConflicts(row, column).Count > 0;
+            bool mpSpotExist = phonogramsFromRelease.Exists(ph => ph.MediaPlan == this.mediaPlan);
             int mediaplanHighLightPosition = -1;
             if (phonogramsFromRelease.Count > 0)
             {
                 // The chosen highlight position is used only if a spot here has that placement.
                 // The placement enum is offset by one from the position. Otherwise 0 is used when
                 // any spot has a fixed placement (value 2 or more), and -1 when none has.
-                if (this.ContainsPlacement((IList<MediaPlanner.ObjectModel.PhonogramRelease>) phonogramReleases, (MediaPlanner.ObjectModel.TrailerPlacementMethod)(this.highLightPlacementPosition + 1)))
+                if (this.ContainsPlacement(phonogramReleases, (MediaPlanner.ObjectModel.TrailerPlacementMethod)(this.highLightPlacementPosition + 1)))
                     mediaplanHighLightPosition = this.highLightPlacementPosition;
                 else
-                    mediaplanHighLightPosition = (int)this.GetMaxPlacement((IList<MediaPlanner.ObjectModel.PhonogramRelease>)phonogramReleases) >= 2 ? 0 : -1;
+                    mediaplanHighLightPosition = (int)this.GetMaxPlacement(phonogramReleases) >= 2 ? 0 : -1;
             }
             float horizontalGridScale = this.mediaGrid.Component.Settings.HorizontalGridScaleValue;
-            int occupationTime1 = (int)Math.Round((double)phonogramsDuration / 1000.0);
-            int occupationTime2 = 0;
+            int occupationTime = (int)Math.Round((double)phonogramsDuration / 1000.0);
+            int reservedOccupationTime = 0;
             if (this.mediaGrid.Component.Settings.OccupationTimeExtendedInfo)
-                occupationTime2 = (int)Math.Round((double)this.GetReservedPhonogramsDuration((IEnumerable<MediaPlanner.ObjectModel.Phonogram>)phonogramsFromRelease) / 1000.0);
+                reservedOccupationTime = (int)Math.Round((double)this.GetReservedPhonogramsDuration(phonogramsFromRelease) / 1000.0);
             // Free time can be negative when the block is overfilled. For example, a 60 s block
             // with 75 s of spots gives -15.
-            int emptyTime = (int)Math.Round((double)(block == (MediaPlanner.ObjectModel.GridBlock)null ? 0 : block.Duration - phonogramsDuration) / 1000.0);
-            int staticBlockValue = (int)Math.Round((double)((block != (MediaPlanner.ObjectModel.GridBlock)null && this.mediaGrid.Component.Settings.UseStaticSpotsInBlockCheck ? block.RunTime : 0) + MediaPlanner.ObjectModel.MediaPlanUtils.GetStaticBlockValue(this.mediaPlan.Network.Id, new List<MediaPlanner.ObjectModel.StaticBlock>((IEnumerable<MediaPlanner.ObjectModel.StaticBlock>)this.mediaGrid.Component.Settings.StaticSpotsInBlock.ToArray()))) / 1000.0);
-            return new storm.controls.planningGrid.MediaBlockInfo(mediaBlockFillType, flag, mediaplanHighLightPosition, occupationTime1, occupationTime2, emptyTime, staticBlockValue, this.blockOccupationType, (IEnumerable<storm.controls.planningGrid.TrailerInfo>)trailers, this.MediaPlan.Id, mpSpotExist, horizontalGridScale);
+            int emptyTime = (int)Math.Round((double)(block == null ? 0 : block.Duration - phonogramsDuration) / 1000.0);
+            int staticBlockValue = (int)Math.Round((double)((block != null && this.mediaGrid.Component.Settings.UseStaticSpotsInBlockCheck ? block.RunTime : 0) + MediaPlanner.ObjectModel.MediaPlanUtils.GetStaticBlockValue(this.mediaPlan.Network.Id, new List<MediaPlanner.ObjectModel.StaticBlock>(this.mediaGrid.Component.Settings.StaticSpotsInBlock.ToArray()))) / 1000.0);
+            return new storm.controls.planningGrid.MediaBlockInfo(mediaBlockFillType, hasConflicts, mediaplanHighLightPosition, occupationTime, reservedOccupationTime, emptyTime, staticBlockValue, this.blockOccupationType, trailers, this.MediaPlan.Id, mpSpotExist, horizontalGridScale);
         }
 
         /// <summary>
@@ -1343,20 +1333,20 @@ namespace MediaPlanner {
         /// closed.
         /// </summary>
         public bool IsDayClosed(MediaPlanner.ObjectModel.GridBlock block) {
-            if (block == (MediaPlanner.ObjectModel.GridBlock)null || this.CurrentVersion == 0)
+            if (block == null || this.CurrentVersion == 0)
                 return false;
-            return this.ClosedDays.Exists((Predicate<MediaPlanner.ObjectModel.ClosedDay>)(closedDay => closedDay.Day == block.DateTime.Date));
+            return this.ClosedDays.Exists(closedDay => closedDay.Day == block.DateTime.Date);
         }
 
         private MediaPlanner.ObjectModel.TrailerPlacementMethod GetMaxPlacement(IList<MediaPlanner.ObjectModel.PhonogramRelease> releases) {
-            MediaPlanner.ObjectModel.TrailerPlacementMethod trailerPlacementMethod = MediaPlanner.ObjectModel.TrailerPlacementMethod.ClockBound;
-            foreach (MediaPlanner.ObjectModel.PhonogramRelease phonogramRelease in (IEnumerable<MediaPlanner.ObjectModel.PhonogramRelease>)releases)
-                trailerPlacementMethod = (MediaPlanner.ObjectModel.TrailerPlacementMethod)Math.Max((int)trailerPlacementMethod, (int)phonogramRelease.PlacementMethod);
-            return trailerPlacementMethod;
+            MediaPlanner.ObjectModel.TrailerPlacementMethod maxPlacement = MediaPlanner.ObjectModel.TrailerPlacementMethod.ClockBound;
+            foreach (MediaPlanner.ObjectModel.PhonogramRelease phonogramRelease in releases)
+                maxPlacement = (MediaPlanner.ObjectModel.TrailerPlacementMethod)Math.Max((int)maxPlacement, (int)phonogramRelease.PlacementMethod);
+            return maxPlacement;
         }
 
         private bool ContainsPlacement(IList<MediaPlanner.ObjectModel.PhonogramRelease> releases, MediaPlanner.ObjectModel.TrailerPlacementMethod item) {
-            foreach (MediaPlanner.ObjectModel.PhonogramRelease phonogramRelease in (IEnumerable<MediaPlanner.ObjectModel.PhonogramRelease>)releases)
+            foreach (MediaPlanner.ObjectModel.PhonogramRelease phonogramRelease in releases)
             {
                 if (phonogramRelease.PlacementMethod == item)
                     return true;
@@ -1371,10 +1361,10 @@ namespace MediaPlanner {
         /// </summary>
         private IEnumerable<storm.controls.planningGrid.TrailerInfo> GetCellTrailers(IList<MediaPlanner.ObjectModel.PhonogramRelease> releases) {
             MediaPlannerComponentSettings settings = this.MediaGrid.Component.Settings;
-            foreach (MediaPlanner.ObjectModel.PhonogramRelease release in (IEnumerable<MediaPlanner.ObjectModel.PhonogramRelease>)releases)
+            foreach (MediaPlanner.ObjectModel.PhonogramRelease release in releases)
             {
                 MediaPlanner.ObjectModel.Phonogram localSpot = release.Phonogram;
-                if (localSpot.MediaPlan == (MediaPlanner.ObjectModel.BusinessEntity)this.MediaPlan)
+                if (localSpot.MediaPlan == this.MediaPlan)
                     yield return !this.showAir ? new storm.controls.planningGrid.TrailerInfo(release.PlanNumber - 1, new int?(release.Version), new bool?(), release.Bonus, (int)release.PlacementMethod, (short)release.ReferenceItemNumber, settings.AlphaIdentifierCheck) : new storm.controls.planningGrid.TrailerInfo(release.PlanNumber - 1, new int?(), release.Released, false, (int)release.PlacementMethod, (short)release.ReferenceItemNumber, settings.AlphaIdentifierCheck);
             }
         }
@@ -1384,20 +1374,20 @@ namespace MediaPlanner {
         /// that column.
         /// </summary>
         public string GetColumnSummary(int column) {
-            string str = this.columnSummary[column];
-            if (str == null)
+            string summary = this.columnSummary[column];
+            if (summary == null)
             {
-                DateTime date = this.beginDate.AddDays((double)column);
-                int num = 0;
+                DateTime date = this.beginDate.AddDays(column);
+                int count = 0;
                 using (GridBlockList day = this.mediaGrid[date])
                 {
-                    foreach (MediaPlanner.ObjectModel.GridBlock block in (IEnumerable<MediaPlanner.ObjectModel.GridBlock>)day)
-                        num += this.GetPhonograms(block, false).Count;
+                    foreach (MediaPlanner.ObjectModel.GridBlock block in day)
+                        count += this.GetPhonograms(block, false).Count;
                 }
-                str = num.ToString();
-                this.columnSummary[column] = str;
+                summary = count.ToString();
+                this.columnSummary[column] = summary;
             }
-            return str;
+            return summary;
         }
 
         public DateTime Begin {
@@ -1420,7 +1410,7 @@ namespace MediaPlanner {
 
         public IList<storm.controls.planningGrid.MediaPlanRow> Rows {
             get {
-                return (IList<storm.controls.planningGrid.MediaPlanRow>)this.rows.Values;
+                return this.rows.Values;
             }
         }
 
@@ -1429,7 +1419,7 @@ namespace MediaPlanner {
         /// </summary>
         private storm.controls.planningGrid.MediaPlanRow GridBlockToRow(MediaPlanner.ObjectModel.GridBlock block) {
             TimeSpan timeOfDay = block.GetBeginTime().TimeOfDay;
-            TimeSpan endTime = timeOfDay + TimeSpan.FromMilliseconds((double)block.Duration);
+            TimeSpan endTime = timeOfDay + TimeSpan.FromMilliseconds(block.Duration);
             return new storm.controls.planningGrid.MediaPlanRow(timeOfDay, endTime, Utils.GridBlockTypeToString(block.Type));
         }
 
@@ -1438,7 +1428,7 @@ namespace MediaPlanner {
                 return false;
 
             MediaPlanner.ObjectModel.GridBlock block = this.GetBlock(column, row);
-            if (block == (MediaPlanner.ObjectModel.GridBlock)null)
+            if (block == null)
                 return false;
 
             return this.GetPhonograms(block, false).Count > 0;
@@ -1451,7 +1441,7 @@ namespace MediaPlanner {
             if (fromColumn != toColumn)
                 return false;
 
-            return this.GetBlock(toColumn, toRow) != (MediaPlanner.ObjectModel.GridBlock)null;
+            return this.GetBlock(toColumn, toRow) != null;
         }
 
         /// <summary>
@@ -1460,26 +1450,25 @@ namespace MediaPlanner {
         /// allowed, the destination must not already hold the same plan number in the same version.
         /// </summary>
         public bool CanMove(int sourceRow, int sourceColumn, MediaPlanner.ObjectModel.PhonogramRelease release, int destRow, int destColumn, MediaPlanner.ObjectModel.PhonogramRelease beforeRelease) {
-            if (!this.AllowMove || !this.EditOthersMediaplans && release.Phonogram.MediaPlan != (MediaPlanner.ObjectModel.BusinessEntity)this.MediaPlan || (sourceColumn != destColumn || (int)release.Version != this.toVersion))
+            if (!this.AllowMove || !this.EditOthersMediaplans && release.Phonogram.MediaPlan != this.MediaPlan || (sourceColumn != destColumn || release.Version != this.toVersion))
                 return false;
-            MediaPlanner.ObjectModel.GridBlock block1 = this.GetBlock(sourceColumn, sourceRow);
-            if (block1 == (MediaPlanner.ObjectModel.GridBlock)null)
+            MediaPlanner.ObjectModel.GridBlock sourceBlock = this.GetBlock(sourceColumn, sourceRow);
+            if (sourceBlock == null)
                 return false;
-            MediaPlanner.ObjectModel.GridBlock block2 = this.GetBlock(destColumn, destRow);
-            if (block2 == (MediaPlanner.ObjectModel.GridBlock)null || this.IsDayClosed(block1) || this.IsDayClosed(block2))
+            MediaPlanner.ObjectModel.GridBlock destBlock = this.GetBlock(destColumn, destRow);
+            if (destBlock == null || this.IsDayClosed(sourceBlock) || this.IsDayClosed(destBlock))
                 return false;
             MediaPlannerComponentSettings settings = this.MediaGrid.Component.Settings;
-            return sourceRow == destRow || block2.Phonograms.IndexOf((Predicate<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem>)(refObj => refObj.Value.MediaPlan == (MediaPlanner.ObjectModel.BusinessEntity)release.Phonogram.MediaPlan && (int)refObj.Value.PlanNumber == (int)release.Phonogram.PlanNumber && (int)refObj.Version == (int)release.Version && settings.SeveralSpotsInBlock == MediaPlanner.ObjectModel.SeveralSpotsInBlockState.Disallow)) < 0;
+            return sourceRow == destRow || destBlock.Phonograms.IndexOf(refObj => refObj.Value.MediaPlan == release.Phonogram.MediaPlan && refObj.Value.PlanNumber == release.Phonogram.PlanNumber && refObj.Version == release.Version && settings.SeveralSpotsInBlock == MediaPlanner.ObjectModel.SeveralSpotsInBlockState.Disallow) < 0;
         }
 
         public bool CanRemoveTrailer(int row, int column, MediaPlanner.ObjectModel.Phonogram trailer, int version) {
-            if (!this.AllowRemove || !this.EditOthersMediaplans && trailer.MediaPlan != (MediaPlanner.ObjectModel.BusinessEntity)this.MediaPlan)
+            if (!this.AllowRemove || !this.EditOthersMediaplans && trailer.MediaPlan != this.MediaPlan)
                 return false;
             MediaPlanner.ObjectModel.GridBlock block = this.GetBlock(column, row);
-            if (block == (MediaPlanner.ObjectModel.GridBlock)null)
+            if (block == null)
                 return false;
-            MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem referenceItem = block.Phonograms.FindReference(new Predicate<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem>((Predicate<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem>)(phRef => (object)phRef.Value == (object)trailer && phRef.Version == version)));
-            return referenceItem != null;
+            return block.Phonograms.FindReference(phRef => (object)phRef.Value == (object)trailer && phRef.Version == version) != null;
         }
 
         /// <summary>
@@ -1487,14 +1476,14 @@ namespace MediaPlanner {
         /// destination block under the overflow settings.
         /// </summary>
         public bool CanMove(MediaPlanner.ObjectModel.GridBlock sourceBlock, MediaPlanner.ObjectModel.GridBlock destBlock, MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem spotMovedRef) {
-            if (!this.AllowMove || !this.EditOthersMediaplans && spotMovedRef.Value.MediaPlan != (MediaPlanner.ObjectModel.BusinessEntity)this.MediaPlan || (int)spotMovedRef.Version != this.toVersion)
+            if (!this.AllowMove || !this.EditOthersMediaplans && spotMovedRef.Value.MediaPlan != this.MediaPlan || spotMovedRef.Version != this.toVersion)
                 return false;
             if (this.IsDayClosed(sourceBlock) || this.IsDayClosed(destBlock))
                 return false;
             if (!this.AllowAddToOverflowBlock(destBlock, spotMovedRef.Value))
                 return false;
             MediaPlannerComponentSettings settings = this.MediaGrid.Component.Settings;
-            return sourceBlock == destBlock || destBlock.Phonograms.IndexOf((Predicate<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem>)(refObj => refObj.Value.MediaPlan == (MediaPlanner.ObjectModel.BusinessEntity)spotMovedRef.Value.MediaPlan && (int)refObj.Value.PlanNumber == (int)spotMovedRef.Value.PlanNumber && (int)refObj.Version == (int)spotMovedRef.Version && settings.SeveralSpotsInBlock == MediaPlanner.ObjectModel.SeveralSpotsInBlockState.Disallow)) < 0;
+            return sourceBlock == destBlock || destBlock.Phonograms.IndexOf(refObj => refObj.Value.MediaPlan == spotMovedRef.Value.MediaPlan && refObj.Value.PlanNumber == spotMovedRef.Value.PlanNumber && refObj.Version == spotMovedRef.Version && settings.SeveralSpotsInBlock == MediaPlanner.ObjectModel.SeveralSpotsInBlockState.Disallow) < 0;
         }
 
         /// <summary>
@@ -1504,47 +1493,47 @@ namespace MediaPlanner {
         public bool MoveTrailer(int sourceRow, int sourceColumn, MediaPlanner.ObjectModel.PhonogramRelease release, int destRow, int destColumn, MediaPlanner.ObjectModel.PhonogramRelease beforeRelease) {
             if (!this.CanMove(sourceRow, sourceColumn, release, destRow, destColumn, beforeRelease))
                 return false;
-            MediaPlanner.ObjectModel.GridBlock block1 = this.GetBlock(sourceColumn, sourceRow);
-            if (block1 == (MediaPlanner.ObjectModel.GridBlock)null)
+            MediaPlanner.ObjectModel.GridBlock sourceBlock = this.GetBlock(sourceColumn, sourceRow);
+            if (sourceBlock == null)
                 return false;
-            MediaPlanner.ObjectModel.GridBlock block2 = this.GetBlock(destColumn, destRow);
-            if (block2 == (MediaPlanner.ObjectModel.GridBlock)null)
+            MediaPlanner.ObjectModel.GridBlock destBlock = this.GetBlock(destColumn, destRow);
+            if (destBlock == null)
                 return false;
-            int num1 = block1.Phonograms.IndexOf((Predicate<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem>)(refObj => refObj.Value.MediaPlan == (MediaPlanner.ObjectModel.BusinessEntity)release.Phonogram.MediaPlan && (int)refObj.Value.PlanNumber == (int)release.Phonogram.PlanNumber && (int)refObj.Version == (int)release.Version));
-            if (num1 == -1)
+            int sourceIndex = sourceBlock.Phonograms.IndexOf(refObj => refObj.Value.MediaPlan == release.Phonogram.MediaPlan && refObj.Value.PlanNumber == release.Phonogram.PlanNumber && refObj.Version == release.Version);
+            if (sourceIndex == -1)
                 return false;
-            int num2 = block2.Phonograms.Count;
+            int destIndex = destBlock.Phonograms.Count;
             if (beforeRelease != null)
             {
-                num2 = block2.Phonograms.IndexOf((Predicate<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem>)(refObj => refObj.Value.MediaPlan == (MediaPlanner.ObjectModel.BusinessEntity)beforeRelease.Phonogram.MediaPlan && (int)refObj.Value.PlanNumber == (int)beforeRelease.Phonogram.PlanNumber && (int)refObj.Version == (int)beforeRelease.Version));
-                if (num2 == -1)
+                destIndex = destBlock.Phonograms.IndexOf(refObj => refObj.Value.MediaPlan == beforeRelease.Phonogram.MediaPlan && refObj.Value.PlanNumber == beforeRelease.Phonogram.PlanNumber && refObj.Version == beforeRelease.Version);
+                if (destIndex == -1)
                     return false;
             }
-            if (sourceRow == destRow && sourceColumn == destColumn && num1 == num2)
+            if (sourceRow == destRow && sourceColumn == destColumn && sourceIndex == destIndex)
                 return false;
             // Within one block the removal shifts the later items up by one, so the target index
             // is lowered to match.
-            if (block1 == block2 && num1 < num2)
-                --num2;
-            MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem phRef = block1.Phonograms[num1];
+            if (sourceBlock == destBlock && sourceIndex < destIndex)
+                --destIndex;
+            MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem phRef = sourceBlock.Phonograms[sourceIndex];
             // RemoveTrailer lowers the spot's SpotsCount, so it is raised again for the inserted
             // copy and a move keeps the count.
             if (!this.RemoveTrailer(sourceRow, sourceColumn, phRef.Value, this.toVersion))
                 return false;
             ++phRef.Value.SpotsCount;
-            block2.Phonograms.Insert(num2, this.CloneSpot(phRef));
+            destBlock.Phonograms.Insert(destIndex, this.CloneSpot(phRef));
             MediaPlanner.ObjectModel.MediaPlan mediaPlan = phRef.Value.MediaPlan;
             StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendFormat("@ Move spot @ Mediaplan={0}({1}), ", (object)mediaPlan.Id, (object)mediaPlan.Name);
-            stringBuilder.AppendFormat("Contractor={0}({1}), ", (object)mediaPlan.Covenantee.Id, (object)mediaPlan.Covenantee.Name);
-            stringBuilder.AppendFormat("Spot={0}({1}), ", (object)phRef.Value.Id, (object)phRef.Value.Text);
-            stringBuilder.AppendFormat("PositionFrom={0}({1}), ", (object)phRef.Id, (object)block1.DateTime.ToString());
-            stringBuilder.AppendFormat("PositionTo={0}", (object)block2.DateTime.ToString());
+            stringBuilder.AppendFormat("@ Move spot @ Mediaplan={0}({1}), ", mediaPlan.Id, mediaPlan.Name);
+            stringBuilder.AppendFormat("Contractor={0}({1}), ", mediaPlan.Covenantee.Id, mediaPlan.Covenantee.Name);
+            stringBuilder.AppendFormat("Spot={0}({1}), ", phRef.Value.Id, phRef.Value.Text);
+            stringBuilder.AppendFormat("PositionFrom={0}({1}), ", phRef.Id, sourceBlock.DateTime.ToString());
+            stringBuilder.AppendFormat("PositionTo={0}", destBlock.DateTime.ToString());
             this.mediaGrid.Component.WriteLog(stringBuilder.ToString(), MediaPlanner.Utilities.Actions.MoveSpot);
             // The first and last block markers are updated only in the media plan grid, or when
             // both markers are already set.
-            if (this.GridType == MediaGridView.MediaGridType.MediaplanGrid || this.firstBlock != (MediaPlanner.ObjectModel.GridBlock)null && this.lastBlock != (MediaPlanner.ObjectModel.GridBlock)null)
-                this.OnTrailersMoved(block1, block2);
+            if (this.GridType == MediaGridView.MediaGridType.MediaplanGrid || this.firstBlock != null && this.lastBlock != null)
+                this.OnTrailersMoved(sourceBlock, destBlock);
 
             this.OnBlockChanged(new storm.controls.planningGrid.MediaBlockEventArgs(sourceRow, sourceColumn));
             if (sourceColumn != destColumn || sourceRow != destRow)
@@ -1560,41 +1549,41 @@ namespace MediaPlanner {
             if (fromColumn != toColumn)
                 return;
 
-            MediaPlanner.ObjectModel.GridBlock block1 = this.GetBlock(fromColumn, fromRow);
-            if (block1 == (MediaPlanner.ObjectModel.GridBlock)null)
+            MediaPlanner.ObjectModel.GridBlock sourceBlock = this.GetBlock(fromColumn, fromRow);
+            if (sourceBlock == null)
                 return;
 
-            MediaPlanner.ObjectModel.GridBlock block2 = this.GetBlock(toColumn, toRow);
-            if (block2 == (MediaPlanner.ObjectModel.GridBlock)null || this.IsDayClosed(block1) || this.IsDayClosed(block2))
+            MediaPlanner.ObjectModel.GridBlock destBlock = this.GetBlock(toColumn, toRow);
+            if (destBlock == null || this.IsDayClosed(sourceBlock) || this.IsDayClosed(destBlock))
                 return;
 
             this.IsDragAndDropActive = true;
             MediaPlannerComponentSettings settings = this.MediaGrid.Component.Settings;
             List<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem> referenceItemList = new List<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem>();
-            IEnumerator<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem> enumerator = block1.Phonograms.GetEnumerator();
+            IEnumerator<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem> enumerator = sourceBlock.Phonograms.GetEnumerator();
             try {
                 while (enumerator.MoveNext()) {
                     MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem refItem = enumerator.Current;
                     // Copies go to the destination while the source is being enumerated. Removal
                     // happens afterwards, so the enumeration is not changed under itself.
-                    if (refItem.Value.MediaPlan == (MediaPlanner.ObjectModel.BusinessEntity)this.mediaPlan && refItem.Version == this.toVersion && block2.Phonograms.IndexOf((Predicate<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem>)(refObj => refObj.Value.MediaPlan == (MediaPlanner.ObjectModel.BusinessEntity)refItem.Value.MediaPlan && (int)refObj.Value.PlanNumber == (int)refItem.Value.PlanNumber && (int)refObj.Version == (int)this.toVersion && settings.SeveralSpotsInBlock == MediaPlanner.ObjectModel.SeveralSpotsInBlockState.Disallow)) < 0) {
+                    if (refItem.Value.MediaPlan == this.mediaPlan && refItem.Version == this.toVersion && destBlock.Phonograms.IndexOf(refObj => refObj.Value.MediaPlan == refItem.Value.MediaPlan && refObj.Value.PlanNumber == refItem.Value.PlanNumber && refObj.Version == this.toVersion && settings.SeveralSpotsInBlock == MediaPlanner.ObjectModel.SeveralSpotsInBlockState.Disallow) < 0) {
                         referenceItemList.Add(refItem);
                         MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem reference = this.CloneSpot(refItem);
-                        reference.BlockId = new int?(block2.Id);
-                        block2.Phonograms.Add(reference);
+                        reference.BlockId = new int?(destBlock.Id);
+                        destBlock.Phonograms.Add(reference);
                         ++refItem.Value.SpotsCount;
                     }
                 }
             }
             finally {
                 if (enumerator != null)
-                    ((IDisposable)enumerator).Dispose();
+                    enumerator.Dispose();
             }
             if (referenceItemList.Count > 0) {
                 foreach (MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem spotRef in referenceItemList)
                     this.RemoveTrailer(fromRow, fromColumn, spotRef.Value, this.toVersion);
-                this.SortTrailers(block2.Phonograms);
-                this.OnTrailersMoved(block1, block2);
+                this.SortTrailers(destBlock.Phonograms);
+                this.OnTrailersMoved(sourceBlock, destBlock);
                 this.OnBlockChanged(new storm.controls.planningGrid.MediaBlockEventArgs(fromRow, fromColumn));
                 this.OnBlockChanged(new storm.controls.planningGrid.MediaBlockEventArgs(toRow, toColumn));
             }
@@ -1609,31 +1598,31 @@ namespace MediaPlanner {
             if (sourceBlock == destBlock)
                 return;
 
-            MediaPlanner.ObjectModel.GridBlock gridBlock1;
-            MediaPlanner.ObjectModel.GridBlock gridBlock2;
+            MediaPlanner.ObjectModel.GridBlock earlierBlock;
+            MediaPlanner.ObjectModel.GridBlock laterBlock;
             if (sourceBlock < destBlock)
             {
-                gridBlock1 = sourceBlock;
-                gridBlock2 = destBlock;
+                earlierBlock = sourceBlock;
+                laterBlock = destBlock;
             }
             else
             {
-                gridBlock1 = destBlock;
-                gridBlock2 = sourceBlock;
+                earlierBlock = destBlock;
+                laterBlock = sourceBlock;
             }
             // If the earlier block was the first marker, the spot may have left it, so the first
             // block is searched for again.
-            if (gridBlock1 < this.firstBlock)
-                this.firstBlock = gridBlock1;
-            else if (gridBlock1 == this.firstBlock)
-                this.firstBlock = this.FindFirstBlock(this.firstBlock.Date, MediaPlanner.ObjectModel.GridBlock.Max(this.lastBlock, gridBlock2).Date);
-            if (gridBlock2 > this.lastBlock)
+            if (earlierBlock < this.firstBlock)
+                this.firstBlock = earlierBlock;
+            else if (earlierBlock == this.firstBlock)
+                this.firstBlock = this.FindFirstBlock(this.firstBlock.Date, MediaPlanner.ObjectModel.GridBlock.Max(this.lastBlock, laterBlock).Date);
+            if (laterBlock > this.lastBlock)
             {
-                this.lastBlock = gridBlock2;
+                this.lastBlock = laterBlock;
             }
             else
             {
-                if (gridBlock2 != this.lastBlock)
+                if (laterBlock != this.lastBlock)
                     return;
 
                 this.lastBlock = this.FindLastBlock(this.firstBlock.Date, this.lastBlock.Date);
@@ -1648,8 +1637,8 @@ namespace MediaPlanner {
         private void OnTrailersRemoved(MediaPlanner.ObjectModel.GridBlock block) {
             if (this.firstBlock == block)
                 this.firstBlock = this.FindFirstBlock(this.firstBlock.Date, this.lastBlock.Date);
-            if (this.firstBlock == (MediaPlanner.ObjectModel.GridBlock)null)
-                this.lastBlock = (MediaPlanner.ObjectModel.GridBlock)null;
+            if (this.firstBlock == null)
+                this.lastBlock = null;
             else if (this.lastBlock == block)
                 this.lastBlock = this.FindLastBlock(this.firstBlock.Date, this.lastBlock.Date);
         }
@@ -1658,7 +1647,7 @@ namespace MediaPlanner {
         /// The first spot added sets both markers. After that a marker moves only outward.
         /// </summary>
         private void OnTrailerAdded(MediaPlanner.ObjectModel.GridBlock block) {
-            if (this.firstBlock == (MediaPlanner.ObjectModel.GridBlock)null || this.lastBlock == (MediaPlanner.ObjectModel.GridBlock)null)
+            if (this.firstBlock == null || this.lastBlock == null)
                 this.firstBlock = this.lastBlock = block;
             else if (block < this.firstBlock)
                 this.firstBlock = block;
@@ -1675,39 +1664,39 @@ namespace MediaPlanner {
         /// anything was removed.
         /// </summary>
         public bool RemoveAllFromVersion(int version) {
-            bool flag = false;
+            bool removed = false;
             try {
                 this.BeginBatchModifications();
-                int num1 = 0;
-                int num2 = this.ColumnsCount;
-                while (num1 < num2) {
-                    int num3 = 0;
-                    int num4 = this.RowsCount;
-                    while (num3 < num4) {
-                        MediaPlanner.ObjectModel.GridBlock block = this.GetBlock(num1, num3);
-                        if (block != (MediaPlanner.ObjectModel.GridBlock)null) {
+                int column = 0;
+                int columnsCount = this.ColumnsCount;
+                while (column < columnsCount) {
+                    int row = 0;
+                    int rowsCount = this.RowsCount;
+                    while (row < rowsCount) {
+                        MediaPlanner.ObjectModel.GridBlock block = this.GetBlock(column, row);
+                        if (block != null) {
                             List<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem> referenceItemList = new List<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem>();
-                            foreach (MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem referenceItem in (IEnumerable<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem>)block.Phonograms)
+                            foreach (MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem referenceItem in block.Phonograms)
                             {
-                                if ((int)referenceItem.Version == version && referenceItem.Value.MediaPlan == (MediaPlanner.ObjectModel.BusinessEntity)this.mediaPlan)
+                                if (referenceItem.Version == version && referenceItem.Value.MediaPlan == this.mediaPlan)
                                     referenceItemList.Add(referenceItem);
                             }
                             foreach (MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem spotRef in referenceItemList)
                                 block.Phonograms.Remove(spotRef);
                             if (referenceItemList.Count > 0)
                                 this.modifiedBlocks.Add(block);
-                            if (referenceItemList.Count > 0 && !flag)
-                                flag = true;
+                            if (referenceItemList.Count > 0 && !removed)
+                                removed = true;
                         }
-                        ++num3;
+                        ++row;
                     }
-                    ++num1;
+                    ++column;
                 }
                 this.EndBatchModifications();
             }
             catch {
             }
-            return flag;
+            return removed;
         }
 
         /// <summary>
@@ -1719,60 +1708,60 @@ namespace MediaPlanner {
             if (this.mediaPlanEditor == null || !this.AllowAdd)
                 return false;
             MediaPlanner.ObjectModel.GridBlock block = this.GetBlock(column, row);
-            if (block == (MediaPlanner.ObjectModel.GridBlock)null || this.IsDayClosed(block))
+            if (block == null || this.IsDayClosed(block))
                 return false;
             MediaPlannerComponentSettings settings = this.MediaGrid.Component.Settings;
-            List<MediaPlanner.ObjectModel.Phonogram> phonogramList = new List<MediaPlanner.ObjectModel.Phonogram>();
-            foreach (MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem referenceItem in (IEnumerable<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem>)block.Phonograms)
+            List<MediaPlanner.ObjectModel.Phonogram> currentSpots = new List<MediaPlanner.ObjectModel.Phonogram>();
+            foreach (MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem referenceItem in block.Phonograms)
             {
                 if (referenceItem == null)
                     this.MediaGrid.Component.CallbackTable.SendMessage((byte)2, "Error while spot reading (spotRef == null)");
                 else if (referenceItem.Value == null)
                     this.MediaGrid.Component.CallbackTable.SendMessage((byte)2, "Error while spot reading (spotRef.Value == null)");
-                else if (referenceItem.Value.MediaPlan == (MediaPlanner.ObjectModel.BusinessEntity)this.MediaPlan && (int)referenceItem.Version == (int)this.CurrentVersion)
-                    phonogramList.Add(referenceItem.Value);
+                else if (referenceItem.Value.MediaPlan == this.MediaPlan && referenceItem.Version == this.CurrentVersion)
+                    currentSpots.Add(referenceItem.Value);
             }
-            List<KeyValuePair<MediaPlanner.ObjectModel.Phonogram, MediaPlanner.ObjectModel.Phonogram>> list1 = new List<KeyValuePair<MediaPlanner.ObjectModel.Phonogram, MediaPlanner.ObjectModel.Phonogram>>();
-            List<MediaPlanner.ObjectModel.Phonogram> list2 = new List<MediaPlanner.ObjectModel.Phonogram>();
-            foreach (MediaPlanner.ObjectModel.Phonogram phonogram in phonogramList) {
+            List<KeyValuePair<MediaPlanner.ObjectModel.Phonogram, MediaPlanner.ObjectModel.Phonogram>> replacements = new List<KeyValuePair<MediaPlanner.ObjectModel.Phonogram, MediaPlanner.ObjectModel.Phonogram>>();
+            List<MediaPlanner.ObjectModel.Phonogram> newSpots = new List<MediaPlanner.ObjectModel.Phonogram>();
+            foreach (MediaPlanner.ObjectModel.Phonogram phonogram in currentSpots) {
                 if ((object)phonogram != (object)find) {
                     // In single-spot mode a plan number that is already in the new list rejects
                     // the whole replacement before anything is changed.
-                    if (settings.SeveralSpotsInBlock == MediaPlanner.ObjectModel.SeveralSpotsInBlockState.Disallow && list2.Contains(phonogram)) {
-                        this.MediaGrid.Component.CallbackTable.SendMessage((byte)2, string.Format(MediaPlanner.Properties.Resources.Str_ReplaceSpotError, (object)phonogram.DDB_ID, (object)phonogram.Text));
+                    if (settings.SeveralSpotsInBlock == MediaPlanner.ObjectModel.SeveralSpotsInBlockState.Disallow && newSpots.Contains(phonogram)) {
+                        this.MediaGrid.Component.CallbackTable.SendMessage((byte)2, string.Format(MediaPlanner.Properties.Resources.Str_ReplaceSpotError, phonogram.DDB_ID, phonogram.Text));
                         return false;
                     }
-                    list2.Add(phonogram);
-                    list1.Add(new KeyValuePair<MediaPlanner.ObjectModel.Phonogram, MediaPlanner.ObjectModel.Phonogram>(phonogram, phonogram));
+                    newSpots.Add(phonogram);
+                    replacements.Add(new KeyValuePair<MediaPlanner.ObjectModel.Phonogram, MediaPlanner.ObjectModel.Phonogram>(phonogram, phonogram));
                 }
                 else {
                     foreach (MediaPlanner.ObjectModel.Phonogram ph in replaceSpots)
                     {
-                        if (settings.SeveralSpotsInBlock == MediaPlanner.ObjectModel.SeveralSpotsInBlockState.Disallow && list2.Contains(ph))
+                        if (settings.SeveralSpotsInBlock == MediaPlanner.ObjectModel.SeveralSpotsInBlockState.Disallow && newSpots.Contains(ph))
                         {
-                            this.MediaGrid.Component.CallbackTable.SendMessage((byte)2, string.Format(MediaPlanner.Properties.Resources.Str_ReplaceSpotError, (object)phonogram.DDB_ID, (object)phonogram.Text));
+                            this.MediaGrid.Component.CallbackTable.SendMessage((byte)2, string.Format(MediaPlanner.Properties.Resources.Str_ReplaceSpotError, phonogram.DDB_ID, phonogram.Text));
                             return false;
                         }
                         else {
-                            list2.Add(ph);
-                            list1.Add(new KeyValuePair<MediaPlanner.ObjectModel.Phonogram, MediaPlanner.ObjectModel.Phonogram>(ph, phonogram));
+                            newSpots.Add(ph);
+                            replacements.Add(new KeyValuePair<MediaPlanner.ObjectModel.Phonogram, MediaPlanner.ObjectModel.Phonogram>(ph, phonogram));
                         }
                     }
                 }
             }
             // If nothing would remain, the cell is left unchanged.
-            if (list2.Count == 0)
+            if (newSpots.Count == 0)
                 return false;
             this.RemoveTrailers(row, column);
-            foreach (MediaPlanner.ObjectModel.Phonogram phonogram in list2)
-                this.AddTrailer(row, column, (int)phonogram.PlanNumber);
-            foreach (KeyValuePair<MediaPlanner.ObjectModel.Phonogram, MediaPlanner.ObjectModel.Phonogram> keyValuePair in list1) {
+            foreach (MediaPlanner.ObjectModel.Phonogram phonogram in newSpots)
+                this.AddTrailer(row, column, phonogram.PlanNumber);
+            foreach (KeyValuePair<MediaPlanner.ObjectModel.Phonogram, MediaPlanner.ObjectModel.Phonogram> keyValuePair in replacements) {
                 StringBuilder stringBuilder = new StringBuilder();
-                stringBuilder.AppendFormat("@ Replace spot result @ Mediaplan={0}({1}), ", (object) this.mediaPlan.Id, (object) this.mediaPlan.Name);
-                stringBuilder.AppendFormat("Contractor={0}({1}), ", (object) this.mediaPlan.Covenantee.Id, (object) this.mediaPlan.Covenantee.Name);
-                stringBuilder.AppendFormat("Position={0}, ", (object)block.DateTime.ToString());
-                stringBuilder.AppendFormat("SpotFrom={0}({1}), ", (object) keyValuePair.Value.Id, (object) keyValuePair.Value.Text);
-                stringBuilder.AppendFormat("SpotTo={0}({1})", (object) keyValuePair.Key.Id, (object) keyValuePair.Key.Text);
+                stringBuilder.AppendFormat("@ Replace spot result @ Mediaplan={0}({1}), ", this.mediaPlan.Id, this.mediaPlan.Name);
+                stringBuilder.AppendFormat("Contractor={0}({1}), ", this.mediaPlan.Covenantee.Id, this.mediaPlan.Covenantee.Name);
+                stringBuilder.AppendFormat("Position={0}, ", block.DateTime.ToString());
+                stringBuilder.AppendFormat("SpotFrom={0}({1}), ", keyValuePair.Value.Id, keyValuePair.Value.Text);
+                stringBuilder.AppendFormat("SpotTo={0}({1})", keyValuePair.Key.Id, keyValuePair.Key.Text);
                 this.mediaGrid.Component.WriteLog(stringBuilder.ToString(), MediaPlanner.Utilities.Actions.ReplaceSpotResult);
             }
             return true;
@@ -1789,10 +1778,10 @@ namespace MediaPlanner {
         /// </summary>
         public void SetSpotReleased(int row, int column, MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem phRef, bool? value) {
             MediaPlanner.ObjectModel.GridBlock block = this.GetBlock(column, row);
-            if (block == (MediaPlanner.ObjectModel.GridBlock)null)
+            if (block == null)
                 return;
-            MediaPlanner.ObjectModel.Phonogram phonogram1 = phRef.Value;
-            MediaPlanner.ObjectModel.PositionAttribute positionAttribute = phRef[phonogram1.CurrentSchedule.Id];
+            MediaPlanner.ObjectModel.Phonogram spot = phRef.Value;
+            MediaPlanner.ObjectModel.PositionAttribute positionAttribute = phRef[spot.CurrentSchedule.Id];
             positionAttribute.Released = value;
             if (value.HasValue && value.Value)
                 positionAttribute.ReleaseDate = new DateTime?(block.DateTime);
@@ -1824,15 +1813,15 @@ namespace MediaPlanner {
             MediaPlanner.ObjectModel.PositionAttribute positionAttribute = phRef[phRef.Value.CurrentSchedule.Id];
             MediaPlanner.ObjectModel.MediaPlan mediaPlan = phRef.Value.MediaPlan;
             StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendFormat("@ Change spot properties @ Mediaplan={0}({1}), ", (object)mediaPlan.Id, (object)mediaPlan.Name);
-            stringBuilder.AppendFormat("Contractor={0}({1}), ", (object)mediaPlan.Covenantee.Id, (object)mediaPlan.Covenantee.Name);
-            stringBuilder.AppendFormat("Schedule={0}({1}), ", (object)phRef.Value.CurrentSchedule.Id, (object)phRef.Value.CurrentSchedule.Name);
-            stringBuilder.AppendFormat("Spot={0}({1}), ", (object)phRef.Value.Id, (object)phRef.Value.Text);
-            stringBuilder.AppendFormat("Position={0}({1}), ", (object)phRef.Id, (object)block.DateTime.ToString());
+            stringBuilder.AppendFormat("@ Change spot properties @ Mediaplan={0}({1}), ", mediaPlan.Id, mediaPlan.Name);
+            stringBuilder.AppendFormat("Contractor={0}({1}), ", mediaPlan.Covenantee.Id, mediaPlan.Covenantee.Name);
+            stringBuilder.AppendFormat("Schedule={0}({1}), ", phRef.Value.CurrentSchedule.Id, phRef.Value.CurrentSchedule.Name);
+            stringBuilder.AppendFormat("Spot={0}({1}), ", phRef.Value.Id, phRef.Value.Text);
+            stringBuilder.AppendFormat("Position={0}({1}), ", phRef.Id, block.DateTime.ToString());
             stringBuilder.AppendFormat("Release={0}, ", positionAttribute.Released.HasValue ? (positionAttribute.Released.Value ? (object)"true" : (object)"false") : (object)"undefined");
             stringBuilder.AppendFormat("ReleaseDate={0}, ", positionAttribute.ReleaseDate.HasValue ? (object)positionAttribute.ReleaseDate.Value.ToString() : (object)"none");
             stringBuilder.AppendFormat("Bonus={0}, ", positionAttribute.Bonus.HasValue ? (positionAttribute.Bonus.Value ? (object)"true" : (object)"false") : (object)"none");
-            stringBuilder.AppendFormat("Placement={0}", (object)positionAttribute.Placement);
+            stringBuilder.AppendFormat("Placement={0}", positionAttribute.Placement);
             this.mediaGrid.Component.WriteLog(stringBuilder.ToString(), MediaPlanner.Utilities.Actions.EditPositionAttribute);
         }
 
@@ -1844,12 +1833,12 @@ namespace MediaPlanner {
             if (this.ReadOnly || this.MediaPlanEditor == null)
                 return;
             MediaPlanner.ObjectModel.GridBlock block = this.GetBlock(column, row);
-            if (block == (MediaPlanner.ObjectModel.GridBlock)null)
+            if (block == null)
                 return;
-            foreach (MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem referenceItem in (IEnumerable<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem>)block.Phonograms)
+            foreach (MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem referenceItem in block.Phonograms)
             {
                 MediaPlanner.ObjectModel.Phonogram phonogram = referenceItem.Value;
-                if (!(phonogram.MediaPlan != (MediaPlanner.ObjectModel.BusinessEntity) this.mediaPlan) && (refItemNum == -1 || (int)referenceItem.Number == refItemNum) && (!planNumber.HasValue || (int)planNumber.Value == (int)phonogram.PlanNumber)) {
+                if (!(phonogram.MediaPlan != this.mediaPlan) && (refItemNum == -1 || referenceItem.Number == refItemNum) && (!planNumber.HasValue || planNumber.Value == phonogram.PlanNumber)) {
                     MediaPlanner.ObjectModel.PositionAttribute positionAttribute = referenceItem[phonogram.CurrentSchedule.Id];
                     positionAttribute.Released = value;
                     if (value.HasValue && value.Value)
@@ -1889,7 +1878,7 @@ namespace MediaPlanner {
             if (this.MediaPlanEditor == null || !this.AllowAdd)
                 return false;
             MediaPlanner.ObjectModel.GridBlock block = this.GetBlock(column, row);
-            if (block == (MediaPlanner.ObjectModel.GridBlock)null)
+            if (block == null)
                 return false;
             if (!this.AllowAddToOverflowBlock(block, spotRef.Value))
                 return false;
@@ -1918,7 +1907,7 @@ namespace MediaPlanner {
         /// other plans' spots.
         /// </summary>
         private bool CheckOnlyCurrentSpotsFunc(storm.controls.planningGrid.BlockOccupationType occupation, MediaPlanner.ObjectModel.Phonogram ph) {
-            return this.blockOccupationType == storm.controls.planningGrid.BlockOccupationType.Current && ph.MediaPlan != (MediaPlanner.ObjectModel.BusinessEntity)this.MediaPlan;
+            return this.blockOccupationType == storm.controls.planningGrid.BlockOccupationType.Current && ph.MediaPlan != this.MediaPlan;
         }
 
         /// <summary>
@@ -1928,17 +1917,17 @@ namespace MediaPlanner {
         /// when the allowance is at least 10.
         /// </summary>
         public bool AllowAddToOverflowBlock(MediaPlanner.ObjectModel.GridBlock block, MediaPlanner.ObjectModel.Phonogram spot) {
-            if (block == (MediaPlanner.ObjectModel.GridBlock)null)
+            if (block == null)
                 return false;
             MediaPlannerComponentSettings settings = this.MediaGrid.Component.Settings;
-            List<MediaPlanner.ObjectModel.PhonogramRelease> activeSpots = this.GetActiveSpots(this.GetPhonogramReleases(block, true, (Func<storm.controls.planningGrid.BlockOccupationType, MediaPlanner.ObjectModel.Phonogram, bool>)null));
+            List<MediaPlanner.ObjectModel.PhonogramRelease> activeSpots = this.GetActiveSpots(this.GetPhonogramReleases(block, true, null));
             List<MediaPlanner.ObjectModel.Phonogram> phonogramsFromRelease = this.GetPhonogramsFromRelease(activeSpots);
-            int phonogramsDuration = this.GetPhonogramsDuration((IEnumerable<MediaPlanner.ObjectModel.Phonogram>)phonogramsFromRelease);
-            int staticBlockValue = MediaPlanner.ObjectModel.MediaPlanUtils.GetStaticBlockValue(this.MediaPlan.Network.Id, new List<MediaPlanner.ObjectModel.StaticBlock>((IEnumerable<MediaPlanner.ObjectModel.StaticBlock>)settings.StaticSpotsInBlock.ToArray()));
-            int num1 = block.Duration - staticBlockValue;
+            int phonogramsDuration = this.GetPhonogramsDuration(phonogramsFromRelease);
+            int staticBlockValue = MediaPlanner.ObjectModel.MediaPlanUtils.GetStaticBlockValue(this.MediaPlan.Network.Id, new List<MediaPlanner.ObjectModel.StaticBlock>(settings.StaticSpotsInBlock.ToArray()));
+            int freeTime = block.Duration - staticBlockValue;
             if (settings.UseStaticSpotsInBlockCheck)
-                num1 -= block.RunTime;
-            int timeLeft = num1 - phonogramsDuration;
+                freeTime -= block.RunTime;
+            int timeLeft = freeTime - phonogramsDuration;
             // An overflow is refused only when it exceeds the allowed overflow, which is given in
             // seconds.
             if (timeLeft < 0 && settings.LengthOverflowCheck.Enabled && (timeLeft + settings.LengthOverflowCheck.Value * 1000 < 0))
@@ -1946,8 +1935,7 @@ namespace MediaPlanner {
             if (timeLeft <= 0 && settings.DisallowAddSpotToOverflowBlock)
                 return false;
             if (settings.NotEmptyBlockOverflowLenghtCheck.Enabled) {
-                int num2 = settings.NotEmptyBlockOverflowLenghtCheck.Value;
-                if (timeLeft + num2 * 1000 < spot.Duration * 1000)
+                if (timeLeft + settings.NotEmptyBlockOverflowLenghtCheck.Value * 1000 < spot.Duration * 1000)
                     return false;
             }
             return true;
@@ -1968,7 +1956,7 @@ namespace MediaPlanner {
             }
             EventHandler eventHandler = this.BeforeTrailerAdded;
             if (eventHandler != null)
-                eventHandler((object)this, EventArgs.Empty);
+                eventHandler(this, EventArgs.Empty);
             if (this.MediaPlanEditor == null) {
                 this.mediaGrid.Component.SendMessage(MediaPlanner.Utilities.ReportType.Error, string.Format("Can`t add spot to grid, because MediaPlanEditor is null"));
                 return;
@@ -1978,7 +1966,7 @@ namespace MediaPlanner {
                 return;
             }
             MediaPlanner.ObjectModel.GridBlock block = this.GetBlock(column, row);
-            if (block == (MediaPlanner.ObjectModel.GridBlock)null)
+            if (block == null)
                 return;
             if (this.IsDayClosed(block)) {
                 this.mediaGrid.Component.SendMessage(MediaPlanner.Utilities.ReportType.Error, string.Format("Can`t add spot to grid, because block is closed"));
@@ -1987,13 +1975,13 @@ namespace MediaPlanner {
             MediaPlannerComponentSettings settings = this.MediaGrid.Component.Settings;
             // In single-spot mode the same plan number cannot appear twice in one block within the
             // current version.
-            if (block.Phonograms.FindReference((Predicate<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem>)(ph => ph.Value.MediaPlan == (MediaPlanner.ObjectModel.BusinessEntity)this.mediaPlan && (int)ph.Value.PlanNumber == index && settings.SeveralSpotsInBlock == MediaPlanner.ObjectModel.SeveralSpotsInBlockState.Disallow && (int)ph.Version == this.CurrentVersion)) != null)
+            if (block.Phonograms.FindReference(ph => ph.Value.MediaPlan == this.mediaPlan && ph.Value.PlanNumber == index && settings.SeveralSpotsInBlock == MediaPlanner.ObjectModel.SeveralSpotsInBlockState.Disallow && ph.Version == this.CurrentVersion) != null)
                 return;
             MediaPlanner.ObjectModel.Phonogram spot = this.MediaPlanEditor.GetPhonogram(index);
             if (spot == null)
                 return;
             if (!this.AllowAddToOverflowBlock(block, spot)) {
-                this.mediaGrid.Component.SendMessage(MediaPlanner.Utilities.ReportType.Error, string.Format("Can`t add spot to grid, because spot adding to overflow block {0}", (object)block.DateTime.ToString()));
+                this.mediaGrid.Component.SendMessage(MediaPlanner.Utilities.ReportType.Error, string.Format("Can`t add spot to grid, because spot adding to overflow block {0}", block.DateTime.ToString()));
                 return;
             }
             // SpotsCount counts placed references, and RemoveTrailer lowers it again.
@@ -2007,7 +1995,7 @@ namespace MediaPlanner {
             if (this.MediaPlan.PlanType == MediaPlanner.ObjectModel.MediaPlanType.Local)
                 scheduleList.Add(spot.CurrentSchedule);
             else if (this.MediaPlan.ScheduleItems.ContainsKey(this.MediaPlan.Network.Id))
-                scheduleList.AddRange((IEnumerable<MediaPlanner.ObjectModel.Schedule>)this.MediaPlan.ScheduleItems[this.MediaPlan.Network.Id]);
+                scheduleList.AddRange(this.MediaPlan.ScheduleItems[this.MediaPlan.Network.Id]);
             else
                 scheduleList.Add(spot.CurrentSchedule);
             foreach (MediaPlanner.ObjectModel.Schedule schedule in scheduleList) {
@@ -2024,14 +2012,14 @@ namespace MediaPlanner {
             this.SortTrailers(block.Phonograms);
             this.OnBlockChanged(new storm.controls.planningGrid.MediaBlockEventArgs(row, column));
             if (this.TrailerAdded != null)
-                this.TrailerAdded((object)this, new storm.controls.planningGrid.MediaBlockEventArgs(row, column));
+                this.TrailerAdded(this, new storm.controls.planningGrid.MediaBlockEventArgs(row, column));
             MediaPlanner.ObjectModel.MediaPlan mediaPlan = referenceItem.Value.MediaPlan;
             StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendFormat("@ Add spot to grid @ Mediaplan={0}({1}), ", (object)mediaPlan.Id, (object)mediaPlan.Name);
-            stringBuilder.AppendFormat("Contractor={0}({1}), ", (object)mediaPlan.Covenantee.Id, (object)mediaPlan.Covenantee.Name);
-            stringBuilder.AppendFormat("Spot={0}({1}), ", (object)referenceItem.Value.Id, (object)referenceItem.Value.Text);
-            stringBuilder.AppendFormat("Position={0}, ", (object)block.DateTime.ToString());
-            stringBuilder.AppendFormat("PlacementMethod={0}", (object)referenceItem.Value.PlacementMethod);
+            stringBuilder.AppendFormat("@ Add spot to grid @ Mediaplan={0}({1}), ", mediaPlan.Id, mediaPlan.Name);
+            stringBuilder.AppendFormat("Contractor={0}({1}), ", mediaPlan.Covenantee.Id, mediaPlan.Covenantee.Name);
+            stringBuilder.AppendFormat("Spot={0}({1}), ", referenceItem.Value.Id, referenceItem.Value.Text);
+            stringBuilder.AppendFormat("Position={0}, ", block.DateTime.ToString());
+            stringBuilder.AppendFormat("PlacementMethod={0}", referenceItem.Value.PlacementMethod);
             this.mediaGrid.Component.WriteLog(stringBuilder.ToString(), MediaPlanner.Utilities.Actions.AddSpotToPosition);
         }
 
@@ -2042,16 +2030,15 @@ namespace MediaPlanner {
         public MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem CloneSpot(MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem spot) {
             MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem referenceItem = new MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem(spot.Value, new int?(spot.BlockId.Value), spot.Number);
             referenceItem.Version = spot.Version;
-            foreach (int id in (IEnumerable<int>)spot.Parameters)
+            foreach (int id in spot.Parameters)
                 referenceItem.AddParam(id, new MediaPlanner.ObjectModel.PositionAttribute(spot[id]));
             return referenceItem;
         }
 
         public bool SpotsExist(MediaPlanner.ObjectModel.GridBlock block, MediaPlanner.ObjectModel.Phonogram spot) {
-            if (block == (MediaPlanner.ObjectModel.GridBlock)null)
+            if (block == null)
                 return false;
-            MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem referenceItem = block.Phonograms.FindReference(new Predicate<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem>((Predicate<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem>)(ph => ph.Value.MediaPlan == (MediaPlanner.ObjectModel.BusinessEntity)this.mediaPlan && (object)ph.Value == (object)spot && (int)ph.Version == this.CurrentVersion)));
-            return referenceItem != null;
+            return block.Phonograms.FindReference(ph => ph.Value.MediaPlan == this.mediaPlan && (object)ph.Value == (object)spot && ph.Version == this.CurrentVersion) != null;
         }
 
         /// <summary>
@@ -2061,30 +2048,30 @@ namespace MediaPlanner {
         {
             this.OnTrailerAdded(block);
             this.SortTrailers(block.Phonograms);
-            if (block != (MediaPlanner.ObjectModel.GridBlock)null)
+            if (block != null)
                 this.modifiedBlocks.Add(block);
-            this.columnSummary[column] = (string)null;
+            this.columnSummary[column] = null;
             this.rowCost[row] = new Decimal?();
             this.rowCount[row] = new int?();
             this.conflicts.Remove(block);
             this.costs.Remove(block);
             if (this.BlockChanged == null)
                 return;
-            this.BlockChanged((object)this, new storm.controls.planningGrid.MediaBlockEventArgs(row, column));
+            this.BlockChanged(this, new storm.controls.planningGrid.MediaBlockEventArgs(row, column));
         }
 
         public void SortTrailers(int row, int column) {
             if (this.MediaPlanEditor == null)
                 return;
             MediaPlanner.ObjectModel.GridBlock block = this.GetBlock(column, row);
-            if (block == (MediaPlanner.ObjectModel.GridBlock)null || block.Phonograms.Count == 0)
+            if (block == null || block.Phonograms.Count == 0)
                 return;
             this.SortTrailers(block.Phonograms);
             this.OnBlockChanged(new storm.controls.planningGrid.MediaBlockEventArgs(row, column));
         }
 
         private void SortTrailers(MediaPlanner.ObjectModel.GridBlock block) {
-            if (block == (MediaPlanner.ObjectModel.GridBlock)null)
+            if (block == null)
                 return;
             this.SortTrailers(block.Phonograms);
         }
@@ -2098,30 +2085,30 @@ namespace MediaPlanner {
         /// the first match is removed.
         /// </summary>
         public bool RemoveTrailer(int row, int column, MediaPlanner.ObjectModel.Phonogram trailer, int version) {
-            if (!this.AllowRemove || !this.EditOthersMediaplans && trailer.MediaPlan != (MediaPlanner.ObjectModel.BusinessEntity)this.MediaPlan)
+            if (!this.AllowRemove || !this.EditOthersMediaplans && trailer.MediaPlan != this.MediaPlan)
                 return false;
             MediaPlanner.ObjectModel.GridBlock block = this.GetBlock(column, row);
-            if (block == (MediaPlanner.ObjectModel.GridBlock)null || this.IsDayClosed(block))
+            if (block == null || this.IsDayClosed(block))
                 return false;
-            MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem referenceItem = block.Phonograms.FindReference(new Predicate<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem>((Predicate<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem>)(phRef => {
-                if (phRef.Value.PlanNumber == (int)trailer.PlanNumber && phRef.Value.MediaPlan == (MediaPlanner.ObjectModel.BusinessEntity)trailer.MediaPlan && (int)phRef.Version == version)
+            MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem referenceItem = block.Phonograms.FindReference(phRef => {
+                if (phRef.Value.PlanNumber == trailer.PlanNumber && phRef.Value.MediaPlan == trailer.MediaPlan && phRef.Version == version)
                     return true;
-                foreach (MediaPlanner.ObjectModel.ReplacementSpot replacementSpot in (IEnumerable<MediaPlanner.ObjectModel.ReplacementSpot>)phRef.Value.SubstSpots)
+                foreach (MediaPlanner.ObjectModel.ReplacementSpot replacementSpot in phRef.Value.SubstSpots)
                 {
-                    if ((int)replacementSpot.Spot.PlanNumber == (int)trailer.PlanNumber && replacementSpot.Spot.MediaPlan == (MediaPlanner.ObjectModel.BusinessEntity)trailer.MediaPlan && (int)phRef.Version == version)
+                    if (replacementSpot.Spot.PlanNumber == trailer.PlanNumber && replacementSpot.Spot.MediaPlan == trailer.MediaPlan && phRef.Version == version)
                         return true;
                 }
                 return false;
-            })));
+            });
             if (referenceItem == null)
                 return false;
             if (block.Phonograms.Remove(referenceItem)) {
                 --trailer.SpotsCount;
                 StringBuilder stringBuilder = new StringBuilder();
-                stringBuilder.AppendFormat("@ Delete spot from grid @ Mediaplan={0}({1}), ", (object)this.mediaPlan.Id, (object)this.mediaPlan.Name);
-                stringBuilder.AppendFormat("Contractor={0}({1}), ", (object)this.mediaPlan.Covenantee.Id, (object)this.mediaPlan.Covenantee.Name);
-                stringBuilder.AppendFormat("Spot={0}({1}), ", (object)referenceItem.Value.Id, (object)referenceItem.Value.Text);
-                stringBuilder.AppendFormat("Position={0}({1})", (object)referenceItem.Id, (object)block.DateTime.ToString());
+                stringBuilder.AppendFormat("@ Delete spot from grid @ Mediaplan={0}({1}), ", this.mediaPlan.Id, this.mediaPlan.Name);
+                stringBuilder.AppendFormat("Contractor={0}({1}), ", this.mediaPlan.Covenantee.Id, this.mediaPlan.Covenantee.Name);
+                stringBuilder.AppendFormat("Spot={0}({1}), ", referenceItem.Value.Id, referenceItem.Value.Text);
+                stringBuilder.AppendFormat("Position={0}({1})", referenceItem.Id, block.DateTime.ToString());
                 this.mediaGrid.Component.WriteLog(stringBuilder.ToString(), MediaPlanner.Utilities.Actions.RemovePositionContent);
                 this.OnTrailersRemoved(block);
                 this.OnBlockChanged(new storm.controls.planningGrid.MediaBlockEventArgs(row, column));
@@ -2139,10 +2126,10 @@ namespace MediaPlanner {
             if (!this.AllowRemove)
                 return;
             MediaPlanner.ObjectModel.GridBlock block = this.GetBlock(column, row);
-            if (block == (MediaPlanner.ObjectModel.GridBlock)null || this.IsDayClosed(block))
+            if (block == null || this.IsDayClosed(block))
                 return;
 
-            List<int> source = new List<int>((IEnumerable<int>)this.GetPhonogramIndices(block, false));
+            List<int> source = new List<int>(this.GetPhonogramIndices(block, false));
             source.Reverse();
             foreach (int index in source) {
                 MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem phRef = block.Phonograms[index];
@@ -2150,10 +2137,10 @@ namespace MediaPlanner {
                     --phRef.Value.SpotsCount;
                     block.Phonograms.RemoveAt(index);
                     StringBuilder stringBuilder = new StringBuilder();
-                    stringBuilder.AppendFormat("@ Delete spot from grid @ Mediaplan={0}({1}), ", (object)this.mediaPlan.Id, (object)this.mediaPlan.Name);
-                    stringBuilder.AppendFormat("Contractor={0}({1}), ", (object)this.mediaPlan.Covenantee.Id, (object)this.mediaPlan.Covenantee.Name);
-                    stringBuilder.AppendFormat("Spot={0}({1}), ", (object)phRef.Value.Id, (object)phRef.Value.Text);
-                    stringBuilder.AppendFormat("Position={0}({1})", (object)phRef.Id, (object)block.DateTime.ToString());
+                    stringBuilder.AppendFormat("@ Delete spot from grid @ Mediaplan={0}({1}), ", this.mediaPlan.Id, this.mediaPlan.Name);
+                    stringBuilder.AppendFormat("Contractor={0}({1}), ", this.mediaPlan.Covenantee.Id, this.mediaPlan.Covenantee.Name);
+                    stringBuilder.AppendFormat("Spot={0}({1}), ", phRef.Value.Id, phRef.Value.Text);
+                    stringBuilder.AppendFormat("Position={0}({1})", phRef.Id, block.DateTime.ToString());
                     this.mediaGrid.Component.WriteLog(stringBuilder.ToString(), MediaPlanner.Utilities.Actions.RemovePositionContent);
                 }
             }
@@ -2169,7 +2156,7 @@ namespace MediaPlanner {
             int index = 0;
             while (index < this.RowsCount) {
                 MediaPlanner.ObjectModel.GridBlock block = this.GetBlock(column, index);
-                if (!(block == (MediaPlanner.ObjectModel.GridBlock)null) && this.Filters.Contains(block.Type)) {
+                if (!(block == null) && this.Filters.Contains(block.Type)) {
                     if (!this.Filters.HideEmptyColumns || this.GetPhonograms(block, false).Count > 0)
                         return true;
                 }
@@ -2184,18 +2171,18 @@ namespace MediaPlanner {
         /// </summary>
         public bool RowVisible(int row) {
             MediaGridView.RowInfo rowInfo = this.rows.Keys[row];
-            bool flag = this.Filters.Contains(rowInfo.BlockType);
-            if (flag && this.Filters.HideEmptyRows) {
+            bool typeVisible = this.Filters.Contains(rowInfo.BlockType);
+            if (typeVisible && this.Filters.HideEmptyRows) {
                 for (int index = 0; index < this.ColumnsCount; ++index) {
                     MediaPlanner.ObjectModel.GridBlock block = this.GetBlock(index, row);
-                    if (!(block == (MediaPlanner.ObjectModel.GridBlock)null)) {
-                        foreach (MediaPlanner.ObjectModel.Phonogram phonogram in (IEnumerable<MediaPlanner.ObjectModel.Phonogram>)this.GetPhonograms(block, false))
+                    if (!(block == null)) {
+                        foreach (MediaPlanner.ObjectModel.Phonogram phonogram in this.GetPhonograms(block, false))
                             return true;
                     }
                 }
                 return false;
             }
-            return flag;
+            return typeVisible;
         }
 
         public storm.controls.planningGrid.MediaPlanRowSummary GetRowSummary(int row) {
@@ -2209,31 +2196,31 @@ namespace MediaPlanner {
         private Decimal GetRowCost(int row) {
             if (this.rowCost[row].HasValue)
                 return this.rowCost[row].Value;
-            Decimal d = new Decimal(0);
+            Decimal cost = new Decimal(0);
             for (int column = 0; column < this.ColumnsCount; ++column)
-                d += this.GetCost(row, column);
-            this.rowCost[row] = new Decimal?(d);
-            return d;
+                cost += this.GetCost(row, column);
+            this.rowCost[row] = new Decimal?(cost);
+            return cost;
         }
 
         private int GetRowCount(int row) {
             if (this.rowCount[row].HasValue)
                 return this.rowCount[row].Value;
-            int num = 0;
+            int count = 0;
             for (int column = 0; column < this.ColumnsCount; ++column) {
                 MediaPlanner.ObjectModel.GridBlock block = this.GetBlock(column, row);
-                if (block != (MediaPlanner.ObjectModel.GridBlock)null)
-                    num += this.GetPhonograms(block, false).Count;
+                if (block != null)
+                    count += this.GetPhonograms(block, false).Count;
             }
-            this.rowCount[row] = new int?(num);
-            return num;
+            this.rowCount[row] = new int?(count);
+            return count;
         }
 
         public Decimal GetGridCost() {
-            Decimal num = new Decimal(0);
+            Decimal cost = new Decimal(0);
             for (int row = 0; row < this.RowsCount; ++row)
-                num += this.GetRowCost(row);
-            return num;
+                cost += this.GetRowCost(row);
+            return cost;
         }
 
         /// <summary>
@@ -2246,16 +2233,16 @@ namespace MediaPlanner {
                 for (int row = 0; row < this.RowsCount; ++row)
                 {
                     MediaPlanner.ObjectModel.GridBlock block = this.GetBlock(column, row);
-                    if (!(block == (MediaPlanner.ObjectModel.GridBlock)null))
+                    if (!(block == null))
                     {
                         List<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem> referenceItemList = new List<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem>();
-                        foreach (MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem referenceItem in (IEnumerable<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem>)block.Phonograms)
+                        foreach (MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem referenceItem in block.Phonograms)
                         {
-                            if ((int)referenceItem.Version == version - 1 && referenceItem.Value.MediaPlan == (MediaPlanner.ObjectModel.BusinessEntity)this.mediaPlan)
+                            if (referenceItem.Version == version - 1 && referenceItem.Value.MediaPlan == this.mediaPlan)
                             {
                                 MediaPlanner.ObjectModel.Phonogram phonogram = referenceItem.Value;
                                 MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem reference = new MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem(phonogram, new int?(block.Id), referenceItem.Number);
-                                foreach (int id in (IEnumerable<int>)referenceItem.Parameters)
+                                foreach (int id in referenceItem.Parameters)
                                 {
                                     MediaPlanner.ObjectModel.PositionAttribute positionAttribute = new MediaPlanner.ObjectModel.PositionAttribute(referenceItem[id]);
                                     positionAttribute.Id = -1;
@@ -2288,12 +2275,12 @@ namespace MediaPlanner {
                 for (int row = 0; row < this.RowsCount; ++row)
                 {
                     MediaPlanner.ObjectModel.GridBlock block = this.GetBlock(column, row);
-                    if (!(block == (MediaPlanner.ObjectModel.GridBlock)null))
+                    if (!(block == null))
                     {
                         List<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem> referenceItemList = new List<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem>();
-                        foreach (MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem referenceItem in (IEnumerable<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem>)block.Phonograms)
+                        foreach (MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem referenceItem in block.Phonograms)
                         {
-                            if ((int)referenceItem.Version == version && referenceItem.Value.MediaPlan == (MediaPlanner.ObjectModel.BusinessEntity)this.mediaPlan)
+                            if (referenceItem.Version == version && referenceItem.Value.MediaPlan == this.mediaPlan)
                                 referenceItemList.Add(referenceItem);
                         }
                         foreach (MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem spotRef in referenceItemList)
@@ -2314,8 +2301,8 @@ namespace MediaPlanner {
         /// </summary>
         private void RemoveInvalidBlocks(IEnumerable<int> ids) {
             List<string> stringList = new List<string>();
-            foreach (int num in ids)
-                stringList.Add(num.ToString());
+            foreach (int id in ids)
+                stringList.Add(id.ToString());
             this.mediaGrid.Component.DataAccessor.Query("DELETE FROM mp_positions WHERE id IN (" + string.Join(", ", stringList.ToArray()) + ")");
         }
 
@@ -2324,25 +2311,25 @@ namespace MediaPlanner {
         /// any spot.
         /// </summary>
         public void SetAllModified() {
-            IEnumerator<DateTime> enumerator1 = Utils.EachDay(this.mediaPlan.BeginDate, this.mediaPlan.EndDate).GetEnumerator();
+            IEnumerator<DateTime> dayEnumerator = Utils.EachDay(this.mediaPlan.BeginDate, this.mediaPlan.EndDate).GetEnumerator();
             try {
-                while (enumerator1.MoveNext()) {
-                    GridBlockList day = this.MediaGrid[enumerator1.Current];
+                while (dayEnumerator.MoveNext()) {
+                    GridBlockList day = this.MediaGrid[dayEnumerator.Current];
                     try {
-                        foreach (MediaPlanner.ObjectModel.GridBlock block in (IEnumerable<MediaPlanner.ObjectModel.GridBlock>)day) {
+                        foreach (MediaPlanner.ObjectModel.GridBlock block in day) {
                             if (block.Phonograms.Count > 0)
                                 this.modifiedBlocks.Add(block);
                         }
                     }
                     finally {
                         if (day != null)
-                            ((IDisposable)day).Dispose();
+                            day.Dispose();
                     }
                 }
             }
             finally {
-                if (enumerator1 != null)
-                    ((IDisposable)enumerator1).Dispose();
+                if (dayEnumerator != null)
+                    dayEnumerator.Dispose();
             }
         }
 
@@ -2352,24 +2339,24 @@ namespace MediaPlanner {
         /// </summary>
         public void SetMediaPlanAllModified() {
             List<MediaPlanner.ObjectModel.Schedule> scheduleList = new List<MediaPlanner.ObjectModel.Schedule>();
-            int key = this.MediaPlan.Network.Id;
-            if (this.MediaPlan.ScheduleItems.ContainsKey(key))
-                scheduleList = this.MediaPlan.ScheduleItems[key];
-            IEnumerator<DateTime> enumerator1 = Utils.EachDay(this.mediaPlan.BeginDate, this.mediaPlan.EndDate).GetEnumerator();
+            int networkId = this.MediaPlan.Network.Id;
+            if (this.MediaPlan.ScheduleItems.ContainsKey(networkId))
+                scheduleList = this.MediaPlan.ScheduleItems[networkId];
+            IEnumerator<DateTime> dayEnumerator = Utils.EachDay(this.mediaPlan.BeginDate, this.mediaPlan.EndDate).GetEnumerator();
             try {
-                while (enumerator1.MoveNext()) {
-                    GridBlockList day = this.MediaGrid[enumerator1.Current];
+                while (dayEnumerator.MoveNext()) {
+                    GridBlockList day = this.MediaGrid[dayEnumerator.Current];
                     try {
-                        foreach (MediaPlanner.ObjectModel.GridBlock block in (IEnumerable<MediaPlanner.ObjectModel.GridBlock>)day) {
+                        foreach (MediaPlanner.ObjectModel.GridBlock block in day) {
                             if (block.Phonograms.Count != 0) {
-                                IEnumerator<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem> enumerator2 = block.Phonograms.GetEnumerator();
+                                IEnumerator<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem> refEnumerator = block.Phonograms.GetEnumerator();
                                 try {
-                                    while (enumerator2.MoveNext()) {
-                                        MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem referenceItem = enumerator2.Current;
+                                    while (refEnumerator.MoveNext()) {
+                                        MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem referenceItem = refEnumerator.Current;
                                         if (referenceItem.Value.MediaPlan.Id == this.MediaPlan.Id) {
-                                            List<int> intList = new List<int>((IEnumerable<int>)referenceItem.Parameters);
+                                            List<int> scheduleIds = new List<int>(referenceItem.Parameters);
                                             foreach (MediaPlanner.ObjectModel.Schedule schedule in scheduleList) {
-                                                if (!intList.Contains(schedule.Id)) {
+                                                if (!scheduleIds.Contains(schedule.Id)) {
                                                     // The indexer is read for schedules with no
                                                     // attribute yet, which it is relied on to add; the
                                                     // value itself is unused.
@@ -2377,34 +2364,34 @@ namespace MediaPlanner {
                                                 }
                                             }
 
-                                            intList.RemoveAll((Predicate<int>)(scheduleItem => {
+                                            scheduleIds.RemoveAll(scheduleItem => {
                                                 if (scheduleItem == -1)
                                                     return true;
 
-                                                return scheduleList.Exists((Predicate<MediaPlanner.ObjectModel.Schedule>) (item => item.Id == scheduleItem));
-                                            }));
-                                            foreach (int key2 in intList)
-                                                referenceItem.RemoveParam(key2);
+                                                return scheduleList.Exists(item => item.Id == scheduleItem);
+                                            });
+                                            foreach (int scheduleId in scheduleIds)
+                                                referenceItem.RemoveParam(scheduleId);
                                             this.modifiedBlocks.Add(block);
                                         }
                                     }
                                 }
                                 finally {
-                                    if (enumerator2 != null)
-                                        ((IDisposable)enumerator2).Dispose();
+                                    if (refEnumerator != null)
+                                        refEnumerator.Dispose();
                                 }
                             }
                         }
                     }
                     finally {
                         if (day != null)
-                            ((IDisposable)day).Dispose();
+                            day.Dispose();
                     }
                 }
             }
             finally {
-                if (enumerator1 != null)
-                    ((IDisposable)enumerator1).Dispose();
+                if (dayEnumerator != null)
+                    dayEnumerator.Dispose();
             }
         }
 
@@ -2415,15 +2402,15 @@ namespace MediaPlanner {
         /// </summary>
         public void SaveChanges(bool update_replacement_pos = true) {
             this.mediaGrid.SaveBlocks(this.mediaPlan.Id, this.modifiedBlocks, update_replacement_pos);
-            if (((Wintellect.PowerCollections.CollectionBase<int>)this.invalidBlocksRemoved).Count > 0)
+            if (this.invalidBlocksRemoved.Count > 0)
             {
-                this.RemoveInvalidBlocks((IEnumerable<int>)this.invalidBlocksRemoved);
-                ((Wintellect.PowerCollections.CollectionBase<int>)this.invalidBlocksRemoved).Clear();
+                this.RemoveInvalidBlocks(this.invalidBlocksRemoved);
+                this.invalidBlocksRemoved.Clear();
                 this.MediaGrid.ClearBlocks();
             }
             if (this.ChangesSaved != null)
-                this.ChangesSaved((object)this, EventArgs.Empty);
-            ((Wintellect.PowerCollections.CollectionBase<MediaPlanner.ObjectModel.GridBlock>)this.modifiedBlocks).Clear();
+                this.ChangesSaved(this, EventArgs.Empty);
+            this.modifiedBlocks.Clear();
         }
 
         /// <summary>
@@ -2431,55 +2418,55 @@ namespace MediaPlanner {
         /// actually edited.
         /// </summary>
         public void RejectChanges() {
-            foreach (MediaPlanner.ObjectModel.GridBlock block in (Wintellect.PowerCollections.CollectionBase<MediaPlanner.ObjectModel.GridBlock>)this.modifiedBlocks)
+            foreach (MediaPlanner.ObjectModel.GridBlock block in this.modifiedBlocks)
                 this.mediaGrid.RestoreBlock(block);
-            ((Wintellect.PowerCollections.CollectionBase<int>)this.invalidBlocksRemoved).Clear();
+            this.invalidBlocksRemoved.Clear();
             this.RecycleList.Clear();
-            if (this.Changed != null && ((Wintellect.PowerCollections.CollectionBase<MediaPlanner.ObjectModel.GridBlock>)this.modifiedBlocks).Count > 0)
-                this.Changed((object)this, EventArgs.Empty);
-            ((Wintellect.PowerCollections.CollectionBase<MediaPlanner.ObjectModel.GridBlock>)this.modifiedBlocks).Clear();
+            if (this.Changed != null && this.modifiedBlocks.Count > 0)
+                this.Changed(this, EventArgs.Empty);
+            this.modifiedBlocks.Clear();
         }
 
         public bool ContainsModifiedBlocks() {
-            return ((Wintellect.PowerCollections.CollectionBase<MediaPlanner.ObjectModel.GridBlock>)this.modifiedBlocks).Count > 0;
+            return this.modifiedBlocks.Count > 0;
         }
 
         public int GetVisibleRowsCount() {
-            int num = 0;
+            int count = 0;
             for (int row = 0; row < this.RowsCount; ++row)
             {
                 if (this.RowVisible(row))
-                    ++num;
+                    ++count;
             }
-            return num;
+            return count;
         }
 
         public int GetVisibleColumnsCount() {
-            int num = 0;
+            int count = 0;
             for (int column = 0; column < this.ColumnsCount; ++column)
             {
                 if (this.ColumnVisible(column))
-                    ++num;
+                    ++count;
             }
-            return num;
+            return count;
         }
 
         public DateTime GetColumnDate(int column) {
-            return this.Begin.AddDays((double)column);
+            return this.Begin.AddDays(column);
         }
 
         public Decimal GetCost(int row, int column) {
-            Decimal num;
+            Decimal cost;
             if (this.mediaPlanEditor == null)
                 return new Decimal(0);
             MediaPlanner.ObjectModel.GridBlock block = this.GetBlock(column, row);
-            if (block == (MediaPlanner.ObjectModel.GridBlock)null)
+            if (block == null)
                 return new Decimal(0);
-            if (this.costs.TryGetValue(block, out num))
-                return num;
-            num = this.mediaPlanEditor.GetBlockCost(block);
-            this.costs[block] = num;
-            return num;
+            if (this.costs.TryGetValue(block, out cost))
+                return cost;
+            cost = this.mediaPlanEditor.GetBlockCost(block);
+            this.costs[block] = cost;
+            return cost;
         }
 
         /// <summary>
@@ -2489,12 +2476,12 @@ namespace MediaPlanner {
         object storm.controls.planningGrid.IMediaPlanSource.GetIDOfCell(storm.controls.planningGrid.CellLocation location) {
             try {
                 if (!this.ColumnVisible(location.Column) || !this.RowVisible(location.Row))
-                    return (object)new object();
+                    return new object();
                 else
-                    return (object)new MediaGridView.CellID(this.beginDate.AddDays((double)location.Column), this.rows.Keys[location.Row]);
+                    return new MediaGridView.CellID(this.beginDate.AddDays(location.Column), this.rows.Keys[location.Row]);
             }
             catch  {
-                return (object)new object();
+                return new object();
             }
         }
 
@@ -2523,46 +2510,46 @@ namespace MediaPlanner {
         }
 
         public void ForEachBlock(Action<MediaPlanner.ObjectModel.GridBlock> action) {
-            IEnumerator<DateTime> enumerator1 = Utils.EachDay(this.beginDate, this.endDate).GetEnumerator();
+            IEnumerator<DateTime> dayEnumerator = Utils.EachDay(this.beginDate, this.endDate).GetEnumerator();
             try {
-                while (((IEnumerator)enumerator1).MoveNext()) {
-                    DateTime current = enumerator1.Current;
-                    GridBlockList blocksermerator2 = this.MediaGrid[current];
+                while (dayEnumerator.MoveNext()) {
+                    DateTime current = dayEnumerator.Current;
+                    GridBlockList dayBlocks = this.MediaGrid[current];
                     try {
-                        foreach (MediaPlanner.ObjectModel.GridBlock block in (IEnumerable<MediaPlanner.ObjectModel.GridBlock>)blocksermerator2)
+                        foreach (MediaPlanner.ObjectModel.GridBlock block in dayBlocks)
                             action(block);
                     }
                     finally {
-                        if (blocksermerator2 != null)
-                            ((IDisposable)blocksermerator2).Dispose();
+                        if (dayBlocks != null)
+                            dayBlocks.Dispose();
                     }
                 }
             }
             finally {
-                if (enumerator1 != null)
-                    ((IDisposable)enumerator1).Dispose();
+                if (dayEnumerator != null)
+                    dayEnumerator.Dispose();
             }
         }
 
         public void ForEachMediaPlanBlock(Action<MediaPlanner.ObjectModel.GridBlock> action) {
-            IEnumerator<DateTime> enumerator1 = Utils.EachDay(this.mediaPlan.BeginDate, this.mediaPlan.EndDate).GetEnumerator();
+            IEnumerator<DateTime> dayEnumerator = Utils.EachDay(this.mediaPlan.BeginDate, this.mediaPlan.EndDate).GetEnumerator();
             try {
-                while (((IEnumerator)enumerator1).MoveNext()) {
-                    DateTime current = enumerator1.Current;
-                    GridBlockList blocksermerator2 = this.MediaGrid[current];
+                while (dayEnumerator.MoveNext()) {
+                    DateTime current = dayEnumerator.Current;
+                    GridBlockList dayBlocks = this.MediaGrid[current];
                     try {
-                        foreach (MediaPlanner.ObjectModel.GridBlock block in (IEnumerable<MediaPlanner.ObjectModel.GridBlock>)blocksermerator2)
+                        foreach (MediaPlanner.ObjectModel.GridBlock block in dayBlocks)
                             action(block);
                     }
                     finally {
-                        if (blocksermerator2 != null)
-                            ((IDisposable)blocksermerator2).Dispose();
+                        if (dayBlocks != null)
+                            dayBlocks.Dispose();
                     }
                 }
             }
             finally {
-                if (enumerator1 != null)
-                    ((IDisposable)enumerator1).Dispose();
+                if (dayEnumerator != null)
+                    dayEnumerator.Dispose();
             }
         }
 
@@ -2580,75 +2567,75 @@ namespace MediaPlanner {
         /// not visited again.
         /// </summary>
         private void UnlockUnusedDays() {
-            Wintellect.PowerCollections.Set<DateTime> set = new Wintellect.PowerCollections.Set<DateTime>();
-            foreach (MediaPlanner.ObjectModel.GridBlock block in (Wintellect.PowerCollections.CollectionBase<MediaPlanner.ObjectModel.GridBlock>)this.modifiedBlocks)
-                ((Wintellect.PowerCollections.CollectionBase<DateTime>)set).Add(block.Date);
+            Wintellect.PowerCollections.Set<DateTime> modifiedDays = new Wintellect.PowerCollections.Set<DateTime>();
+            foreach (MediaPlanner.ObjectModel.GridBlock block in this.modifiedBlocks)
+                modifiedDays.Add(block.Date);
             for (int index = this.disposeList.Count; index > 0; --index)
             {
                 GridBlockList gridBlockList = this.disposeList.First.Value;
                 this.disposeList.RemoveFirst();
-                if (((Wintellect.PowerCollections.CollectionBase<DateTime>)set).Contains(gridBlockList.Date))
+                if (modifiedDays.Contains(gridBlockList.Date))
                     this.disposeList.AddLast(gridBlockList);
                 else
-                    ((IDisposable)gridBlockList).Dispose();
+                    gridBlockList.Dispose();
             }
         }
 
         public bool CheckInUse(MediaPlanner.ObjectModel.Phonogram ph) {
-            IEnumerator<DateTime> enumerator1 = Utils.EachDay(this.mediaPlan.BeginDate, this.mediaPlan.EndDate).GetEnumerator();
+            IEnumerator<DateTime> dayEnumerator = Utils.EachDay(this.mediaPlan.BeginDate, this.mediaPlan.EndDate).GetEnumerator();
             try {
-                while (((IEnumerator)enumerator1).MoveNext()) {
-                    DateTime current = enumerator1.Current;
-                    GridBlockList blocksermerator2 = this.MediaGrid[current];
+                while (dayEnumerator.MoveNext()) {
+                    DateTime current = dayEnumerator.Current;
+                    GridBlockList dayBlocks = this.MediaGrid[current];
                     try {
-                        foreach (MediaPlanner.ObjectModel.GridBlock block in (IEnumerable<MediaPlanner.ObjectModel.GridBlock>)blocksermerator2) {
-                            using (IEnumerator<MediaPlanner.ObjectModel.Phonogram> enumerator2 = ((IEnumerable<MediaPlanner.ObjectModel.Phonogram>)block.Phonograms.Items).GetEnumerator()) {
-                                while (enumerator2.MoveNext()) {
-                                    if (ph.MediaPlan == (MediaPlanner.ObjectModel.BusinessEntity)enumerator2.Current.MediaPlan && ph.PlanNumber == enumerator2.Current.PlanNumber)
+                        foreach (MediaPlanner.ObjectModel.GridBlock block in dayBlocks) {
+                            using (IEnumerator<MediaPlanner.ObjectModel.Phonogram> spotEnumerator = block.Phonograms.Items.GetEnumerator()) {
+                                while (spotEnumerator.MoveNext()) {
+                                    if (ph.MediaPlan == spotEnumerator.Current.MediaPlan && ph.PlanNumber == spotEnumerator.Current.PlanNumber)
                                         return true;
                                 }
                             }
                         }
                     }
                     finally {
-                        if (blocksermerator2 != null)
-                            ((IDisposable)blocksermerator2).Dispose();
+                        if (dayBlocks != null)
+                            dayBlocks.Dispose();
                     }
                 }
                 return false;
             }
             finally {
-                if (enumerator1 != null)
-                    ((IDisposable)enumerator1).Dispose();
+                if (dayEnumerator != null)
+                    dayEnumerator.Dispose();
             }
         }
 
         public bool CheckInUse(MediaPlanner.ObjectModel.Phonogram ph, int version) {
-            IEnumerator<DateTime> enumerator1 = Utils.EachDay(this.mediaPlan.BeginDate, this.mediaPlan.EndDate).GetEnumerator();
+            IEnumerator<DateTime> dayEnumerator = Utils.EachDay(this.mediaPlan.BeginDate, this.mediaPlan.EndDate).GetEnumerator();
             try {
-                while (((IEnumerator)enumerator1).MoveNext()) {
-                    DateTime current = enumerator1.Current;
-                    GridBlockList blocksermerator2 = this.MediaGrid[current];
+                while (dayEnumerator.MoveNext()) {
+                    DateTime current = dayEnumerator.Current;
+                    GridBlockList dayBlocks = this.MediaGrid[current];
                     try {
-                        foreach (MediaPlanner.ObjectModel.GridBlock block in (IEnumerable<MediaPlanner.ObjectModel.GridBlock>)blocksermerator2) {
-                            using (IEnumerator<MediaPlanner.ObjectModel.Phonogram> enumerator2 = ((IEnumerable<MediaPlanner.ObjectModel.Phonogram>)block.Phonograms.Items).GetEnumerator()) {
-                                while (enumerator2.MoveNext()) {
-                                    if (ph.MediaPlan == (MediaPlanner.ObjectModel.BusinessEntity)enumerator2.Current.MediaPlan && ph.PlanNumber == enumerator2.Current.PlanNumber && block.Phonograms.FindReference((Predicate<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem>)(phRef => (object)phRef.Value == (object)ph && (int)phRef.Version == version)) != null)
+                        foreach (MediaPlanner.ObjectModel.GridBlock block in dayBlocks) {
+                            using (IEnumerator<MediaPlanner.ObjectModel.Phonogram> spotEnumerator = block.Phonograms.Items.GetEnumerator()) {
+                                while (spotEnumerator.MoveNext()) {
+                                    if (ph.MediaPlan == spotEnumerator.Current.MediaPlan && ph.PlanNumber == spotEnumerator.Current.PlanNumber && block.Phonograms.FindReference(phRef => (object)phRef.Value == (object)ph && phRef.Version == version) != null)
                                         return true;
                                 }
                             }
                         }
                     }
                     finally {
-                        if (blocksermerator2 != null)
-                            ((IDisposable)blocksermerator2).Dispose();
+                        if (dayBlocks != null)
+                            dayBlocks.Dispose();
                     }
                 }
                 return false;
             }
             finally {
-                if (enumerator1 != null)
-                    ((IDisposable)enumerator1).Dispose();
+                if (dayEnumerator != null)
+                    dayEnumerator.Dispose();
             }
         }
 
@@ -2657,28 +2644,28 @@ namespace MediaPlanner {
         /// Positions already queued for deletion are skipped.
         /// </summary>
         public void ArrangeInvalidBlocks(PhonogramArrangeType arrangeType, ref List<string> messages) {
-            IEnumerator<DateTime> enumerator1 = Utils.EachDay(this.mediaPlan.BeginDate, this.mediaPlan.EndDate).GetEnumerator();
+            IEnumerator<DateTime> dayEnumerator = Utils.EachDay(this.mediaPlan.BeginDate, this.mediaPlan.EndDate).GetEnumerator();
             try {
-                while (((IEnumerator)enumerator1).MoveNext()) {
-                    DateTime current = enumerator1.Current;
-                    GridBlockList blocksermerator2 = this.MediaGrid[current];
+                while (dayEnumerator.MoveNext()) {
+                    DateTime current = dayEnumerator.Current;
+                    GridBlockList dayBlocks = this.MediaGrid[current];
                     try {
                         List<Wintellect.PowerCollections.Pair<DateTime, MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem>> pairList = new List<Wintellect.PowerCollections.Pair<DateTime, MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem>>();
-                        pairList.AddRange((IEnumerable<Wintellect.PowerCollections.Pair<DateTime, MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem>>)blocksermerator2.InvalidPhonograms);
+                        pairList.AddRange(dayBlocks.InvalidPhonograms);
                         foreach (Wintellect.PowerCollections.Pair<DateTime, MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem> pair in pairList) {
-                            if (!((Wintellect.PowerCollections.CollectionBase<int>)this.invalidBlocksRemoved).Contains(pair.Second.Id))
+                            if (!this.invalidBlocksRemoved.Contains(pair.Second.Id))
                                 this.ArrangeLostPhonogram(pair.First, pair.Second, arrangeType, ref messages);
                         }
                     }
                     finally {
-                        if (blocksermerator2 != null)
-                            ((IDisposable)blocksermerator2).Dispose();
+                        if (dayBlocks != null)
+                            dayBlocks.Dispose();
                     }
                 }
             }
             finally {
-                if (enumerator1 != null)
-                    ((IDisposable)enumerator1).Dispose();
+                if (dayEnumerator != null)
+                    dayEnumerator.Dispose();
             }
             this.OnMetadataChanged(EventArgs.Empty);
             this.OnCostChanged(EventArgs.Empty);
@@ -2690,15 +2677,15 @@ namespace MediaPlanner {
         /// no advertising block is found on that day, a message is added.
         /// </summary>
         private bool ArrangeLostPhonogram(DateTime date, MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem phonogramRef, PhonogramArrangeType arrangeType, ref List<string> messages) {
-            if (phonogramRef.Value.MediaPlan != (MediaPlanner.ObjectModel.BusinessEntity)this.mediaPlan)
+            if (phonogramRef.Value.MediaPlan != this.mediaPlan)
                 return true;
             if (arrangeType == PhonogramArrangeType.Delete)
                 return true;
             GridBlockList day = this.MediaGrid[date];
             MediaPlanner.ObjectModel.GridBlock gridBlock = this.GetTheBestBlock(day, date, arrangeType);
-            if (gridBlock == (MediaPlanner.ObjectModel.GridBlock)null)
+            if (gridBlock == null)
             {
-                messages.Add(string.Format("Cannot arrange phonogram \"{0}\" beginning at {1} on schedule \"{2}\" mediaplan {3}", (object)phonogramRef.Value.Text, (object)date, (object)phonogramRef.Value.MediaPlan.Network.Name, (object)phonogramRef.Value.MediaPlan.Name));
+                messages.Add(string.Format("Cannot arrange phonogram \"{0}\" beginning at {1} on schedule \"{2}\" mediaplan {3}", phonogramRef.Value.Text, date, phonogramRef.Value.MediaPlan.Network.Name, phonogramRef.Value.MediaPlan.Name));
                 return false;
             }
             phonogramRef.BlockId = new int?(gridBlock.Id);
@@ -2713,38 +2700,38 @@ namespace MediaPlanner {
         /// walked in order, and the last one before the time is compared with the first one at or
         /// after it, and the nearer is returned. On a tie the later block wins.
         /// </summary>
-        private MediaPlanner.ObjectModel.GridBlock GetTheBestBlock(GridBlockList day_blocks, DateTime date, PhonogramArrangeType arrange_type) {
-            if (arrange_type == PhonogramArrangeType.MoveForward)
+        private MediaPlanner.ObjectModel.GridBlock GetTheBestBlock(GridBlockList dayBlocks, DateTime date, PhonogramArrangeType arrangeType) {
+            if (arrangeType == PhonogramArrangeType.MoveForward)
             {
-                return System.Linq.Enumerable.FirstOrDefault<MediaPlanner.ObjectModel.GridBlock>((IEnumerable<MediaPlanner.ObjectModel.GridBlock>)day_blocks, (Func<MediaPlanner.ObjectModel.GridBlock, bool>)(x => x.Type == MediaPlanner.ObjectModel.GridBlockType.Advertisement && x.DateTime > date));
+                return System.Linq.Enumerable.FirstOrDefault<MediaPlanner.ObjectModel.GridBlock>(dayBlocks, x => x.Type == MediaPlanner.ObjectModel.GridBlockType.Advertisement && x.DateTime > date);
             }
             else
             {
-                MediaPlanner.ObjectModel.GridBlock gridBlock = (MediaPlanner.ObjectModel.GridBlock)null;
-                for (int index = 0; index < day_blocks.Count; ++index)
+                MediaPlanner.ObjectModel.GridBlock bestBlock = null;
+                for (int index = 0; index < dayBlocks.Count; ++index)
                 {
-                    MediaPlanner.ObjectModel.GridBlock gridBlock1 = day_blocks[index];
-                    if (gridBlock1.Type == MediaPlanner.ObjectModel.GridBlockType.Advertisement)
+                    MediaPlanner.ObjectModel.GridBlock candidate = dayBlocks[index];
+                    if (candidate.Type == MediaPlanner.ObjectModel.GridBlockType.Advertisement)
                     {
-                        double totalSeconds = (gridBlock1.DateTime - date).TotalSeconds;
-                        if (gridBlock == (MediaPlanner.ObjectModel.GridBlock)null)
+                        double totalSeconds = (candidate.DateTime - date).TotalSeconds;
+                        if (bestBlock == null)
                         {
-                            gridBlock = gridBlock1;
+                            bestBlock = candidate;
                         }
                         else if (totalSeconds < 0.0)
                         {
-                            gridBlock = gridBlock1;
+                            bestBlock = candidate;
                         }
                         else
                         {
-                            if (System.Math.Abs((gridBlock.DateTime - date).TotalSeconds) >= System.Math.Abs(totalSeconds))
-                                return gridBlock1;
+                            if (System.Math.Abs((bestBlock.DateTime - date).TotalSeconds) >= System.Math.Abs(totalSeconds))
+                                return candidate;
 
-                            return gridBlock;
+                            return bestBlock;
                         }
                     }
                 }
-                return gridBlock;
+                return bestBlock;
             }
         }
 
@@ -2760,7 +2747,7 @@ namespace MediaPlanner {
 
         public ICollection<int> CheckedAttributesIds {
             get {
-                return (ICollection<int>)this.checkedAttributesIds.Keys;
+                return this.checkedAttributesIds.Keys;
             }
         }
 
@@ -2787,23 +2774,21 @@ namespace MediaPlanner {
         public string GetRightBottomText(int column) {
             switch (column) {
                 case 0: {
-                    int num = 0;
+                    int count = 0;
                     for (int row = 0; row < this.RowsCount; ++row)
                     {
-                        int rowCount = this.GetRowCount(row);
-                        num += rowCount;
+                        count += this.GetRowCount(row);
                     }
-                    return num.ToString();
+                    return count.ToString();
                 }
 
                 case 1: {
-                    Decimal num = new Decimal(0);
+                    Decimal cost = new Decimal(0);
                     for (int row = 0; row < this.RowsCount; ++row)
                     {
-                        Decimal rowCost = this.GetRowCost(row);
-                        num += rowCost;
+                        cost += this.GetRowCost(row);
                     }
-                    return num.ToString("N2");
+                    return cost.ToString("N2");
                 }
 
                 default:
@@ -2816,19 +2801,17 @@ namespace MediaPlanner {
         /// number is also needed to tell repeated spots apart.
         /// </summary>
         public MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem GetSpotRefrence(int row, int column, MediaPlanner.ObjectModel.PhonogramRelease release) {
-            MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem referenceItem = (MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem)null;
             MediaPlanner.ObjectModel.GridBlock block = this.GetBlock(column, row);
-            if (block == (MediaPlanner.ObjectModel.GridBlock)null)
-                return (MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem)null;
+            if (block == null)
+                return null;
             MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram> phonograms = block.Phonograms;
             if (phonograms == null)
-                return (MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem)null;
+                return null;
             MediaPlannerComponentSettings settings = this.MediaGrid.Component.Settings;
-            referenceItem = phonograms.FindReference((Predicate<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem>)(phRef =>
+            return phonograms.FindReference(phRef =>
                 settings.SeveralSpotsInBlock == MediaPlanner.ObjectModel.SeveralSpotsInBlockState.Disallow
                     ? (object)phRef.Value == (object)release.Phonogram && phRef.Version == release.Version
-                    : phRef.Number == release.ReferenceItemNumber && (object)phRef.Value == (object)release.Phonogram && phRef.Version == release.Version));
-            return referenceItem;
+                    : phRef.Number == release.ReferenceItemNumber && (object)phRef.Value == (object)release.Phonogram && phRef.Version == release.Version);
         }
 
         /// <summary>
@@ -2840,7 +2823,7 @@ namespace MediaPlanner {
             if (phRef == null)
                 return;
             MediaPlanner.ObjectModel.GridBlock block = this.GetBlock(column, row);
-            if (block == (MediaPlanner.ObjectModel.GridBlock)null)
+            if (block == null)
                 return;
             phRef[phRef.Value.CurrentSchedule.Id].Bonus = new bool?(state);
             if (phRef.Value.CurrentSchedule.Id == -1)
@@ -2877,7 +2860,7 @@ namespace MediaPlanner {
             if (phRef == null)
                 return;
             MediaPlanner.ObjectModel.GridBlock block = this.GetBlock(column, row);
-            if (block == (MediaPlanner.ObjectModel.GridBlock)null)
+            if (block == null)
                 return;
             MediaPlanner.ObjectModel.PositionAttribute positionAttribute = phRef[phRef.Value.CurrentSchedule.Id];
             positionAttribute.Placement = placement;
@@ -2915,7 +2898,7 @@ namespace MediaPlanner {
         /// </summary>
         private bool HardSpotUpdate(MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem phRef, int row, int column) {
             MediaPlanner.ObjectModel.GridBlock block = this.GetBlock(column, row);
-            if (block == (MediaPlanner.ObjectModel.GridBlock)null)
+            if (block == null)
                 return false;
             MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem reference = this.CloneSpot(phRef);
             reference.BlockId = new int?(block.Id);
@@ -2932,7 +2915,7 @@ namespace MediaPlanner {
         private void AddSpotStateToRecycle(int row, int column, MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem phRef) {
             if (phRef.Id < 0)
                 return;
-            int index = this.RecycleList.FindIndex((Predicate<RecycleSpotData>)(spotData => spotData.Row == row && spotData.Column == column && (spotData.Id == phRef.Id && spotData.Spot.Id == phRef.Value.Id) && spotData.Spot.MediaPlan == (MediaPlanner.ObjectModel.BusinessEntity)phRef.Value.MediaPlan));
+            int index = this.RecycleList.FindIndex(spotData => spotData.Row == row && spotData.Column == column && (spotData.Id == phRef.Id && spotData.Spot.Id == phRef.Value.Id) && spotData.Spot.MediaPlan == phRef.Value.MediaPlan);
             if (index != -1)
                 this.RecycleList[index] = new RecycleSpotData(row, column, phRef);
             else
@@ -2954,7 +2937,7 @@ namespace MediaPlanner {
                 while (row < this.RowsCount)
                 {
                     MediaPlanner.ObjectModel.GridBlock block = this.GetBlock(col, row);
-                    if (!(block == (MediaPlanner.ObjectModel.GridBlock)null))
+                    if (!(block == null))
                     {
                         IEnumerator<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem> enumerator = block.Phonograms.GetEnumerator();
                         try {
@@ -2963,16 +2946,16 @@ namespace MediaPlanner {
                                 MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem phRef = enumerator.Current;
                                 int currentRow = row;
                                 int currentCol = col;
-                                RecycleSpotData recycleSpotData = this.RecycleList.Find((Predicate<RecycleSpotData>)(spotData => spotData.Row == currentRow && spotData.Column == currentCol && (spotData.Id == phRef.Id && spotData.Spot.Id == phRef.Value.Id) && (spotData.Spot.MediaPlan == (MediaPlanner.ObjectModel.BusinessEntity)phRef.Value.MediaPlan && spotData.Version == (int)phRef.Version)));
+                                RecycleSpotData recycleSpotData = this.RecycleList.Find(spotData => spotData.Row == currentRow && spotData.Column == currentCol && (spotData.Id == phRef.Id && spotData.Spot.Id == phRef.Value.Id) && (spotData.Spot.MediaPlan == phRef.Value.MediaPlan && spotData.Version == phRef.Version));
                                 if (recycleSpotData != null) {
-                                    foreach (KeyValuePair<int, MediaPlanner.ObjectModel.PositionAttribute> keyValuePair in (IEnumerable<KeyValuePair<int, MediaPlanner.ObjectModel.PositionAttribute>>)recycleSpotData.Parameters)
+                                    foreach (KeyValuePair<int, MediaPlanner.ObjectModel.PositionAttribute> keyValuePair in recycleSpotData.Parameters)
                                         phRef.AddParam(keyValuePair.Key, keyValuePair.Value);
                                 }
                             }
                         }
                         finally {
                             if (enumerator != null)
-                                ((IDisposable)enumerator).Dispose();
+                                enumerator.Dispose();
                         }
                     }
                     ++row;
@@ -2982,19 +2965,19 @@ namespace MediaPlanner {
         }
 
         public List<short> GetModifiedBlocksSpotNumbers() {
-            List<short> shortList = new List<short>();
-            using (IEnumerator<MediaPlanner.ObjectModel.GridBlock> enumerator1 = ((Wintellect.PowerCollections.CollectionBase<MediaPlanner.ObjectModel.GridBlock>)this.modifiedBlocks).GetEnumerator()) {
-                while (((IEnumerator)enumerator1).MoveNext()) {
-                    MediaPlanner.ObjectModel.GridBlock block = enumerator1.Current;
-                    using (IEnumerator<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem> enumerator2 = block.Phonograms.GetEnumerator()) {
-                        while (((IEnumerator)enumerator2).MoveNext()) {
-                            if (enumerator2.Current.Value.MediaPlan.Id == this.MediaPlan.Id)
-                                shortList.Add(enumerator2.Current.Value.PlanNumber);
+            List<short> spotNumbers = new List<short>();
+            using (IEnumerator<MediaPlanner.ObjectModel.GridBlock> blockEnumerator = this.modifiedBlocks.GetEnumerator()) {
+                while (blockEnumerator.MoveNext()) {
+                    MediaPlanner.ObjectModel.GridBlock block = blockEnumerator.Current;
+                    using (IEnumerator<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem> refEnumerator = block.Phonograms.GetEnumerator()) {
+                        while (refEnumerator.MoveNext()) {
+                            if (refEnumerator.Current.Value.MediaPlan.Id == this.MediaPlan.Id)
+                                spotNumbers.Add(refEnumerator.Current.Value.PlanNumber);
                         }
                     }
                 }
             }
-            return shortList;
+            return spotNumbers;
         }
 
         public void UpdateGrid() {
@@ -3002,21 +2985,21 @@ namespace MediaPlanner {
         }
 
         public int GetSpotsCount(MediaPlanner.ObjectModel.Phonogram spot) {
-            int num = 0;
+            int count = 0;
             for (int column = 0; column < this.ColumnsCount; ++column)
             {
                 for (int row = 0; row < this.RowsCount; ++row)
                 {
                     MediaPlanner.ObjectModel.GridBlock block = this.GetBlock(column, row);
-                    if (!(block == (MediaPlanner.ObjectModel.GridBlock)null))
+                    if (!(block == null))
                     {
-                        List<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem> referenceItemList = block.Phonograms.FindAll((Predicate<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem>)(phRef => spot.Id == phRef.Value.Id));
+                        List<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem> referenceItemList = block.Phonograms.FindAll(phRef => spot.Id == phRef.Value.Id);
                         if (referenceItemList != null)
-                            num += referenceItemList.Count;
+                            count += referenceItemList.Count;
                     }
                 }
             }
-            return num;
+            return count;
         }
 
         /// <summary>
@@ -3024,34 +3007,34 @@ namespace MediaPlanner {
         /// plan's schedule. The Bonused flag limits the count to those marked as bonus.
         /// </summary>
         public int GetSpotsCount(MediaGridView.SpotsCountFlags flags) {
-            int num = 0;
+            int count = 0;
             for (int column = 0; column < this.ColumnsCount; ++column)
             {
                 for (int row = 0; row < this.RowsCount; ++row)
                 {
                     MediaPlanner.ObjectModel.GridBlock block = this.GetBlock(column, row);
-                    if (!(block == (MediaPlanner.ObjectModel.GridBlock)null))
+                    if (!(block == null))
                     {
-                        List<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem> referenceItemList = block.Phonograms.FindAll((Predicate<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem>)(phRef => {
+                        List<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem> referenceItemList = block.Phonograms.FindAll(phRef => {
                             if (!phRef.ContainsParam(this.mediaPlan.Schedule.Id))
                                 return false;
                             bool? bonus = phRef[this.mediaPlan.Schedule.Id].Bonus;
-                            if (flags.HasFlag((Enum)MediaGridView.SpotsCountFlags.Bonused))
+                            if (flags.HasFlag(MediaGridView.SpotsCountFlags.Bonused))
                             {
                                 if (!bonus.HasValue || !bonus.Value)
                                     return false;
                             }
-                            if ((int)phRef.Version == this.CurrentVersion)
-                                return phRef.Value.MediaPlan == (MediaPlanner.ObjectModel.BusinessEntity)this.mediaPlan;
+                            if (phRef.Version == this.CurrentVersion)
+                                return phRef.Value.MediaPlan == this.mediaPlan;
 
                             return false;
-                        }));
+                        });
                         if (referenceItemList != null)
-                            num += referenceItemList.Count;
+                            count += referenceItemList.Count;
                     }
                 }
             }
-            return num;
+            return count;
         }
 
         /// <summary>
@@ -3065,17 +3048,17 @@ namespace MediaPlanner {
                 for (int row = 0; row < this.RowsCount; ++row)
                 {
                     MediaPlanner.ObjectModel.GridBlock block = this.GetBlock(column, row);
-                    if (!(block == (MediaPlanner.ObjectModel.GridBlock)null))
+                    if (!(block == null))
                     {
-                        List<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem> referenceItemList = block.Phonograms.FindAll((Predicate<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem>)(phRef => {
+                        List<MediaPlanner.ObjectModel.ReferenceSet<MediaPlanner.ObjectModel.Phonogram>.ReferenceItem> referenceItemList = block.Phonograms.FindAll(phRef => {
                             if (!phRef.ContainsParam(this.mediaPlan.Schedule.Id))
                                 return false;
                             bool? bonus = phRef[this.mediaPlan.Schedule.Id].Bonus;
-                            if (bonus.GetValueOrDefault() && bonus.HasValue && (int)phRef.Version == this.CurrentVersion)
-                                return phRef.Value.MediaPlan == (MediaPlanner.ObjectModel.BusinessEntity)this.mediaPlan;
+                            if (bonus.GetValueOrDefault() && bonus.HasValue && phRef.Version == this.CurrentVersion)
+                                return phRef.Value.MediaPlan == this.mediaPlan;
 
                             return false;
-                        }));
+                        });
                         if (referenceItemList.Count != 0) {
                             MediaPlanner.ObjectModel.Phonogram phonogram = referenceItemList[0].Value;
                             if (!dictionary.ContainsKey(phonogram))
