@@ -244,7 +244,6 @@ namespace MediaPlanner.Forms
             {
                 return true;
             }
-            readOnlyMediaplansId.Clear();
             foreach (DataRow mer in mediaplansTable.Rows)
             {
                 int mediaplanId = (int)mer["id"];                      
