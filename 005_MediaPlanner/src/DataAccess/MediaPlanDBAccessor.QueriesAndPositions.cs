@@ -191,7 +191,7 @@ namespace MediaPlanner.DataAccess
             }
         }
 
-        private int GetLastIdentity(string tableName, SqlTransaction transaction, SqlConnection dbConnection)
+        private int GetLastIdentity(SqlTransaction transaction, SqlConnection dbConnection)
         {
             // @@IDENTITY gives the last identity issued in this session, not another session's. An
             // insert into a table without identity yields NULL, and int.Parse of its empty text throws.

@@ -284,7 +284,7 @@ WHERE  mp_mediaplans.begin_date <= @end AND mp_mediaplans.end_date >= @begin ORD
                     ExecuteMultiQuery(sql, trans, conn, parameters);
                     // Read before Commit on the same connection and transaction, so the identity
                     // belongs to this insert.
-                    var id = GetLastIdentity(tableName, trans, conn);
+                    var id = GetLastIdentity(trans, conn);
                     trans.Commit();
                     return id;
 
@@ -324,7 +324,7 @@ WHERE  mp_mediaplans.begin_date <= @end AND mp_mediaplans.end_date >= @begin ORD
                     if (openConnection && !OpenConnection(conn)) return -1;
                     trans = conn.BeginTransaction();
                     ExecuteQuery(sql, trans, conn, parameters);
-                    var id = GetLastIdentity(tableName, trans, conn);
+                    var id = GetLastIdentity(trans, conn);
                     trans.Commit();
                     return id;
 
