@@ -252,9 +252,7 @@ namespace Solrovan
 		public int StartNext
 		{
 			get{ return FieldBinder.FONO_LABEL_INFO_START_NEXT_g((FONO_LABEL_INFO*)&PElem->_fade_in); }
-			// The setter writes the fade-out-immediately field with a trailing zero, not a
-			// start-next field, so reading back may differ from the value set.
-			set{ FieldBinder.FONO_LABEL_INFO_FADE_OUT_IMMEDIATELY_s((FONO_LABEL_INFO*)&PElem->_fade_in, value, 0); }
+			set{ FieldBinder.FONO_LABEL_INFO_START_NEXT_s((FONO_LABEL_INFO*)&PElem->_fade_in, value); }
 		}
 
 		public int StartTime
