@@ -157,6 +157,7 @@ namespace Solrovan.Plugins.AdjustScheduleBlockSizes
         private void GatherStats()
         {
             _prog.Text = "Analysing batch schedules";
+            _commercialBlocks = new Dictionary<int, int>();
             if (_batchSchFolders.Count == 0)
             {
                 _prog.Position = _prog.Position + 0.25;
@@ -164,7 +165,6 @@ namespace Solrovan.Plugins.AdjustScheduleBlockSizes
             }
             double delta_pos = 0.25 / _batchSchFolders.Count;
             double start_pos = _prog.Position;
-            _commercialBlocks = new Dictionary<int, int>();
             foreach (IScheduleFolder folder in _batchSchFolders)
             {
                 using (ISchedule sch = folder.OpenScheduleExclusive(_schDate.Date))

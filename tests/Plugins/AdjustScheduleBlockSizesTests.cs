@@ -69,24 +69,37 @@ namespace Tests.Plugins
             IValueContainer settings = site.GetSettingsNode(SettingsScope.PluginPersonal);
             ((IValueContainerEditable)settings.CreateNode("Batches")).DeleteAllNodes();
             ScheduleBatchSerializer.SaveBatch(batch, settings.CreateNode("Batches\\Regions"));
+            // A batch of no secondary schedules finds no block to grow and leaves the main schedule as it is.
+            batch.Name = "Main only";
+            batch.Schedules.Clear();
+            ScheduleBatchSerializer.SaveBatch(batch, settings.CreateNode("Batches\\Main only"));
             settings.SetValue("ExecParams\\DateTimeRange.From", date.Ticks);
             settings.SetValue("ExecParams\\DateTimeRange.To", date.Ticks);
             site.OnShutdownPlugin();
 
             IExtenderSet set = MainMenu(out IAction action);
             BatchListForm list = null;
+            bool progress_closed = false;
             UiSteps.Run(() => action.Do("Extenders", null),
                 () =>
                 {
                     list = UiSteps.Visible<BatchListForm>();
                     if (list == null) return false;
-                    Items(list).Single(i => i.Text == "Regions").Selected = true;
+                    foreach (ListViewItem i in Items(list)) i.Selected = true;
                     return UiSteps.Click(list, "ExecuteBtn");
                 },
                 () => UiSteps.Visible<ExecParamsForm>() != null && UiSteps.Click(UiSteps.Visible<ExecParamsForm>(), "OKBtn"),
                 () => UiSteps.Visible<ExecParamsForm>() == null && UiSteps.Field<Button>(list, "ExecuteBtn").Enabled,
-                () => { TaskProgressHelper.CloseProgressWindow(); list.Close(); return true; });
+                () =>
+                {
+                    // The progress window closes by itself only when no batch ended in an error.
+                    progress_closed = !Application.OpenForms.Cast<Form>().Any(f => f.Visible && f.Text == "Task Progress");
+                    TaskProgressHelper.CloseProgressWindow();
+                    list.Close();
+                    return true;
+                });
             set.Shutdown();
+            Assert.True(progress_closed);
 
             using (ISchedule sch = main.OpenSchedule(date))
             {
