@@ -30,8 +30,8 @@ namespace Solrovan.Plugins.AdjustScheduleBlockSizes
         public object Clone()
         {
             // Copies the list and the setup so that editing the clone leaves the original
-            // unchanged. Schedules and ProcSetup must be non-null here.
-            return new ScheduleBatch() { Name = Name, Schedules = new List<string>(Schedules), ProcSetup = ProcSetup.Clone() as ProcessingSetup };
+            // unchanged. A null Schedules or ProcSetup stays null in the clone.
+            return new ScheduleBatch() { Name = Name, Schedules = Schedules == null ? null : new List<string>(Schedules), ProcSetup = ProcSetup == null ? null : ProcSetup.Clone() as ProcessingSetup };
         }
     }
 }

@@ -127,6 +127,10 @@ namespace Tests.Plugins
             Assert.Equal("Bare", back.Name);
             Assert.Null(back.Schedules);
             Assert.Null(back.ProcSetup);
+            var copy = (ScheduleBatch)batch.Clone();
+            Assert.Equal("Bare", copy.Name);
+            Assert.Null(copy.Schedules);
+            Assert.Null(copy.ProcSetup);
         }
 
         [Fact]
