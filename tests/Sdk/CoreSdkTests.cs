@@ -137,6 +137,39 @@ namespace Tests.Sdk
             Assert.Equal("new", args.NewItems[0]);
             Assert.Equal("old", args.OldItems[0]);
         }
+
+        public class ItemsHolder
+        {
+            public List<string> Items { get; } = new List<string> { "a", "b", "c" };
+        }
+
+        [Fact]
+        public void CollectionRemoveAndMove_ReachTheReceiverAsSuch()
+        {
+            var env = Tests.Host.TestHost.Environment;
+            Solrovan.Events.IEvent fired = null;
+            var caller = new EvtMethodCaller("sdk-collection-sender");
+            var holder = new ItemsHolder();
+            using (var done = new System.Threading.ManualResetEventSlim())
+            {
+                var receiver = new DelegateEventReceiver(e => { fired = e; done.Set(); return null; });
+                receiver.Subscribe(EvtMethodCaller.EvtName, null, "sdk-collection-sender", null);
+                Action<NotifyCollectionChangedEventArgs> send = e =>
+                {
+                    done.Reset();
+                    caller.OnCollectionChanged(null, caller.TranslateToCollectionChangedExtended(e, "holder", "Items"));
+                    Assert.True(done.Wait(10000));
+                    new EvtMethodCaller().ProcessEvent(fired, id => holder);
+                };
+                send(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, "b", 1));
+                Assert.Equal(new[] { "a", "c" }, holder.Items);
+                send(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Move, "a", 1, 0));
+                Assert.Equal(2, holder.Items.Count);
+                send(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, "d", 2));
+                Assert.Equal(new[] { "a", "c", "d" }, holder.Items);
+                receiver.Disconnect();
+            }
+        }
     }
 
     public class TestStrings { }

@@ -142,6 +142,7 @@ namespace Solrovan.Plugins
     {
       AddKnownType(typeof(MethodReturnProtocol));
       AddKnownType(typeof(PropertyIdentityProtocol));
+      AddKnownType(typeof(NotifyCollectionChangedAction));
     }
 
     // -------------------------------------------------------------------------
@@ -307,7 +308,8 @@ namespace Solrovan.Plugins
       var ch_prop = new PropertyIdentityProtocol()
       {
         InstanceId = instance,
-        PropertyName = property_name
+        PropertyName = property_name,
+        NewValue = action
       };
 
       Serializer.Serialize(ch_prop, root.CreateNode(NameProperty));
@@ -445,11 +447,13 @@ namespace Solrovan.Plugins
           var argc = (MethodArgsProtocol)Serializer.Deserialize(argNode, typeof(MethodArgsProtocol));
           object[] args = (object[])argc.Args.ToArray();
 
+          var action = changeProperty.NewValue as NotifyCollectionChangedAction?;
           var propValue = found.GetValue(instance);
-          var addMetod = propValue.GetType().GetMethod("Add");
+          var itemMetod = propValue.GetType().GetMethod(action == NotifyCollectionChangedAction.Remove ? "Remove" : "Add");
 
-          foreach(var new_item in args)
-            addMetod.Invoke(propValue, new object[] { new_item });
+          if(action != NotifyCollectionChangedAction.Move)
+            foreach(var new_item in args)
+              itemMetod.Invoke(propValue, new object[] { new_item });
         }
         else
         {

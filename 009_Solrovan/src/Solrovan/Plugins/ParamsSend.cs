@@ -57,7 +57,7 @@ namespace Solrovan.Plugins
         public string InstanceId { get; set; }
         [DataMember]
         public string PropertyName { get; set; }
-        // Set value to property
+        // Set value to property; for a collection change, its NotifyCollectionChangedAction
         [DataMember]
         public object NewValue { get; set; }
     }
