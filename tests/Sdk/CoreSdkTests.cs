@@ -53,6 +53,24 @@ namespace Tests.Sdk
             Assert.Equal(new[] { 1, 2 }, SerializerHelper.ObjectFromString<Sample>(text, null).Items);
         }
 
+        [Serializable]
+        public class PrimitiveLists
+        {
+            public List<int> Numbers { get; set; }
+            public string[] Names { get; set; }
+        }
+
+        [Fact]
+        public void VCSerializer2_RoundTripsListsOfPrimitives()
+        {
+            var vc = new SolrovanHost.SettingsNode("root");
+            VCSerializer2.Serialize(new PrimitiveLists { Numbers = new List<int> { 3, 4 }, Names = new[] { "x", "y" } }, vc);
+            var back = new PrimitiveLists();
+            VCSerializer2.Deserialize(back, vc);
+            Assert.Equal(new[] { 3, 4 }, back.Numbers);
+            Assert.Equal(new[] { "x", "y" }, back.Names);
+        }
+
         [Fact]
         public void Markup_PlaytimeAndRuntime_ClampAtZero()
         {

@@ -203,14 +203,19 @@ namespace Solrovan.Serialization
                             Type item_type = GetCollectionItemType (fi.PropertyType);
                             var o2 = Activator.CreateInstance (fi.PropertyType.IsArray ? typeof(List<>).MakeGenericType (item_type) : fi.PropertyType) as IList;
                             GetItemNodeName (fi, item_type);
-                            // Each child node is read as one item, recursing with Deserialize, so
+                            // Primitive items are read from the "item" values; for other items each
+                            // child node is read as one item, recursing with Deserialize, so those
                             // items must be [Serializable] classes.
-                            foreach (IValueContainer c3 in (IEnumerable) c2)
-                            {
-                                var o3 = Activator.CreateInstance (item_type);
-                                Deserialize (o3, c3);
-                                o2.Add (o3);
-                            }
+                            if (GetPropertyType (item_type) == PropTypes.Primitive)
+                                foreach (IValue v in c2.Values.Where (x => x.Name == "item"))
+                                    o2.Add (Convert.ChangeType (v.Value, item_type));
+                            else
+                                foreach (IValueContainer c3 in (IEnumerable) c2)
+                                {
+                                    var o3 = Activator.CreateInstance (item_type);
+                                    Deserialize (o3, c3);
+                                    o2.Add (o3);
+                                }
                             if (fi.PropertyType.IsArray)
                             {
                                 var arr = Array.CreateInstance (item_type, o2.Count);
