@@ -191,6 +191,9 @@ namespace Tests.MediaPlanner
             settings.ReportCatalog = "/tmp/reports";
             settings.ShortCuts = new D3API.Common.Generic.ImmutableList<MpShortcut>(new[] { new MpShortcut(ShortCutType.MPSave) { ShortCutCode = 0x20053 } });
             settings.LengthOverflowCheck = new Setting<int>(true, 15);
+            settings.RegionItems = new D3API.Common.Generic.ImmutableList<RegionItem>(new[] { new RegionItem(2, "Юг") { ScheduleItems = new List<Schedule> { new Schedule(7) } } });
+            settings.MediaPlanStatuses[MediaPlanStatus.Agreed] = false;
+            settings.LastClosedDay = new DateTime(2026, 5, 4);
             settings.Save(db, node);
 
             var loaded = MediaPlannerComponentSettings.Load(db, node);
@@ -198,6 +201,16 @@ namespace Tests.MediaPlanner
             Assert.Equal(ShortCutType.MPSave, loaded.ShortCuts.ToArray().Single().ShortCutType);
             Assert.Equal(0x20053, loaded.ShortCuts.ToArray().Single().ShortCutCode);
             Assert.Equal(15, loaded.LengthOverflowCheck.Value);
+            Assert.Equal(7, loaded.RegionItems.Single().ScheduleItems.Single().Id);
+            Assert.False(loaded.MediaPlanStatuses[MediaPlanStatus.Agreed]);
+            Assert.Equal(new DateTime(2026, 5, 4), loaded.LastClosedDay);
+        }
+
+        [Fact]
+        public void ASettingOfATypeTheSettingsNeverStoreIsNotRead()
+        {
+            db.UpdateSetting(new Setting<object>(-1, "Foreign") { Enabled = true, Value = new Version(1, 2) });
+            Assert.Null(db.GetSetting<object>("Foreign").Value);
         }
 
         // The schedule editor around a block, as AdvertisingScheduleForm is.

@@ -262,6 +262,7 @@ namespace MediaPlanner.DataAccess
                 using (MemoryStream stream = new MemoryStream(bytes))
                 {
                     BinaryFormatter formatter = new BinaryFormatter();
+                    formatter.Binder = new SettingBinder();
                     try
                     {
                         value.Value = (T)formatter.Deserialize(stream);
@@ -277,6 +278,34 @@ namespace MediaPlanner.DataAccess
 				}
             }
             return value;
+        }
+
+        /// <summary>
+        /// Admits only what the stored settings are made of: primitives, strings, dates, decimals, enums,
+        /// the types of this assembly, and the collections of these; any other type is refused.
+        /// </summary>
+        private sealed class SettingBinder : SerializationBinder
+        {
+            private static readonly Type[] Collections = { typeof(List<>), typeof(Dictionary<,>), typeof(KeyValuePair<,>),
+                typeof(EqualityComparer<>).Assembly.GetType("System.Collections.Generic.ObjectEqualityComparer`1") };
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName, false);
+                if (type == null || !Admitted(type))
+                {
+                    throw new SerializationException("A setting may not hold " + typeName);
+                }
+                return type;
+            }
+
+            private static bool Admitted(Type type)
+            {
+                Type definition = type.IsGenericType ? type.GetGenericTypeDefinition() : type;
+                return (!type.IsGenericType || Array.TrueForAll(type.GetGenericArguments(), Admitted)) &&
+                    (definition.IsPrimitive || definition.IsEnum || definition == typeof(string) || definition == typeof(DateTime) ||
+                    definition == typeof(decimal) || definition.Assembly == typeof(SettingBinder).Assembly || Array.IndexOf(Collections, definition) >= 0);
+            }
         }
 
         #endregion
