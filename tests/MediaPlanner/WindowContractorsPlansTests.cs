@@ -315,5 +315,24 @@ namespace Tests.MediaPlanner
                 Assert.Empty(w.Errors);
             }
         }
+
+        [Fact]
+        public void AMediaPlanReportEndingInTheMonthItBeganAYearBeforeHasAllThirteenMonths()
+        {
+            using (var w = new MediaPlannerWindow())
+            {
+                MediaPlan plan = CreatePlan(w, Seed(w, "Zeta"), "Yearly");
+                int months = w.Ui(() =>
+                {
+                    using (var form = new global::MediaPlanner.Reports.MediaPlanReportForm(w.Control, w.Db.GetMediaPlan(plan.Id), false))
+                    {
+                        form.SetPeriod(new DateTime(2026, 3, 31), new DateTime(2027, 3, 1));
+                        return form.GetTable()[string.Empty].GetElementsByTagName("month").Count;
+                    }
+                });
+                Assert.Equal(13, months);
+                Assert.Empty(w.Errors);
+            }
+        }
     }
 }

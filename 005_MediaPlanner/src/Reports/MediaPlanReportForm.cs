@@ -748,7 +748,7 @@ namespace MediaPlanner.Reports
         {
             int allowDays = 0;
 
-            if (beginDate.Month == endDate.Month)
+            if (beginDate.Year == endDate.Year && beginDate.Month == endDate.Month)
             {
                 allowDays = (endDate.Day - beginDate.Day) + 1;
             }
@@ -834,8 +834,8 @@ namespace MediaPlanner.Reports
             for (int offset = 0; time <= end;)
             {
                 int allowDays = GetAllowDays(time, end);
-                // GetAllowDays gives zero or less when the end day is earlier in the month than
-                // the begin day. Stopping here keeps the loop from running without advancing.
+                // GetAllowDays gives at least one day while time <= end; stopping at zero or less
+                // keeps the loop from ever running without advancing.
                 if (allowDays <= 0) break;
 
                 XmlNode year = CreateAttributedElement(doc, "year", "value", time.Year.ToString());
