@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -304,6 +305,42 @@ namespace Tests.MediaPlanner
                 W.WhenShown<OptionsForm>(form => { shown = W.Field<TextBox>(form, "currencyNameTextBox").Text; form.Close(); });
                 w.Click("optionsToolStripMenuItem");
                 Assert.Equal("EUR", shown);
+                Assert.Empty(w.Errors);
+            }
+        }
+
+        [Fact]
+        public void RemovedCustomReportsStayOutOfTheListWhenOthersAreRemovedOrAddedAndAreDeletedOnOk()
+        {
+            using (var w = new W())
+            {
+                string[] removed = { "Свой 1", "Свой 2" }, mine = { "Свой 1", "Свой 2", "Свой 3" };
+                ReportApplication application = Applications.GetApplications()[0];
+                application.XmlTemplate = application.XsltTemplate = "";
+                foreach (string name in removed)
+                    w.Db.AddReportTemplate(new ReportTemplate(name, ReportTypes.CustomReport), application);
+                Func<DataGridView, string[]> shown = grid => grid.Rows.Cast<DataGridViewRow>().Select(r => ((ReportTemplate)r.DataBoundItem).Name).Intersect(mine).ToArray();
+                string[] afterRemoving = null, afterAdding = null;
+                Options(w, "optionsToolStripMenuItem", form =>
+                {
+                    W.Field<TabControl>(form, "optionsTabControl").SelectedTab = W.Field<TabPage>(form, "templatesTabPage");
+                    var grid = W.Field<DataGridView>(form, "reportTemplatesGrid");
+                    foreach (string name in removed)
+                    {
+                        grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().Single(r => ((ReportTemplate)r.DataBoundItem).Name == name).Cells[0];
+                        W.Field<Button>(form, "RemoveReport").PerformClick();
+                    }
+                    afterRemoving = shown(grid);
+                    W.WhenShown<ReportEditor>(editor => { W.Field<TextBox>(editor, "nameTextBox").Text = "Свой 3"; W.Field<Button>(editor, "okButton").PerformClick(); });
+                    W.Field<Button>(form, "AddNewReport").PerformClick();
+                    afterAdding = shown(grid);
+                    // The new report's templates are given text, as the reading of templates takes no NULL ones.
+                    foreach (ReportApplication app in W.Field<System.ComponentModel.BindingList<ReportTemplate>>(form, "reportTemplates").Last().ReportApplications)
+                        app.XmlTemplate = app.XsltTemplate = "";
+                });
+                Assert.Empty(afterRemoving);
+                Assert.Equal(new[] { "Свой 3" }, afterAdding);
+                Assert.Equal(new[] { "Свой 3" }, w.Db.ExecuteQuery("SELECT name FROM mp_reports").Rows.Cast<DataRow>().Select(r => r["name"] as string).Intersect(mine));
                 Assert.Empty(w.Errors);
             }
         }

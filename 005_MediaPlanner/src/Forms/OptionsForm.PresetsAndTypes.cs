@@ -344,7 +344,7 @@ namespace MediaPlanner.Forms
             }
 
             reportTemplates.Add(newTemplate);
-            reportTemplatesGrid.DataSource = reportTemplates;
+            reportTemplatesGrid.DataSource = new BindingList<ReportTemplate>(reportTemplates.Where(template => template.TemplateStatus != ReportTemplate.ReportTemplateStatus.DELETED_TEMPLATE).ToList());
             xmlTemplateTextBox.Clear();
             xsltTemplateTextBox.Clear();
             FillTemplates();
@@ -394,11 +394,11 @@ namespace MediaPlanner.Forms
 
                     template.TemplateStatus = ReportTemplate.ReportTemplateStatus.DELETED_TEMPLATE;
                 }
-                else
+                else if (template.TemplateStatus != ReportTemplate.ReportTemplateStatus.DELETED_TEMPLATE)
                     newTemplates.Add(template);
 
-            // The removed template stays in reportTemplates with DELETED_TEMPLATE status; only the
-            // grid is rebound to a list without it.
+            // The removed template stays in reportTemplates with DELETED_TEMPLATE status, as do
+            // those removed before; only the grid is rebound to a list without any of them.
             this.reportTemplatesGrid.DataSource = newTemplates;
             this.xmlTemplateTextBox.Clear();
             this.xsltTemplateTextBox.Clear();
