@@ -53,6 +53,10 @@ namespace MediaPlanner
                     contractor_id,
                     (component.CheckPermission(RIGHTS.MediaPlan_CanReadingAllMediaPlans, true)) ?
                         null : component.GetCurrentUser());
+            // The sort is applied again while binding is still suspended and before the previous
+            // plan is looked up, so the index found below is that of the row shown.
+            if (order != SortOrder.None && columnToSort != null)
+                mediaplansGrid.Sort(columnToSort, ((order == SortOrder.Descending) ? ListSortDirection.Descending : ListSortDirection.Ascending));
             bindingSourceMediaPlans.ResumeBinding();
 
             int firstrow = 0;
@@ -88,11 +92,6 @@ namespace MediaPlanner
 
             UpdateMediaplanStates();
             RefreshMediaPlanToolbarButtons();
-
-            // The sort is applied again after the selection is restored, so the visible row can
-            // differ from the chosen index.
-            if (order != SortOrder.None && columnToSort != null)
-                mediaplansGrid.Sort(columnToSort, ((order == SortOrder.Descending) ? ListSortDirection.Descending : ListSortDirection.Ascending));
 
             addAccountStrBtn.Enabled = (mediaplansGrid.SelectedRows.Count > 0);
         }

@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
@@ -107,6 +108,26 @@ namespace Tests.MediaPlanner
                 Assert.Equal(plan.Id, form.MediaPlan.Id);
                 Assert.Equal("Spring", w.Ui(() => MediaPlannerWindow.Field<TextBox>(form, "mediaplanNameTextBox").Text));
                 w.Ui(() => MediaPlannerWindow.Field<Button>(form, "okButton").PerformClick());
+                Assert.Empty(w.Errors);
+            }
+        }
+
+        [Fact]
+        public void PlanSelectedInTheListSortedByNameStaysSelectedWhenTheListIsReloaded()
+        {
+            using (var w = new MediaPlannerWindow())
+            {
+                MediaPlan plan = MediaPlanDBAccessorTests.AddPlan(w.Db);
+                int first = plan.Id;
+                foreach (string name in new[] { "МП-2", "МП-3" }) { plan.Name = name; w.Db.AddMediaPlan(plan); }
+                w.Click("refreshToolStripMenuItem");
+                var grid = MediaPlannerWindow.Field<DataGridView>(w.Control, "mediaplansGrid");
+                var nameColumn = MediaPlannerWindow.Field<DataGridViewColumn>(w.Control, "mediaplanNameColumn");
+                string idColumn = MediaPlannerWindow.Field<DataGridViewColumn>(w.Control, "mediaPlanIdColumn").Name;
+                w.Ui(() => grid.Sort(nameColumn, ListSortDirection.Descending));
+                SelectPlan(w, first);
+                w.Click("refreshToolStripMenuItem");
+                Assert.Equal(new object[] { "МП-3", first }, w.Ui(() => new[] { grid.Rows[0].Cells[nameColumn.Index].Value, grid.SelectedRows.Cast<DataGridViewRow>().Single().Cells[idColumn].Value }));
                 Assert.Empty(w.Errors);
             }
         }
