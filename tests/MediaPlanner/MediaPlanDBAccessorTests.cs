@@ -213,6 +213,13 @@ namespace Tests.MediaPlanner
             Assert.Null(db.GetSetting<object>("Foreign").Value);
         }
 
+        [Fact]
+        public void ACustomReportAddedWithoutTemplatesIsReadBack()
+        {
+            db.AddReportTemplate(new ReportTemplate("Без шаблонов", ReportTypes.CustomReport), Applications.GetApplications()[0]);
+            Assert.Null(db.GetReportTemplates().Single(t => t.Name == "Без шаблонов").ReportApplications.Single().XmlTemplate);
+        }
+
         // The schedule editor around a block, as AdvertisingScheduleForm is.
         internal class Editor : IAdvertisingScheduleEditor
         {

@@ -334,7 +334,7 @@ namespace Tests.MediaPlanner
                     W.WhenShown<ReportEditor>(editor => { W.Field<TextBox>(editor, "nameTextBox").Text = "Свой 3"; W.Field<Button>(editor, "okButton").PerformClick(); });
                     W.Field<Button>(form, "AddNewReport").PerformClick();
                     afterAdding = shown(grid);
-                    // The new report's templates are given text, as the reading of templates takes no NULL ones.
+                    // The new report is given templates, as the stored ones are.
                     foreach (ReportApplication app in W.Field<System.ComponentModel.BindingList<ReportTemplate>>(form, "reportTemplates").Last().ReportApplications)
                         app.XmlTemplate = app.XsltTemplate = "";
                 });

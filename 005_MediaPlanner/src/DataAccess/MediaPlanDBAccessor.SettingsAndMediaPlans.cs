@@ -389,8 +389,8 @@ namespace MediaPlanner.DataAccess
             ReportApplication reportApp = Applications.GetApplicationByType(appType);
             reportApp.Id = (int)row["id"];
             reportApp.IsActive = (bool)row["is_used_app"];
-            reportApp.XmlTemplate = (string)row["xml"];
-            reportApp.XsltTemplate = (string)row["xslt"];
+            reportApp.XmlTemplate = row["xml"] as string;
+            reportApp.XsltTemplate = row["xslt"] as string;
 
             if (string.IsNullOrEmpty(template.Name))
             {
